@@ -1,0 +1,23 @@
+using Android.Content;
+using Android.Text.Util;
+using Android.Widget;
+using MineTra.Controls;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace MineTra.Droid.Controls
+{
+    public class HtmlLabelRenderer : LabelRenderer
+    {
+
+        public HtmlLabelRenderer(Context context) : base(context) 
+        {}
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Label> e)
+        {
+            base.OnElementChanged(e);
+            // Makes web addresses, emails, phone numbers and map addresses in the label clickable.
+            Linkify.AddLinks(Control, MatchOptions.All);
+        }
+    }
+}

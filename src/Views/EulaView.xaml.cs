@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace MineTra.Views
+{
+    public partial class EulaView : ContentPage
+    {
+        public EulaView()
+        {
+            // Builds the XAML layout; bindings resolve only once BindingContext is set.
+            InitializeComponent();
+        }
+
+    }
+}
