@@ -1,10 +1,11 @@
 namespace MineTra.Data
 {
     /// <summary>
-    /// NXP signature tag types. It holds a single member.
+    /// NXP signature tag types, by their byte in the signature (0, 1).
     /// </summary>
     public enum NfcNxpSignatureTagType
     {
-        NxpNTP5322
+        NxpNTP5322,
+        Other
     }
 }

@@ -22,7 +22,7 @@ namespace MineTra.Data
 		const byte LocalTerminalDisabled = 0x0E;
 
 
-		public NfcResponse(ResponseCode responseCode, byte commandId, byte[] data)
+		public NfcResponse(ResponseCode responseCode, byte commandId, byte[] data = null)
 		{
 			ResponseCode = responseCode;
 			CommandId = commandId;

@@ -545,7 +545,7 @@ namespace MineTra.Indicators
             /// The factory block is never written; only the header and user sections are
             /// serialized.
             /// </summary>
-            public byte[] ToArray(bool blankHeader)
+            public byte[] ToArray(bool blankHeader = false)
             {
                 using (var writer = new ByteWriter())
                 {

@@ -64,7 +64,7 @@ namespace MineTra.Nfc
                 var nxp = new Data.NfcNxpSignature(signature);
 
                 // Every recognised signature type is rejected; only Other becomes TagNTP5332.
-                if(nxp.TagType == NfcNxpTagType.Other)
+                if(nxp.TagType == Data.NfcNxpSignatureTagType.Other)
                 {
                     // Set before the wrapper is returned, so all its reads run with emulation off.
                     tag.EmulateReadMultiple = false;

@@ -17,6 +17,44 @@ namespace MineTra.Services
     {
         void OnPause(object activity);
         void OnResume(object activity);
+
+        /// <summary>
+        /// The devices found by scanning, strongest signal first.
+        /// </summary>
+        ObservableCollection<BleDeviceBase> ScannedDevices { get; }
+
+        /// <summary>
+        /// Raised when Bluetooth is switched on or off.
+        /// </summary>
+        event EventHandler BluetoothStatusChanged;
+
+        bool IsLocationEnabled { get; }
+
+        BleDeviceBase ConnectedDevice { get; set; }
+
+        bool ShouldDisconnectOnSleep { get; set; }
+
+        void CloseConnectedDevice();
+
+        void Disconnect();
+
+        Task<BluetoothConnectViewModelResult> ConfigSimulationAsync(BleDeviceBase bleDevice, ConnectDeviceArguments connectDeviceArguments);
+
+        /// <summary>
+        /// Null when the device gave no status.
+        /// </summary>
+        Task<DeviceStatusData> GetDeviceStatusAsync(string password, CancellationToken cancellationToken);
+
+        Task<bool> GetBluetoothEnabledAsync();
+
+        Task StartScanAsync();
+
+        Task StopScanAsync();
+
+        /// <summary>
+        /// Takes the adapter when the permissions allow; true when there is one.
+        /// </summary>
+        Task<bool> CheckBluetoothAdapter();
     }
     /// <summary>
     /// The NFC service is exposed only when the device reports NFC support; otherwise

@@ -92,14 +92,14 @@ namespace MineTra.Services
                             }
 
                             metadata = JsonConvert.DeserializeObject<DeviceMetadata>(json);
+
+                            if (metadata != null && metadata.IsActiveForApp(m_AppInfoService.Id))
+                            {
+                                deviceMetadataList.Add(metadata);
+                            }
                         }
                         catch(Exception)
                         {
-                        }
-
-                        if (metadata != null && metadata.IsActiveForApp(m_AppInfoService.Id))
-                        {
-                            deviceMetadataList.Add(metadata);
                         }
                     }
 

@@ -74,7 +74,7 @@ namespace MineTra.Services
 
                 // Metadata that is missing, empty or lacks manufacturer, product or name gives
                 // null and is skipped.
-                ProjectMetadataViewModel projectMetadataViewModel = await LoadMetadata(Path.GetFileName(file.Name));
+                ProjectMetadataViewModel projectMetadataViewModel = await LoadMetadata(Path.GetFileNameWithoutExtension(file.Name));
 
                 if (projectMetadataViewModel != null)
                 {
@@ -202,7 +202,7 @@ namespace MineTra.Services
             }
 
             IFolder storageFolder = StorageLocation;
-            string fileName = Path.ChangeExtension(projectName, Constants.ProjectFileExtension);
+            string fileName = projectName + Constants.ProjectFileExtension;
 
             ExistenceCheckResult existenceCheck = await storageFolder.CheckExistsAsync(fileName);
             if (existenceCheck != ExistenceCheckResult.FileExists)
@@ -230,7 +230,7 @@ namespace MineTra.Services
         private async Task DeleteMetadataFileAsync(string projectName)
         {
             IFolder storageFolder = StorageLocation;
-            string fileName = Path.ChangeExtension(projectName, Constants.MetaFileExtension);
+            string fileName = projectName + Constants.MetaFileExtension;
 
             ExistenceCheckResult existenceCheck = await storageFolder.CheckExistsAsync(fileName);
             if (existenceCheck != ExistenceCheckResult.FileExists)
@@ -250,15 +250,14 @@ namespace MineTra.Services
 
         /// <summary>
         /// Returns null when the file is missing or empty. If the metadata is unusable, the project
-        /// file is deleted as well. Any other failure shows an alert and silently deletes both
-        /// files.
+        /// file is deleted as well. Any other failure shows an alert and keeps the files.
         /// </summary>
         public async Task<ProjectViewModel> LoadAsync(string projectName)
         {
             try
             {
                 IFolder storageFolder = StorageLocation;
-                string fileName = Path.ChangeExtension(projectName, Constants.ProjectFileExtension);
+                string fileName = projectName + Constants.ProjectFileExtension;
 
                 ExistenceCheckResult checkFile = await storageFolder.CheckExistsAsync(fileName);
                 if (checkFile == ExistenceCheckResult.NotFound)
@@ -287,7 +286,7 @@ namespace MineTra.Services
                 Devices.IDevice specificDevice = await m_DeviceFactory.CreateDevice(configuration, projectMetadata.ProjectMetadata);
                 Devices.IDevice device = await m_DeviceFactory.CreateDevice(configuration, projectMetadata.ProjectMetadata);
 
-                var viewModel = new ProjectViewModel(m_DeviceFactory.CreateByDevice(device), Path.GetFileNameWithoutExtension(projectName));
+                var viewModel = new ProjectViewModel(m_DeviceFactory.CreateByDevice(device), projectName);
 
                 viewModel.IsDirty = false;
                 return viewModel;
@@ -296,7 +295,6 @@ namespace MineTra.Services
             catch (Exception ex)
             {
                 await m_DialogService.AlertAsync($"Failed to load configuration! Exception = {ex.Message}", "Error", null);
-                await DeleteAsync(projectName, true);
             }
 
             return null;
@@ -325,7 +323,7 @@ namespace MineTra.Services
 
                     project.Name = promptResult.Text;
 
-                    fileName = Path.ChangeExtension(project.Name, Constants.ProjectFileExtension);
+                    fileName = project.Name + Constants.ProjectFileExtension;
                     var existenceCheck = await storageFolder.CheckExistsAsync(fileName);
                     if (existenceCheck == ExistenceCheckResult.FileExists)
                     {
@@ -339,7 +337,7 @@ namespace MineTra.Services
                 }
                 else
                 {
-                    fileName = Path.ChangeExtension(project.Name, Constants.ProjectFileExtension);
+                    fileName = project.Name + Constants.ProjectFileExtension;
                 }
 
                 // ReplaceExisting truncates the file before serialisation, so a serialisation
@@ -387,7 +385,7 @@ namespace MineTra.Services
             try
             {
                 IFolder storageFolder = StorageLocation;
-                string fileName = Path.ChangeExtension(projectName, Constants.MetaFileExtension);
+                string fileName = projectName + Constants.MetaFileExtension;
 
                 ExistenceCheckResult checkFile = await storageFolder.CheckExistsAsync(fileName);
                 if (checkFile != ExistenceCheckResult.FileExists)

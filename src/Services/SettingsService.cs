@@ -31,6 +31,7 @@ namespace MineTra.Services
                 new SamplingInterval("5 minutes", 300000),
                 new SamplingInterval("15 minutes", 900000)
             };
+            SupportedConnectionTypes = new ConnectionType[] { ConnectionType.Bluetooth, ConnectionType.Nfc };
         }
 
         public SamplingInterval SamplingInterval

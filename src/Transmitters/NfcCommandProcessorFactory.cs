@@ -20,7 +20,7 @@ namespace MineTra.Transmitters
             if (device is TagLPC8N04)
                 return new NfcCommandProcessorLPC8n04();
 
-            if (device is Nfc.TagNTP5332)
+            if (device is MineTra.Nfc.TagNTP5332)
                 return new NfcCommandProcessorNTP5332();
 
             throw new NfcUnknownTagExcepetion();

@@ -189,8 +189,8 @@ namespace MineTra.Transmitters
             var cnf = new NfcTransmitterConfiguration(config);
 
             var (manufactureID, deviceID, firmwareVersion) = await ReadProjectId(device as TagLPC8N04);
-            // The device id from the manufacturer id reply is stored as the firmware version.
-            cnf.Factory.FirmwareVersion = deviceID;
+            // The firmware version from the manufacturer id reply, as its four hex digits.
+            cnf.Factory.FirmwareVersion = firmwareVersion.ToString("X4");
 
             return new NfcReadConfigurationResult(cnf, true);
         }

@@ -114,8 +114,8 @@ namespace MineTra.Transmitters
 
             await Task.Delay(500);
 
-            // Reads back exactly the written length to confirm the write.
-            var readPwConfiguration = await dev.ReadPagesAsync(256, (ushort)data.Length);
+            // Reads back exactly the written length, in blocks of 4 bytes, to confirm the write.
+            var readPwConfiguration = await dev.ReadPagesAsync(256, (ushort)(data.Length / 4));
             if (!configuration.TransmitterDataEquals(readPwConfiguration))
             {
                 throw new System.Exception("Data not written in offline mode");

@@ -55,7 +55,7 @@ namespace MineTra.Transmitters
         /// Only the header and the user block are serialized; the factory block is never written
         /// back.
         /// </summary>
-        public byte[] ToArray(bool blankHeader) {
+        public byte[] ToArray(bool blankHeader = false) {
             using (var writer = new ByteWriter()) {
                 Header.Write(writer, blankHeader);
                 User.Write(writer);

@@ -47,6 +47,20 @@ namespace MineTra.Transmitters
             ColdJunctionTemperatureTypes = ((ColdJunctionTemperatureType[])Enum.GetValues(typeof(ColdJunctionTemperatureType))).OfType<ColdJunctionTemperatureType>().ToArray();
         }
 
+        /// <summary>
+        /// The same constructor with the argument names the Transmitter230 table uses.
+        /// </summary>
+        public SensorType(
+            string productType, string units, int sensorDefinitionNumber, int wiringCount,
+            int temperatureDefinitionNumber, int hartPvSensorDefinitionNumber,
+            SensorUnit unit, double upperRangeLimit, double lowerRangeLimit, double minimumSpan,
+            double[] filterLevels, int defaultFilterLevelIndex)
+            : this(productType, units, (byte)sensorDefinitionNumber, wiringCount, temperatureDefinitionNumber,
+                hartPvSensorDefinitionNumber, unit, upperRangeLimit, lowerRangeLimit, minimumSpan, filterLevels,
+                defaultFilterLevelIndex)
+        {
+        }
+
         public string Group { get; set; }
 
         public string Name { get; set; }

@@ -571,6 +571,11 @@ namespace MineTra.Transmitters
 
         public const string DateFormat = "yyyyMMdd";
 
+        /// <summary>
+        /// Field separator of the Bluetooth configuration strings, the same as the command frames' Rx.
+        /// </summary>
+        public const char ConfigurationSeperator = BluetoothCommandInterface.Rx;
+
         private string m_ConfigurationDate;
         private string m_UserSign;
         private string m_Tag;

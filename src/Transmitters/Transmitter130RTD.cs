@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using MineTra.Transmitters.Nfc;
+using MineTra.Utilities;
 
 
 namespace MineTra.Transmitters

@@ -1,3 +1,5 @@
+using MineTra.Utilities;
+
 namespace MineTra.Transmitters
 {
     /// <summary>

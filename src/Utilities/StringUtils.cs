@@ -57,7 +57,7 @@ namespace MineTra.Utilities
         /// <summary>
         /// Compares the strings ignoring case
         /// </summary>
-        public static bool EqualsNoCase(string string1, string string2)
+        public static bool EqualsNoCase(this string string1, string string2)
         {
             // Null, empty and surrounding whitespace all compare as equal, so null matches "  ".
             string val1 = string.IsNullOrEmpty(string1)

@@ -66,7 +66,7 @@ namespace MineTra.Utilities
                 }
                 else if (newUnit == TemperatureUnit.Rankine)
                 {
-                    conversionValue = value + 491.67;
+                    conversionValue = value + 459.67;
                 }
             }
             else if (currentUnit == TemperatureUnit.Rankine)
@@ -81,7 +81,7 @@ namespace MineTra.Utilities
                 }
                 else if (newUnit == TemperatureUnit.Fahrenheit)
                 {
-                    conversionValue = value - 491.67;
+                    conversionValue = value - 459.67;
                 }
             }
             else

@@ -201,7 +201,7 @@ namespace MineTra.ViewModels
             }
             catch(Exception)
             {
-
+                result = BluetoothConnectViewModelResult.ConnectionLost;
             }
             finally
             {

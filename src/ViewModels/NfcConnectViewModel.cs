@@ -480,7 +480,7 @@ namespace MineTra.ViewModels
                 return false;
             }
 
-            if (ConnectDeviceAction == ConnectDeviceAction.ViewConfiguration)
+            if (ConnectDeviceAction == ConnectDeviceAction.Read)
             {
                 NavigationParameters p = new NavigationParameters();
                 p.Add("project", new ProjectViewModel(deviceViewModel));
@@ -562,7 +562,7 @@ namespace MineTra.ViewModels
             {
                 while (!workInProgress && IsEnabled)
                 {
-                    // ChangePassword, ConfigSimulation, ViewConfiguration and Monitoring continue
+                    // ChangePassword, ConfigSimulation, Read and Monitoring continue
                     // straight to the loop test. Their result alone decides whether scanning goes
                     // on.
                     if (ConnectDeviceAction == ConnectDeviceAction.ChangePassword)
@@ -597,7 +597,7 @@ namespace MineTra.ViewModels
                             continue;
                         }
                     }
-                    else if (ConnectDeviceAction == ConnectDeviceAction.ViewConfiguration || ConnectDeviceAction == ConnectDeviceAction.Monitoring)
+                    else if (ConnectDeviceAction == ConnectDeviceAction.Read || ConnectDeviceAction == ConnectDeviceAction.Monitoring)
                     {
                         workInProgress = await ReadConfigurationAsync();
                         continue;

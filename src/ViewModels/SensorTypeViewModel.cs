@@ -71,11 +71,11 @@ namespace MineTra.ViewModels
 
         private TransmitterViewModel m_TransmitterViewModel;
 
-        private IDialogService m_PrismDialogService;
+        private Prism.Services.Dialogs.IDialogService m_PrismDialogService;
 
         private SensorType m_SelectedSensorType;
 
-        public SensorTypeViewModel(INavigationService navigationService, IEventAggregator eventAggregator, ISettingsService settingsService, IDialogService prismDialogService) : base(navigationService, eventAggregator)
+        public SensorTypeViewModel(INavigationService navigationService, IEventAggregator eventAggregator, ISettingsService settingsService, Prism.Services.Dialogs.IDialogService prismDialogService) : base(navigationService, eventAggregator)
         {
             this.m_SettingsService = settingsService;
             this.m_PrismDialogService = prismDialogService;

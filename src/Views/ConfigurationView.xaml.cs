@@ -13,6 +13,8 @@ namespace MineTra.Views
     [DesignTimeVisible(false)]
     public partial class ConfigurationView : ContentPage
     {
+        private Grid MainGrid, ButtonGrid, m_SaveProgress, m_DeleteProgress;
+
         public ConfigurationView()
         {
             InitializeComponent();

@@ -5,11 +5,13 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ContentPage), typeof(MineTra.Droid.Controls.ContentPageRender))]
+
 namespace MineTra.Droid.Controls
 {
 	public class ContentPageRender : PageRenderer
 	{
-		protected override void OnVisibilityChanged(View changedView, [Android.Runtime.GeneratedEnum] ViewStates visibility)
+		protected override void OnVisibilityChanged(Android.Views.View changedView, [Android.Runtime.GeneratedEnum] ViewStates visibility)
 		{
 			base.OnVisibilityChanged(changedView, visibility);
 

@@ -7,6 +7,8 @@ using MineTra.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Entry), typeof(MineTra.Droid.Controls.EditTextRenderer))]
+
 namespace MineTra.Droid.Controls
 {
     public class EditTextRenderer: EntryRenderer

@@ -9,6 +9,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using MineTra.Controls;
 
+[assembly: ExportRenderer(typeof(FrameEx), typeof(MineTra.Droid.Controls.FrameRendererEx))]
+
 namespace MineTra.Droid.Controls
 {
     /// <summary>

@@ -5,6 +5,8 @@ using MineTra.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(HtmlLabel), typeof(MineTra.Droid.Controls.HtmlLabelRenderer))]
+
 namespace MineTra.Droid.Controls
 {
     public class HtmlLabelRenderer : LabelRenderer

@@ -6,6 +6,8 @@ using MineTra.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(IconLabel), typeof(MineTra.Droid.Controls.IconLabelRenderer))]
+
 namespace MineTra.Droid.Controls
 {
     public class IconLabelRenderer : LabelRenderer 

@@ -4,6 +4,8 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ListView), typeof(MineTra.Droid.Controls.ListViewRendererEx))]
+
 namespace MineTra.Droid.Controls
 {
     public class ListViewRendererEx : ListViewRenderer

@@ -6,6 +6,8 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Picker), typeof(MineTra.Droid.Controls.PickerRenderer))]
+
 namespace MineTra.Droid.Controls
 {
     public class PickerRenderer: Xamarin.Forms.Platform.Android.AppCompat.PickerRenderer

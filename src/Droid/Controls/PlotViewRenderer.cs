@@ -8,6 +8,8 @@ using MineTra.Controls;
 using Xamarin.Forms;
 using MineTra.Utilities;
 
+[assembly: ExportRenderer(typeof(PlotView), typeof(MineTra.Droid.Controls.PlotViewRenderer))]
+
 namespace MineTra.Droid.Controls
 {
 	public partial class PlotViewRenderer : SKCanvasViewRenderer
@@ -104,7 +106,7 @@ namespace MineTra.Droid.Controls
             catch (Java.Lang.IllegalArgumentException ex) { }
 		}
 
-		protected override void OnElementChanged(ElementChangedEventArgs<SKCanvasView> e)
+		protected override void OnElementChanged(ElementChangedEventArgs<SkiaSharp.Views.Forms.SKCanvasView> e)
 		{
 			base.OnElementChanged(e);
 

@@ -76,12 +76,12 @@ namespace MineTra.Transmitters.Nfc
             this.SpanLowCurrentLoopValue = reader.ReadUint16();
             this.OutputInverted = reader.ReadByte();
             byte ScSwitch = reader.ReadByte();
-            // Switch value 1 maps to Low; every other value, including 0, maps to High, and is
+            // Switch value 1 maps to DownScale; every other value, including 0, maps to UpScale, and is
             // written back as 2.
-            this.SensorShortCircuit = ScSwitch == 1 ? ErrorIndication.Low : ErrorIndication.High;
+            this.SensorShortCircuit = ScSwitch == 1 ? ErrorIndication.DownScale : ErrorIndication.UpScale;
             m_SensorScValue = reader.ReadUint16();
             byte BreakSwitch = reader.ReadByte();
-            this.SensorBreak = BreakSwitch == 1 ? ErrorIndication.Low : ErrorIndication.High;
+            this.SensorBreak = BreakSwitch == 1 ? ErrorIndication.DownScale : ErrorIndication.UpScale;
             m_SensorBreakValue = reader.ReadUint16();
             this.IsTransmitterErrorEnabled = reader.ReadByte() == 1;
             this.TransmitterError = reader.ReadUint16();
@@ -262,9 +262,9 @@ namespace MineTra.Transmitters.Nfc
             writer.WriteUint16(SpanHighCurrentLoopValue);
             writer.WriteUint16(SpanLowCurrentLoopValue);
             writer.WriteByte(OutputInverted);
-            writer.WriteByte(SensorShortCircuit == ErrorIndication.Low ? (byte)1 : (byte)2);
+            writer.WriteByte(SensorShortCircuit == ErrorIndication.DownScale ? (byte)1 : (byte)2);
             writer.WriteUint16(m_SensorScValue);
-            writer.WriteByte(SensorBreak == ErrorIndication.Low ? (byte)1 : (byte)2);
+            writer.WriteByte(SensorBreak == ErrorIndication.DownScale ? (byte)1 : (byte)2);
             writer.WriteUint16(m_SensorBreakValue);
             writer.WriteByte(IsTransmitterErrorEnabled ? (byte)1 : (byte)0);
             writer.WriteUint16(TransmitterError);

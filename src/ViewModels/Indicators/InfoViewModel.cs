@@ -84,7 +84,7 @@ namespace MineTra.ViewModels.Indicators
         /// <summary>
         /// Is change password suported?
         /// </summary>
-        public bool IsChangePasswordSupported => info?.IsResetToDefaultSupported ?? false;
+        public bool IsChangePasswordSupported => info?.IsChangePasswordSupported ?? false;
 
         /// <summary>
         /// Indicates if the configuration of the device is valid
