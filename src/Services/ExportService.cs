@@ -235,8 +235,8 @@ namespace MineTra.Services
 
             // Chooses a font family name that the platform provides.
             string font = DeviceInfo.Platform == DevicePlatform.Android ? "sans-serif" : "Helvetica";
-            XFont xfont = new XFont(font, 10, XFontStyle.Regular);
-            XFont xfontbold = new XFont(font, 10, XFontStyle.Bold);
+            XFont xfont = new XFont(font, 10, XFontStyleEx.Regular);
+            XFont xfontbold = new XFont(font, 10, XFontStyleEx.Bold);
             XSolidBrush brush = new XSolidBrush(XColor.FromArgb(0, 0, 0));
 
             gfx.DrawString(transmitterProtocol.Title, new XFont(font, 20), brush, 250, 80);
