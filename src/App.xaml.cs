@@ -10,6 +10,9 @@ using Prism;
 using Prism.Ioc;
 using Prism.Navigation;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 
 namespace MineTra
 {
@@ -76,7 +79,7 @@ namespace MineTra
             containerRegistry.RegisterSingleton<IBluetoothConnectionService, BluetoothConnectionService>();
             containerRegistry.RegisterInstance<INfcConnectionService>(NfcService.Instance);
             containerRegistry.RegisterSingleton<IConnectionServiceProvider, ConnectionServiceProvider>();
-            containerRegistry.RegisterSingleton<DeviceFactory>();
+            containerRegistry.RegisterSingleton<DeviceFactory, DeviceFactory>();
 
             containerRegistry.RegisterForNavigation<NavigationPage>();
             containerRegistry.RegisterForNavigation<LoadingView>();

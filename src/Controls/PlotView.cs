@@ -118,19 +118,19 @@ namespace MineTra.Controls
             // leaves the axes unchanged.
             switch (PlotRotation)
             {
-                case Rotation.Rotate0:
+                case Controls.Rotation.Rotate0:
                     zoomedFigure?.subplots.ForEach(o => o.axes.PanPixels(dX, dY));
                     zoomedFigure?.subplots.ForEach(o => o.axes.ZoomPixels(zoomX, zoomY));
                     break;
-                case Rotation.Rotate90:
+                case Controls.Rotation.Rotate90:
                     zoomedFigure?.subplots.ForEach(o => o.axes.PanPixels(dY, -dX));
                     zoomedFigure?.subplots.ForEach(o => o.axes.ZoomPixels(-zoomY, -zoomX));
                     break;
-                case Rotation.Rotate180:
+                case Controls.Rotation.Rotate180:
                     zoomedFigure?.subplots.ForEach(o => o.axes.PanPixels(-dX, -dY));
                     zoomedFigure?.subplots.ForEach(o => o.axes.ZoomPixels(zoomX, zoomY));
                     break;
-                case Rotation.Rotate270:
+                case Controls.Rotation.Rotate270:
                     zoomedFigure?.subplots.ForEach(o => o.axes.PanPixels(-dY, dX));
                     zoomedFigure?.subplots.ForEach(o => o.axes.ZoomPixels(-zoomY, -zoomX));
                     break;
@@ -164,13 +164,13 @@ namespace MineTra.Controls
             int height;
             switch (PlotRotation)
             {
-                case Rotation.Rotate0:
+                case Controls.Rotation.Rotate0:
                 {
                     width = info.Width;
                     height = info.Height;
                     break;
                 }
-                case Rotation.Rotate90:
+                case Controls.Rotation.Rotate90:
                 {
                     width = info.Height;
                     height = info.Width;
@@ -180,7 +180,7 @@ namespace MineTra.Controls
                     canvas.Translate(info.Width, 0);
                     break;
                 }
-                case Rotation.Rotate180:
+                case Controls.Rotation.Rotate180:
                 {
                     width = info.Width;
                     height = info.Height;
@@ -188,7 +188,7 @@ namespace MineTra.Controls
                     canvas.Translate(info.Width, info.Height);
                     break;
                 }
-                case Rotation.Rotate270:
+                case Controls.Rotation.Rotate270:
                 {
                     width = info.Height;
                     height = info.Width;

@@ -11,7 +11,6 @@ using MineTra.Transmitters;
 using MineTra.Devices.Utilites;
 using MineTra.Services;
 using MineTra.Utilities;
-using MineTra.Validators;
 using MineTra.ViewModels.Devices;
 using MineTra.Views;
 using Prism.Commands;

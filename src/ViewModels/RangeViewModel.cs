@@ -1,6 +1,5 @@
 using Prism.Events;
 using Prism.Navigation;
-using MineTra.ViewModels.Animation.Actions;
 
 
 

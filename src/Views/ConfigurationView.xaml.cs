@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using MineTra.Controls;
 using MineTra.Enums;
-using MineTra.PageModels;
 using MineTra.ValueConverters;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -9,6 +9,11 @@ namespace Acr.UserDialogs
         /// <summary>
         /// Plain text, the text field's own kind.
         /// </summary>
-        Default
+        Default,
+
+        /// <summary>
+        /// A password, shown hidden.
+        /// </summary>
+        Password
     }
 }

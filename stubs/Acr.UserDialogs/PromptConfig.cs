@@ -30,5 +30,15 @@ namespace Acr.UserDialogs
         /// The hint shown in the empty text field.
         /// </summary>
         public string Placeholder { get; set; }
+
+        /// <summary>
+        /// The text the field starts with.
+        /// </summary>
+        public string Text { get; set; }
+
+        /// <summary>
+        /// The kind of text the field takes.
+        /// </summary>
+        public InputType InputType { get; set; }
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Text;
 using Android.Widget;
 
 namespace Acr.UserDialogs
@@ -87,7 +88,11 @@ namespace Acr.UserDialogs
         {
             var answer = new TaskCompletionSource<PromptResult>(TaskCreationOptions.RunContinuationsAsynchronously);
             Activity activity = TopActivity;
-            var field = new EditText(activity) { Hint = config.Placeholder };
+            var field = new EditText(activity) { Hint = config.Placeholder, Text = config.Text };
+            if (config.InputType == InputType.Password)
+            {
+                field.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
+            }
             AlertDialog.Builder builder = NewBuilder(activity, config.Title, config.Message)
                 .SetView(field)
                 .SetPositiveButton(config.OkText, (s, e) => answer.TrySetResult(new PromptResult(true, field.Text)))
@@ -97,11 +102,11 @@ namespace Acr.UserDialogs
         }
 
         /// <summary>
-        /// A prompt from the texts; the field takes plain text whatever the input type.
+        /// A prompt from the texts.
         /// </summary>
         public Task<PromptResult> PromptAsync(string message, string title = null, string okText = null, string cancelText = null, string placeholder = "", InputType inputType = InputType.Default)
         {
-            var config = new PromptConfig { Message = message, Title = title, Placeholder = placeholder };
+            var config = new PromptConfig { Message = message, Title = title, Placeholder = placeholder, InputType = inputType };
             config.OkText = okText ?? config.OkText;
             config.CancelText = cancelText ?? config.CancelText;
             return PromptAsync(config);

@@ -12,6 +12,9 @@ using Android.Nfc.Tech;
 using MineTra.Data;
 using MineTra.Nfc;
 using MineTra.Nfc.Tag;
+using MineTra.Services;
+using MineTra.Transmitters;
+using MineTra.Utilities;
 using Java.Lang;
 using Prism.Mvvm;
 using Xamarin.Essentials;
@@ -22,7 +25,7 @@ namespace MineTra.Droid.Nfc
     /// Singleton that tracks NFC on/off state, keeps the last recognised NFC device and completes a
     /// pending OpenAsync when a tag is read.
     /// </summary>
-    public class NfcService : BindableBase
+    public class NfcService : BindableBase, INfcConnectionService
     {
         /// <summary>
         /// Milliseconds between polls of the adapter's enabled state, used both as the first delay
@@ -260,6 +263,54 @@ namespace MineTra.Droid.Nfc
             }
 
             return await m_NfcDeviceBaseTaskCompletionSource.Task;
+        }
+
+        /// <summary>
+        /// Android reads a tag whenever it is held to the phone; no scan is started by the user.
+        /// </summary>
+        public bool IsNfcManualScanRequired => false;
+
+        /// <summary>
+        /// Never true: Android has no manual scan.
+        /// </summary>
+        public bool IsNfcManualScanActive => false;
+
+        public bool IsConnected => m_Device?.IsConnected ?? false;
+
+        public ConnectionType ConnectionType => ConnectionType.Nfc;
+
+        /// <summary>
+        /// Android has no manual scan to end.
+        /// </summary>
+        public void EndManualScan(string message = null)
+        {
+        }
+
+        public Task<INfcDevice> ConnectAsync(CancellationToken cancellationToken) => OpenAsync(cancellationToken);
+
+        public void CloseAll() => m_Device?.Close();
+
+        /// <summary>
+        /// Reads one sample from the device held to the phone, waiting for it when none is.
+        /// </summary>
+        public async Task<MonitoringData> GetMonitoringDataAsync(string password, CancellationToken cancellationToken)
+        {
+            var device = await OpenAsync(cancellationToken);
+            var commandProcessor = await NfcCommandProcessorFactory.CreateAsync(device);
+            return await commandProcessor.GetMonitoringDataAsync(device, password);
+        }
+
+        /// <summary>
+        /// Starts loop-current simulation at the given mA on the device held to the phone, or stops it when null.
+        /// </summary>
+        public async Task LoopSimulationAsync(double? milliAmpere, string password, CancellationToken cancellationToken)
+        {
+            var device = await OpenAsync(cancellationToken);
+            var commandProcessor = await NfcCommandProcessorFactory.CreateAsync(device);
+            if (milliAmpere != null)
+                await commandProcessor.StartSimulationAsync(device, (double)milliAmpere);
+            else
+                await commandProcessor.StopSimulationAsync(device);
         }
 
         async void SetDevice(INfcDevice device)

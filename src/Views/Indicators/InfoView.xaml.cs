@@ -9,8 +9,6 @@ using PCLExt.FileStorage.Files;
 
 using Prism.Services;
 
-using MineTra.Models;
-using MineTra.Messages;
 using MineTra.Utilities;
 
 using Newtonsoft.Json;

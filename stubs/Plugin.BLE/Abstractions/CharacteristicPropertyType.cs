@@ -22,6 +22,11 @@ namespace Plugin.BLE.Abstractions
         /// <summary>
         /// Sends notifications.
         /// </summary>
-        Notify = 0x10
+        Notify = 0x10,
+
+        /// <summary>
+        /// Sends indications (notifications the receiver acknowledges).
+        /// </summary>
+        Indicate = 0x20
     }
 }

@@ -26,6 +26,11 @@ namespace Android.App
         public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
 
         /// <summary>
+        /// The view that has the focus; null when none has.
+        /// </summary>
+        public Views.View CurrentFocus { get; set; }
+
+        /// <summary>
         /// True once Finish was called.
         /// </summary>
         public bool IsFinishing { get; private set; }
@@ -108,6 +113,22 @@ namespace Android.App
         /// </summary>
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
+        }
+
+        /// <summary>
+        /// Fills the options menu of the toolbar; true shows it.
+        /// </summary>
+        public virtual bool OnCreateOptionsMenu(Android.Views.IMenu menu)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// An item of the options menu was chosen; true when it was handled.
+        /// </summary>
+        public virtual bool OnOptionsItemSelected(Android.Views.IMenuItem item)
+        {
+            return false;
         }
 
         /// <summary>

@@ -24,6 +24,11 @@ namespace Android.Content
         /// </summary>
         public const string BluetoothService = "bluetooth";
 
+        /// <summary>
+        /// Name of the input method service (InputMethodManager).
+        /// </summary>
+        public const string InputMethodService = "input_method";
+
         private static readonly AssetManager s_Assets = new AssetManager(Path.Combine(System.AppContext.BaseDirectory, "Assets"));
 
         /// <summary>
@@ -47,6 +52,11 @@ namespace Android.Content
         public Resources Resources { get; } = new Resources();
 
         /// <summary>
+        /// Opens the content behind an address.
+        /// </summary>
+        public ContentResolver ContentResolver { get; } = new ContentResolver();
+
+        /// <summary>
         /// The phone's package manager.
         /// </summary>
         public PackageManager PackageManager { get; } = new PackageManager();
@@ -67,6 +77,8 @@ namespace Android.Content
                     return new LocationManager();
                 case BluetoothService:
                     return PackageManager.HasSystemFeature(PackageManager.FeatureBluetooth) ? new BluetoothManager() : null;
+                case InputMethodService:
+                    return new Views.InputMethods.InputMethodManager();
                 default:
                     return null;
             }

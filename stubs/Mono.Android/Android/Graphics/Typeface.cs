@@ -42,7 +42,14 @@ namespace Android.Graphics
         /// </summary>
         public static Typeface CreateFromAsset(AssetManager mgr, string path)
         {
-            mgr.Open(path).Dispose();
+            try
+            {
+                mgr.Open(path).Dispose();
+            }
+            catch (System.IO.IOException e)
+            {
+                throw new Java.Lang.RuntimeException("Font asset file not found " + path + ": " + e.Message);
+            }
             return new Typeface(path, TypefaceStyle.Normal);
         }
     }

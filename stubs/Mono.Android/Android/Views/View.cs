@@ -41,6 +41,11 @@ namespace Android.Views
         public Context Context { get; }
 
         /// <summary>
+        /// The token of the window the view is in: its activity.
+        /// </summary>
+        public object WindowToken => Context;
+
+        /// <summary>
         /// Whether the view is shown; a change calls OnVisibilityChanged.
         /// </summary>
         public ViewStates Visibility

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using MineTra.Data;
+using MineTra.Services;
+using Xunit;
+
+namespace MineTra.Tests
+{
+    public class BluetoothCommandProtocolTests
+    {
+        private const char Stx = (char)0x02, Etx = (char)0x03, Rs = (char)0x1E;
+
+        /// <summary>
+        /// A transport that records each request and answers with the next queued reply.
+        /// </summary>
+        private class FakeTransport : BluetoothCommandProtocolBase
+        {
+            public readonly List<string> Requests = new List<string>();
+            public readonly Queue<string> Replies = new Queue<string>();
+
+            protected override Task<string> TransceiveAsync(string request)
+            {
+                Requests.Add(request);
+                return Task.FromResult(Replies.Count > 0 ? Replies.Dequeue() : null);
+            }
+        }
+
+        private static string Reply(string code, string command, string data, bool validChecksum = true)
+        {
+            string frame = Stx + code + Rs + command + Rs + "00" + Rs + "01" + Rs + data + Etx;
+            int sum = frame.Sum(c => c) + (validChecksum ? 0 : 1);
+            return frame + (sum % 256).ToString("X2") + "\r";
+        }
+
+        [Fact]
+        public async Task CommandIsFramedAndItsCheckedReplyReturned()
+        {
+            var transport = new FakeTransport();
+            transport.Replies.Enqueue(Reply("00", "41", "A" + Rs + "B"));
+
+            BluetoothResponse response = await transport.SendCommandAsync("41", "X");
+
+            Assert.Equal(Stx + "41" + Rs + "9A" + Rs + "X" + Etx, transport.Requests.Single());
+            Assert.Equal(("41", "A" + Rs + "B", true), (response.Command, response.Data, response.IsChecksumValid));
+            Assert.Equal(ResponseCode.Success, BluetoothResponse.MapResponseCode(response.ResponseCode));
+        }
+
+        [Fact]
+        public async Task BadOrForeignRepliesAreRetriedAndAnErrorCodeIsAnAnswer()
+        {
+            var transport = new FakeTransport();
+            transport.Replies.Enqueue(Reply("00", "41", "", validChecksum: false));
+            transport.Replies.Enqueue(Reply("00", "01", ""));
+            transport.Replies.Enqueue(Reply("0A", "41", ""));
+
+            BluetoothResponse response = await transport.SendCommandAsync("41", retries: 2);
+
+            Assert.Equal(3, transport.Requests.Count);
+            Assert.Equal(ResponseCode.InvalidPassword, BluetoothResponse.MapResponseCode(response.ResponseCode));
+            Assert.Null(await transport.SendCommandAsync("41", retries: 1));
+            Assert.Equal(5, transport.Requests.Count);
+        }
+    }
+}
