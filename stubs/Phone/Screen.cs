@@ -53,7 +53,7 @@ namespace Phone
         /// <summary>The name of an icon-font glyph: its key in the application's resources.</summary>
         public static string GlyphName(string text)
         {
-            if (string.IsNullOrEmpty(text) || !text.All(c => c >= '\uE000' && c <= '\uF8FF'))
+            if (!IsGlyph(text))
             {
                 return text;
             }
@@ -149,7 +149,8 @@ namespace Phone
                 inner.m_ItemViews[pair.Key] = pair.Value;
             }
             inner.Visit(e, null, true);
-            return string.Join(" ", inner.Items.Select(i => i.Text.Trim().Trim('(', ')')));
+            var texts = inner.Items.Where(i => !(i.Element is Label label && IsGlyph(label.Text))).ToList();
+            return string.Join(" ", (texts.Count > 0 ? texts : inner.Items).Select(i => i.Text.Trim().Trim('(', ')')));
         }
 
         void Visit(Element e, Action tapParent, bool inside = false)
@@ -159,7 +160,7 @@ namespace Phone
                 return;
             }
             var tap = TapOf(e);
-            if (tap != null && !inside && !(e is Button) && !(e is ImageButton) && !(e is ListView) && !(e is ItemsView) && HasChildren(e))
+            if (tap != null && !inside && !(e is Button) && !(e is ImageButton) && !(e is ListView) && !(e is ItemsView) && HasChildren(e) && !HasInput(e))
             {
                 string text = Inner(e);
                 Add("(" + (string.IsNullOrWhiteSpace(text) ? "icon" : text) + ")", e, tap);
@@ -169,6 +170,10 @@ namespace Phone
             switch (e)
             {
                 case Label label:
+                    if (IsGlyph(label.Text) && tap == null && !inside)
+                    {
+                        return;
+                    }
                     Add(TextOf(label), label, tap ?? tapParent);
                     return;
                 case Button button:
@@ -248,6 +253,10 @@ namespace Phone
         }
 
         static bool HasChildren(Element e) => Children(e).Any();
+
+        static bool IsGlyph(string text) => !string.IsNullOrEmpty(text) && text.All(c => c >= '\uE000' && c <= '\uF8FF');
+
+        static bool HasInput(Element e) => Children(e).Any(c => c is InputView || c is Xamarin.Forms.Picker || c is Switch || HasInput(c));
 
         /// <summary>The visual children of an element.</summary>
         public static IEnumerable<Element> Children(Element e)
