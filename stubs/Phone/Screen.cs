@@ -128,6 +128,8 @@ namespace Phone
         {
             switch (e)
             {
+                case Label label when label.TextType == TextType.Html && label.Text != null:
+                    return System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(label.Text, "<[^>]+>", "")).Trim();
                 case Label label:
                     return GlyphName(label.FormattedText != null ? label.FormattedText.ToString() : label.Text);
                 case Button button:

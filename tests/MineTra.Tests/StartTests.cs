@@ -33,11 +33,14 @@ namespace MineTra.Tests
             using (var phone = new PhoneRun())
             {
                 phone.Run("tap Accept", "tap Done", "answer OK", "tap Settings", "pick Unit = °F", "type User sign = AB", "type User sign = TOOLONGSIGN", "type Default Email = me@example.org");
-                string again = phone.Run("tap Settings", "tap PrivacyPolicy", "tap +1", "tap Licences", "tap PDFsharp");
+                string again = phone.Run("tap Settings", "tap www.example.com/", "tap PrivacyPolicy", "tap Imprint", "tap support@example.com", "tap +1", "tap Licences", "tap PDFsharp");
                 Assert.Contains("[picker: °F]", again);
                 Assert.Contains("[entry: AB]", again);
                 Assert.Contains("[entry: me@example.org]", again);
+                Assert.Contains("[phone] opens android.intent.action.VIEW https://www.example.com/ ", again + " ");
                 Assert.Contains("[phone] opens android.intent.action.VIEW https://www.example.com/privacy", again);
+                Assert.Contains("[phone] opens android.intent.action.VIEW https://www.example.com/imprint", again);
+                Assert.Contains("[phone] opens android.intent.action.SENDTO mailto: email=support@example.com", again);
                 Assert.Contains("[phone] opens android.intent.action.DIAL tel:", again);
                 Assert.Contains("Permission is hereby granted", again);
             }
