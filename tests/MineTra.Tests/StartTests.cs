@@ -37,7 +37,7 @@ namespace MineTra.Tests
                 Assert.Contains("[picker: °F]", again);
                 Assert.Contains("[entry: AB]", again);
                 Assert.Contains("[entry: me@example.org]", again);
-                Assert.Contains("[phone] opens android.intent.action.VIEW https://www.example.com/ ", again + " ");
+                Assert.Matches(@"VIEW https://www\.example\.com/\r?\n", again);
                 Assert.Contains("[phone] opens android.intent.action.VIEW https://www.example.com/privacy", again);
                 Assert.Contains("[phone] opens android.intent.action.VIEW https://www.example.com/imprint", again);
                 Assert.Contains("[phone] opens android.intent.action.SENDTO mailto: email=support@example.com", again);
