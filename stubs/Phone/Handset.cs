@@ -28,6 +28,7 @@ namespace Phone
         readonly TextWriter m_Out;
         readonly Screen m_Screen = new Screen();
         readonly PhoneMenu m_Menu = new PhoneMenu();
+        readonly BleDevices m_BleDevices = new BleDevices();
         readonly object m_PromptLock = new object();
         MineTra.Droid.MainActivity m_Activity;
         bool m_Finished;
@@ -132,6 +133,9 @@ namespace Phone
                         break;
                     case "bluetooth":
                         PhoneSystem.BluetoothEnabled = rest == "on";
+                        break;
+                    case "ble":
+                        m_BleDevices.Switch(rest);
                         break;
                     default:
                         Say("[phone] unknown command: " + verb);
