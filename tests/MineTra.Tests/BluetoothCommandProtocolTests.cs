@@ -61,5 +61,36 @@ namespace MineTra.Tests
             Assert.Null(await transport.SendCommandAsync("41", retries: 1));
             Assert.Equal(5, transport.Requests.Count);
         }
+
+        [Fact]
+        public async Task ManufactureIdIsTakenFromAnAnsweredFfOnly()
+        {
+            var answered = new FakeTransport();
+            answered.Replies.Enqueue(Reply("00", "FF", "SC2001"));
+            await answered.InitializeAsync();
+            var silent = new FakeTransport();
+            await silent.InitializeAsync();
+
+            Assert.Equal(Stx + "FF" + Rs + "9A" + Etx, answered.Requests.Single());
+            Assert.Equal("SC2001", answered.CommandInterface.ManufactureId);
+            Assert.Equal(3, silent.Requests.Count);
+            Assert.Null(silent.CommandInterface.ManufactureId);
+        }
+
+        [Fact]
+        public async Task ReplyWithoutDataGivesTheDeviceStatusTextAndNeedsAnUpperCaseChecksum()
+        {
+            string frame = Stx + "09" + Rs + "01" + Rs + "2A" + Rs + "00" + Etx;
+            string checksum = (frame.Sum(c => c) % 256).ToString("X2");
+            var transport = new FakeTransport();
+            transport.Replies.Enqueue(frame + checksum.ToLowerInvariant() + "\r");
+            transport.Replies.Enqueue(frame + checksum + "\r");
+
+            BluetoothResponse response = await transport.SendCommandAsync("01", retries: 1);
+
+            Assert.Equal(2, transport.Requests.Count);
+            Assert.Equal(("", "Sensor Invalid"), (response.Data, response.DeviceStatus));
+            Assert.Equal(ResponseCode.PasswordProtected, BluetoothResponse.MapResponseCode(response.ResponseCode));
+        }
     }
 }
