@@ -184,7 +184,9 @@ namespace Devices.Bluetooth
                     reply = Join(Hex(m_State.LoopVoltage * 1000, "X4"), Hex(m_State.DeviceTemperature, "X4"), Hex(m_State.OperationalHours, "X8"));
                     return Success;
                 case "40":
-                    return Store(fields, ConfigurationStart, FieldCount - ConfigurationStart);
+                    byte stored = Store(fields, ConfigurationStart, FieldCount - ConfigurationStart);
+                    m_State.ConfigurationCounter += stored == Success ? 1u : 0u;
+                    return stored;
                 case "05":
                     return Store(fields, IdentityStart, ConfigurationStart + 1 - IdentityStart);
                 case "0C":
@@ -214,7 +216,6 @@ namespace Devices.Bluetooth
             {
                 m_State.Settings[start - IdentityStart + i] = fields[i];
             }
-            m_State.ConfigurationCounter++;
             return Success;
         }
 

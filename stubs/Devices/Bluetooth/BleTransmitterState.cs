@@ -80,7 +80,7 @@ namespace Devices.Bluetooth
         public uint OperationalHours { get; set; }
 
         /// <summary>
-        /// Counts the configuration writes.
+        /// Counts the configuration writes (command 40).
         /// </summary>
         public uint ConfigurationCounter { get; set; }
 
