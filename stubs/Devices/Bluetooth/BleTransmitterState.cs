@@ -62,12 +62,24 @@ namespace Devices.Bluetooth
         /// </summary>
         public string ProductId { get; set; }
 
+        /// <summary>
+        /// The hardware revision.
+        /// </summary>
         public string HardwareVersion { get; set; } = "A1";
 
+        /// <summary>
+        /// The serial number.
+        /// </summary>
         public string SerialNumber { get; set; }
 
+        /// <summary>
+        /// The purchase order number.
+        /// </summary>
         public string PoNumber { get; set; } = "";
 
+        /// <summary>
+        /// The firmware version.
+        /// </summary>
         public string FirmwareVersion { get; set; } = "1.0.0";
 
         /// <summary>
@@ -75,8 +87,14 @@ namespace Devices.Bluetooth
         /// </summary>
         public string ApiVersion { get; set; } = "2.01.0";
 
+        /// <summary>
+        /// The HART device serial number.
+        /// </summary>
         public uint HartSerialNumber { get; set; }
 
+        /// <summary>
+        /// The hours in operation.
+        /// </summary>
         public uint OperationalHours { get; set; }
 
         /// <summary>
