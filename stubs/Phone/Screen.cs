@@ -330,6 +330,7 @@ namespace Phone
                     var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
                     view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
                     view.BindingContext = item;
+                    view.Parent = items;
                     m_ItemViews[item] = view;
                 }
                 int before = Items.Count;
@@ -344,7 +345,7 @@ namespace Phone
                 var first = Items[before];
                 first.Text = "- " + first.Text.Trim();
                 object selected = item;
-                if (items is SelectableItemsView selectable)
+                if (items is SelectableItemsView selectable && (first.Tap == null || selectable.SelectionMode != SelectionMode.None))
                 {
                     first.Tap = () =>
                     {
