@@ -163,7 +163,7 @@ namespace Phone
             if (tap != null && !inside && !(e is Button) && !(e is ImageButton) && !(e is ListView) && !(e is ItemsView) && HasChildren(e) && !HasInput(e))
             {
                 string text = Inner(e);
-                Add("(" + (string.IsNullOrWhiteSpace(text) ? "icon" : text) + ")", e, tap);
+                Add("(" + (string.IsNullOrWhiteSpace(text) ? "icon" : text) + ")" + Invalid(e), e, tap);
                 VisitNestedTaps(e);
                 return;
             }
@@ -183,7 +183,7 @@ namespace Phone
                     Add("(" + Name(imageButton.Source) + ")", imageButton, tap);
                     return;
                 case Entry entry:
-                    Add("[entry: " + (entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text) + "]", entry, null);
+                    Add("[entry: " + (entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text) + "]" + Invalid(entry), entry, null);
                     return;
                 case Editor editor:
                     Add("[editor: " + editor.Text + "]", editor, null);
@@ -252,6 +252,20 @@ namespace Phone
             return source is FileImageSource file ? System.IO.Path.GetFileNameWithoutExtension(file.File) : "image";
         }
 
+        /// <summary>" [invalid]" when the control (or the one around an entry) shows a validation error (its HasValidationError).</summary>
+        static string Invalid(Element e)
+        {
+            for (; e is Entry || e is Layout; e = e.Parent)
+            {
+                var property = e.GetType().GetField("HasValidationErrorProperty", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)?.GetValue(null) as BindableProperty;
+                if (property != null)
+                {
+                    return e.GetValue(property) is bool error && error ? " [invalid]" : "";
+                }
+            }
+            return "";
+        }
+
         static bool HasChildren(Element e) => Children(e).Any();
 
         static bool IsGlyph(string text) => !string.IsNullOrEmpty(text) && text.All(c => c >= '\uE000' && c <= '\uF8FF');
@@ -280,39 +294,69 @@ namespace Phone
 
         void VisitList(ListView list)
         {
+            if (list.IsGroupingEnabled)
+            {
+                VisitGroupedList(list);
+                return;
+            }
             var cells = list.TemplatedItems;
             for (int i = 0; i < cells.Count; i++)
             {
                 Cell cell = cells[i];
                 int index = i;
-                ScreenItem first = null;
-                int before = Items.Count;
-                m_Row = "row";
-                if (cell is TextCell textCell)
+                ListRow(cell, index, () => list.NotifyRowTapped(index, cell));
+            }
+        }
+
+        /// <summary>A grouped list: each group's header as a line, then its rows.</summary>
+        void VisitGroupedList(ListView list)
+        {
+            var groups = (ITemplatedItemsList<Cell>)list.TemplatedItems;
+            for (int g = 0; g < groups.Count; g++)
+            {
+                var group = groups.GetGroup(g);
+                if (group.HeaderContent != null)
                 {
-                    Add(textCell.Text + (string.IsNullOrEmpty(textCell.Detail) ? "" : " " + textCell.Detail), cell, null);
+                    Visit(group.HeaderContent, null);
                 }
-                else
+                for (int i = 0; i < group.Count; i++)
                 {
-                    Visit(cell, null);
+                    Cell cell = group[i];
+                    int groupIndex = g, index = i;
+                    ListRow(cell, index, () => list.NotifyRowTapped(groupIndex, index, cell));
                 }
-                m_Row = null;
-                string row = string.Join(" ", Items.Skip(before).Select(it => it.Text.Trim()));
-                if (Items.Count > before)
-                {
-                    first = Items[before];
-                    first.Text = "- " + first.Text.Trim();
-                }
-                else
-                {
-                    Items.Add(first = new ScreenItem { Text = "- (row " + (index + 1) + ")" });
-                }
-                first.Element = first.Element ?? cell;
-                first.Tap = () => list.NotifyRowTapped(index, cell);
-                foreach (var item in Items.Skip(before))
-                {
-                    item.Row = row;
-                }
+            }
+        }
+
+        void ListRow(Cell cell, int index, Action tap)
+        {
+            ScreenItem first = null;
+            int before = Items.Count;
+            m_Row = "row";
+            if (cell is TextCell textCell)
+            {
+                Add(textCell.Text + (string.IsNullOrEmpty(textCell.Detail) ? "" : " " + textCell.Detail), cell, null);
+            }
+            else
+            {
+                Visit(cell, null);
+            }
+            m_Row = null;
+            string row = string.Join(" ", Items.Skip(before).Select(it => it.Text.Trim()));
+            if (Items.Count > before)
+            {
+                first = Items[before];
+                first.Text = "- " + first.Text.Trim();
+            }
+            else
+            {
+                Items.Add(first = new ScreenItem { Text = "- (row " + (index + 1) + ")" });
+            }
+            first.Element = first.Element ?? cell;
+            first.Tap = tap;
+            foreach (var item in Items.Skip(before))
+            {
+                item.Row = row;
             }
         }
 
