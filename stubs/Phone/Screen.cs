@@ -353,7 +353,7 @@ namespace Phone
                 Items.Add(first = new ScreenItem { Text = "- (row " + (index + 1) + ")" });
             }
             first.Element = first.Element ?? cell;
-            first.Tap = tap;
+            first.Tap = first.Tap ?? tap;
             foreach (var item in Items.Skip(before))
             {
                 item.Row = row;
