@@ -103,6 +103,8 @@ namespace MineTra.Droid
                     stream.CopyTo(memory);
                     ExportService.ExternalFileContent = memory.ToArray();
                 }
+                // The export service imports the content; resolving it builds it if nothing has yet.
+                Resolve<IExportService>();
             }
         }
 
