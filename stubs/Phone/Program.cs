@@ -22,6 +22,7 @@ namespace Phone
                     data = args[i + 1];
                 }
             }
+            SystemFonts.Provide();
             var phone = new Handset(Path.GetFullPath(data), Console.Out);
             phone.Start();
             string line;
