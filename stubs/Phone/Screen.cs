@@ -31,7 +31,8 @@ namespace Phone
 
     /// <summary>
     /// Walks the visible elements of a page in order and prints them: label text, [entry: text], (button),
-    /// [switch: on|off], [picker: item], list rows as "- ...".
+    /// [switch: on|off], [picker: item], list rows as "- ...", group headers of grouped lists as lines; " [invalid]"
+    /// follows a control that shows a validation error.
     /// </summary>
     public class Screen
     {
