@@ -28,6 +28,7 @@ namespace Phone
         readonly TextWriter m_Out;
         readonly Screen m_Screen = new Screen();
         readonly PhoneMenu m_Menu = new PhoneMenu();
+        readonly PhoneNfc m_Nfc = new PhoneNfc();
         readonly object m_PromptLock = new object();
         MineTra.Droid.MainActivity m_Activity;
         bool m_Finished;
@@ -126,6 +127,9 @@ namespace Phone
                         break;
                     case "shot":
                         Shot(rest);
+                        break;
+                    case "nfc":
+                        m_Nfc.Execute(rest);
                         break;
                     case "nfc-setting":
                         PhoneSystem.NfcEnabled = rest == "on";
