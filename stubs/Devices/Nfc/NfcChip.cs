@@ -59,6 +59,9 @@ namespace Devices.Nfc
             }
         }
 
+        /// <inheritdoc/>
+        public bool IsPresent => !m_IsAway;
+
         /// <summary>The phone is taken off the device: it answers nothing from now on.</summary>
         public void TakeAway()
         {

@@ -11,5 +11,10 @@ namespace Android.Nfc
         /// Answers one command of the technology tech (e.g. "android.nfc.tech.NfcA").
         /// </summary>
         byte[] Transceive(string tech, byte[] data);
+
+        /// <summary>
+        /// Whether the chip is still in the phone's field.
+        /// </summary>
+        bool IsPresent { get; }
     }
 }

@@ -10,6 +10,7 @@ namespace Android.Nfc.Tech
     public abstract class BasicTagTechnology
     {
         private readonly string m_Tech;
+        private bool m_IsConnected;
 
         protected BasicTagTechnology(Tag tag, string tech)
         {
@@ -23,9 +24,9 @@ namespace Android.Nfc.Tech
         public Tag Tag { get; }
 
         /// <summary>
-        /// Whether Connect has been called and Close not since.
+        /// Whether Connect has been called and Close not since, and the tag is still in the field.
         /// </summary>
-        public bool IsConnected { get; private set; }
+        public bool IsConnected => m_IsConnected && Tag.Chip.IsPresent;
 
         /// <summary>
         /// Longest command, in bytes, the tag takes (MineTra's NFC code counts on 253).
@@ -37,7 +38,11 @@ namespace Android.Nfc.Tech
         /// </summary>
         public void Connect()
         {
-            IsConnected = true;
+            if (!Tag.Chip.IsPresent)
+            {
+                throw new TagLostException();
+            }
+            m_IsConnected = true;
         }
 
         /// <summary>
@@ -53,7 +58,7 @@ namespace Android.Nfc.Tech
         /// </summary>
         public void Close()
         {
-            IsConnected = false;
+            m_IsConnected = false;
         }
 
         /// <summary>
@@ -61,7 +66,7 @@ namespace Android.Nfc.Tech
         /// </summary>
         public byte[] Transceive(byte[] data)
         {
-            if (!IsConnected)
+            if (!m_IsConnected)
             {
                 throw new Java.Lang.IllegalStateException("The tag is not connected");
             }
