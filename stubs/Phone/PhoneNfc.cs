@@ -1,4 +1,5 @@
 // Part of the phone (stubs/Phone): holding the phone to a simulated NFC device and taking it away.
+using System.IO;
 using Android.Nfc;
 using Devices.Nfc;
 
@@ -22,6 +23,10 @@ namespace Phone
             if (argument == "away")
             {
                 return;
+            }
+            if (!File.Exists(argument))
+            {
+                throw new PhoneException("no device file " + argument);
             }
             m_Held = NfcChip.Open(argument);
             if (!NfcAdapter.DispatchTag(m_Held.Tag))
