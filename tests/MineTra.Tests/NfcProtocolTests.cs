@@ -16,7 +16,7 @@ namespace MineTra.Tests
     {
         private static async Task<TagNT3H2211> TouchAsync(bool online, string password)
         {
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".json");
+            string path = Path.Combine(Path.GetTempPath(), $"minetra-nt3h2211-{online}.json");
             new NfcDeviceFile { Chip = "NT3H2211", ManufactureId = "SC1904", ProductId = "MT0230-HEAD", Serial = "23000001", Online = online, Password = password }.Save(path);
             return (TagNT3H2211)await NfcDeviceFactory.CreateAsync(new ChipTag(NfcChip.Open(path)));
         }
