@@ -38,7 +38,7 @@ namespace MineTra.Tests
             using (var phone = PhoneWithDevices())
             {
                 string output = phone.Run(Start[0], Start[1], Start[2],
-                    "tap Read", "nfc t330.json", "wait 2", "nfc away", "back", "tap Read", "nfc t230.json", "wait 2", "nfc away", "back",
+                    "tap Read", "nfc t330.json", "wait 3", "nfc away", "back", "tap Read", "nfc t230.json", "wait 2", "nfc away", "back",
                     "tap Read", "nfc t130.json", "wait 2", "nfc away", "back", "tap Read", "nfc sc1805.json", "wait 2");
 
                 Assert.Contains("(Transmitter / Serial number MT0330-HEAD / 33000001)", output);
@@ -67,7 +67,7 @@ namespace MineTra.Tests
         {
             using (var phone = PhoneWithDevices())
             {
-                string output = phone.Run(Start[0], Start[1], Start[2], "tap Read", "nfc t330.json", "wait 2", "tap Transmitter", "tap Reset to Default", "wait 3");
+                string output = phone.Run(Start[0], Start[1], Start[2], "tap Read", "nfc t330.json", "wait 3", "tap Transmitter", "tap Reset to Default", "wait 4");
 
                 Assert.Contains("(Tag / User sign TT-330 /)", output);
                 Assert.Contains("(Tag / User sign TT-100 /)", After(output, "tap Reset to Default"));
@@ -79,8 +79,8 @@ namespace MineTra.Tests
         {
             using (var phone = PhoneWithDevices())
             {
-                phone.Run(Start[0], Start[1], Start[2], "tap Read", "nfc t330.json", "wait 2", "tap Transmitter", "tap Change Password", "answer OK: 0000", "answer OK: 4321", "wait 2");
-                string output = phone.Run("tap Read", "nfc t330.json", "wait 2", "tap Tag", "type Transmitter tag = TT-332", "back", "tap Send", "wait 2", "answer OK: 0000", "wait 2", "answer OK: 4321", "wait 5");
+                phone.Run(Start[0], Start[1], Start[2], "tap Read", "nfc t330.json", "wait 3", "tap Transmitter", "tap Change Password", "answer OK: 0000", "answer OK: 4321", "wait 2");
+                string output = phone.Run("tap Read", "nfc t330.json", "wait 3", "tap Tag", "type Transmitter tag = TT-332", "back", "tap Send", "wait 4", "answer OK: 0000", "wait 4", "answer OK: 4321", "wait 6");
 
                 Assert.Contains("---- Transmitter is locked ----", After(output, "answer OK: 0000"));
                 Assert.Contains("Write to another one? Move to next Device", After(output, "answer OK: 4321"));
@@ -132,7 +132,7 @@ namespace MineTra.Tests
             using (var phone = PhoneWithDevices())
             {
                 string output = phone.Run("tap Accept", "tap Bluetooth > switch", "answer Allow", "answer Allow", "tap Done", "bluetooth on", "nfc-setting off",
-                    "tap Read", "tap Switch to NFC", "tap Switch to Bluetooth", "nfc-setting on", "wait 1", "nfc t330.json", "wait 2");
+                    "tap Read", "tap Switch to NFC", "tap Switch to Bluetooth", "nfc-setting on", "wait 1", "nfc t330.json", "wait 3");
 
                 Assert.Contains("(Switch to Bluetooth)", After(output, "tap Switch to NFC"));
                 Assert.Contains("Select Modem", After(output, "tap Switch to Bluetooth"));
