@@ -29,6 +29,7 @@ namespace Phone
         readonly Screen m_Screen = new Screen();
         readonly PhoneMenu m_Menu = new PhoneMenu();
         readonly BleDevices m_BleDevices = new BleDevices();
+        readonly PhoneNfc m_Nfc = new PhoneNfc();
         readonly object m_PromptLock = new object();
         MineTra.Droid.MainActivity m_Activity;
         bool m_Finished;
@@ -128,6 +129,9 @@ namespace Phone
                     case "shot":
                         Shot(rest);
                         break;
+                    case "nfc":
+                        m_Nfc.Execute(rest);
+                        break;
                     case "nfc-setting":
                         PhoneSystem.NfcEnabled = rest == "on";
                         break;
@@ -145,6 +149,10 @@ namespace Phone
             catch (PhoneException e)
             {
                 Say("[phone] " + e.Message);
+            }
+            catch (Exception e)
+            {
+                Say("[phone] the command failed: " + e);
             }
             Settle();
             if (m_Finished)

@@ -1,6 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Xunit;
+
+// The phone runs are timed as a person's actions are: one phone at a time keeps them from starving each other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace MineTra.Tests
 {
