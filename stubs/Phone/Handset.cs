@@ -32,6 +32,7 @@ namespace Phone
         readonly object m_PromptLock = new object();
         MineTra.Droid.MainActivity m_Activity;
         bool m_Finished;
+        bool m_HeldLandscape;
         string m_Prompt;
         TaskCompletionSource<bool> m_PromptAnswer;
 
@@ -61,6 +62,9 @@ namespace Phone
             PhoneSystem.ToastShown += text => Say("[toast] " + text);
             PhoneSystem.ActivityFinished += activity => m_Finished = true;
             Looper.UnhandledException += e => Say("[app error] " + e);
+            var bluetooth = Plugin.BLE.CrossBluetoothLE.Current.Adapter;
+            bluetooth.DeviceConnected += (sender, e) => Say("[phone] Bluetooth: connected to " + e.Device.Name);
+            bluetooth.DeviceDisconnected += (sender, e) => Say("[phone] Bluetooth: disconnected from " + e.Device.Name);
 
             new Android.App.Application();
             m_Activity = new MineTra.Droid.MainActivity { Intent = new Intent(Intent.ActionMain) };
@@ -137,6 +141,11 @@ namespace Phone
                     case "ble":
                         m_BleDevices.Switch(rest);
                         break;
+                    case "drag":
+                    case "pinch":
+                    case "doubletap":
+                        Gesture(verb, rest);
+                        break;
                     default:
                         Say("[phone] unknown command: " + verb);
                         return true;
@@ -147,6 +156,10 @@ namespace Phone
                 Say("[phone] " + e.Message);
             }
             Settle();
+            if (!m_Finished && ApplyOrientation())
+            {
+                Settle();
+            }
             if (m_Finished)
             {
                 Say("[phone] the app has ended");
@@ -374,11 +387,25 @@ namespace Phone
             m_Activity.PerformResume();
         }
 
+        /// <summary>The person turns the phone; the screen turns with it unless the app holds an orientation.</summary>
         void Rotate(string orientation)
         {
+            m_HeldLandscape = orientation == "landscape";
+            ApplyOrientation();
+        }
+
+        /// <summary>Turns the screen to the orientation the activity requests, else to the one the phone is held in; true when it turned.</summary>
+        bool ApplyOrientation()
+        {
+            var requested = m_Activity.RequestedOrientation;
+            bool landscape = requested == Android.Content.PM.ScreenOrientation.Unspecified ? m_HeldLandscape : requested == Android.Content.PM.ScreenOrientation.Landscape;
             var metrics = PhoneSystem.DisplayMetrics;
+            if (landscape == metrics.WidthPixels > metrics.HeightPixels)
+            {
+                return false;
+            }
             int small = Math.Min(metrics.WidthPixels, metrics.HeightPixels), large = Math.Max(metrics.WidthPixels, metrics.HeightPixels);
-            if (orientation == "landscape")
+            if (landscape)
             {
                 PhoneSystem.SetDisplaySize(large, small);
             }
@@ -386,6 +413,7 @@ namespace Phone
             {
                 PhoneSystem.SetDisplaySize(small, large);
             }
+            return true;
         }
 
         void Shot(string path)
@@ -408,6 +436,36 @@ namespace Phone
                 Forms.UiThread.Invoke(() => canvas.SaveSnapshot(file));
                 Say("[phone] saved " + file);
             }
+        }
+
+        /// <summary>A drag, pinch or double tap on the plot shown: touch events to its renderer's view.</summary>
+        void Gesture(string verb, string args)
+        {
+            var canvases = new List<SkiaSharp.Views.Forms.SKCanvasView>();
+            var top = TopLayer();
+            OnUi(() =>
+            {
+                Collect(top, canvases);
+                return 0;
+            });
+            var plot = canvases.OfType<MineTra.Controls.PlotView>().FirstOrDefault() ?? throw new PhoneException("no plot is on the screen");
+            var view = Xamarin.Forms.Platform.Android.Platform.GetRenderer(plot)?.View ?? throw new PhoneException("the plot has no renderer");
+            float width = (float)(plot.Width * Device.Info.ScalingFactor), height = (float)(plot.Height * Device.Info.ScalingFactor);
+            Forms.UiThread.Invoke(() =>
+            {
+                if (verb == "drag")
+                {
+                    PlotGestures.Drag(view, width, height, args);
+                }
+                else if (verb == "pinch")
+                {
+                    PlotGestures.Pinch(view, width, height, args);
+                }
+                else
+                {
+                    PlotGestures.DoubleTap(view, width, height);
+                }
+            });
         }
 
         static void Collect(Element element, List<SkiaSharp.Views.Forms.SKCanvasView> canvases)

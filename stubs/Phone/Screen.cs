@@ -31,7 +31,7 @@ namespace Phone
 
     /// <summary>
     /// Walks the visible elements of a page in order and prints them: label text, [entry: text], (button),
-    /// [switch: on|off], [picker: item], list rows as "- ...", group headers of grouped lists as lines; " [invalid]"
+    /// [switch: on|off], [picker: item], labels painted on a canvas as text, list rows as "- ...", group headers of grouped lists as lines; " [invalid]"
     /// follows a control that shows a validation error.
     /// </summary>
     public class Screen
@@ -208,6 +208,9 @@ namespace Phone
                     {
                         Add("(" + Name(image.Source) + ")", image, tap);
                     }
+                    return;
+                case MineTra.Controls.SkiaLabel skiaLabel:
+                    Add(skiaLabel.Text, skiaLabel, tap);
                     return;
                 case ListView list:
                     VisitList(list);

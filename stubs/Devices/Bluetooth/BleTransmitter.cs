@@ -45,6 +45,7 @@ namespace Devices.Bluetooth
         private readonly StringBuilder m_Request = new StringBuilder();
         private bool m_IsUnlocked;
         private int? m_SimulatedMicroAmpere;
+        private int m_LogReads;
 
         /// <summary>
         /// The transmitter kept in <paramref name="file"/>.
@@ -168,6 +169,7 @@ namespace Devices.Bluetooth
                 case "02":
                     reply = Join("01", Hex(m_State.OperationalHours, "X8"), "00", m_State.Settings[17 - IdentityStart], Value(), "00", "00", "01",
                         "00", "00", Hex(LoopMicroAmpere(), "X4"));
+                    m_LogReads++;
                     return Success;
             }
             if (command != "01" && command != "40" && command != "05" && command != "0C" && command != "42")
@@ -239,9 +241,19 @@ namespace Devices.Bluetooth
         {
             if (m_State.ApiVersion.StartsWith("1.", StringComparison.Ordinal))
             {
-                return Hex(m_State.ProcessValue * 1000, "X8");
+                return Hex(ProcessValue() * 1000, "X8");
             }
-            return BitConverter.SingleToUInt32Bits((float)m_State.ProcessValue).ToString("X8", CultureInfo.InvariantCulture);
+            return BitConverter.SingleToUInt32Bits((float)ProcessValue()).ToString("X8", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The measured value in the sensor's base unit: a slow wave over the configured range, from
+        /// its middle to a quarter of the range either side, one period in 20 log reads.
+        /// </summary>
+        private double ProcessValue()
+        {
+            double upper = Single(m_State.Settings[25 - IdentityStart]), lower = Single(m_State.Settings[26 - IdentityStart]);
+            return lower + (upper - lower) * (0.5 + 0.25 * Math.Sin(2 * Math.PI * m_LogReads / 20));
         }
 
         /// <summary>
@@ -256,7 +268,7 @@ namespace Devices.Bluetooth
             }
             double upper = Single(m_State.Settings[25 - IdentityStart]), lower = Single(m_State.Settings[26 - IdentityStart]);
             double spanHigh = Number(m_State.Settings[27 - IdentityStart]), spanLow = Number(m_State.Settings[28 - IdentityStart]);
-            double fraction = upper == lower ? 0 : (m_State.ProcessValue - lower) / (upper - lower);
+            double fraction = upper == lower ? 0 : (ProcessValue() - lower) / (upper - lower);
             return Math.Clamp(spanLow + fraction * (spanHigh - spanLow), 3800, 20500);
         }
 

@@ -118,11 +118,6 @@ namespace Devices.Bluetooth
         public double DeviceTemperature { get; set; } = 298.15;
 
         /// <summary>
-        /// The measured value in the sensor's base unit (kelvin for temperature sensors).
-        /// </summary>
-        public double ProcessValue { get; set; } = 323.15;
-
-        /// <summary>
         /// Configuration fields 12 to 61 as the wire carries them.
         /// </summary>
         public List<string> Settings { get; set; }
