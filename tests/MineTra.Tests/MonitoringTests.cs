@@ -1,0 +1,136 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Devices.Bluetooth;
+using Newtonsoft.Json;
+using SkiaSharp;
+using Xunit;
+
+namespace MineTra.Tests
+{
+    /// <summary>
+    /// Monitoring over Bluetooth, run once from the phone on a simulated 330 transmitter (0..100 °C
+    /// on 4..20 mA, its value a wave from 50 °C up); each test looks at its job's part of the run.
+    /// </summary>
+    public class MonitoringTests : IClassFixture<MonitoringTests.Run>
+    {
+        private readonly Run m_Run;
+
+        public MonitoringTests(Run run)
+        {
+            m_Run = run;
+        }
+
+        /// <summary>The phone's two runs: monitoring with every job, then a restart.</summary>
+        public class Run : IDisposable
+        {
+            public Run()
+            {
+                var transmitter = new BleTransmitterState { Name = "T330", ManufactureId = "SC2001", ProductId = "MT0330-HEAD", SerialNumber = "SN0001", InstrumentId = 20010001 };
+                File.WriteAllText(Path.Combine(Phone.Data, "t.json"), JsonConvert.SerializeObject(transmitter));
+                First = Phone.Run("tap Accept", "tap Bluetooth > switch", "answer Allow", "answer Allow", "tap Done", "ble on t.json", "tap Monitoring", "tap T2001.0001",
+                    "wait 2.5", "shot live.png", "rotate landscape", "rotate portrait",
+                    "drag 300 0", "shot drag.png", "wait 1.5", "shot drag2.png", "pinch 2", "shot pinch.png", "doubletap", "shot tap.png", "wait 1.5", "shot tap2.png",
+                    "tap FullscreenEnter", "rotate landscape", "tap FullscreenExit", "rotate portrait",
+                    "tap Simulation", "type Current = 16", "tap Start", "wait 1.5", "tap Simulation", "tap Stop", "wait 1.5",
+                    "tap Send Log", "tap Gear", "tap 5 seconds", "tap HelpOutline", "tap Close", "back");
+                Second = Phone.Run("ble on t.json", "tap Monitoring", "tap T2001.0001", "wait 3", "rotate landscape");
+            }
+
+            public PhoneRun Phone { get; } = new PhoneRun();
+
+            public string First { get; }
+
+            public string Second { get; }
+
+            public byte[] Shot(string name)
+            {
+                return File.ReadAllBytes(Path.Combine(Phone.Data, name));
+            }
+
+            public void Dispose()
+            {
+                Phone.Dispose();
+            }
+        }
+
+        private static double Number(Match match, int group)
+        {
+            return double.Parse(match.Groups[group].Value, CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void LiveValuesWithUnitsStatisticsAndPlot()
+        {
+            Assert.Contains("(Data 50.00°C Loop: 12.000 mA)", Screens.After(m_Run.First, "tap T2001.0001"));
+            string landscape = Screens.After(m_Run.First, "rotate landscape", 0);
+            double loop = Number(Regex.Match(landscape, @"Loop:(\d+\.\d{3}) mA Status:OK"), 1);
+            double value = Number(Regex.Match(landscape, @"\n(\d+\.\d{2})°C\n"), 1);
+            var statistics = Regex.Match(landscape, @"Min: (\S+) Max: (\S+) Mean: (\S+)");
+            Assert.InRange(value, 57, 75);
+            Assert.Equal(4 + 16 * value / 100, loop, 2);
+            Assert.Equal((50.0, value), (Number(statistics, 1), Number(statistics, 2)));
+            Assert.InRange(Number(statistics, 3), 50.01, value - 0.01);
+
+            using (var plot = SKBitmap.Decode(m_Run.Shot("live.png")))
+            {
+                var pixels = plot.Pixels;
+                Assert.True(pixels.Count(p => p == new SKColor(0x1F, 0x77, 0xB4)) > 200, "no line");
+                Assert.True(pixels.Count(p => p == SKColors.Black) > 2000, "no axes or ticks");
+            }
+        }
+
+        [Fact]
+        public void SamplingIntervalIsKeptAfterARestartAndHelpCloses()
+        {
+            Assert.Contains("- 5 seconds", Screens.After(m_Run.First, "tap Gear"));
+            Assert.Contains("Doubletap to reset pan and zoom", Screens.After(m_Run.First, "tap HelpOutline"));
+            Assert.DoesNotContain("Monitoring help", Screens.After(m_Run.First, "tap Close"));
+            Assert.Contains("Min: 50.00 Max: 50.00 Mean: 50.00", Screens.After(m_Run.Second, "rotate landscape"));
+        }
+
+        [Fact]
+        public void SimulationSetsTheLoopCurrentAndStopEndsIt()
+        {
+            Assert.Contains("Loop: 16.000 mA", Screens.After(m_Run.First, "wait 1.5", 2));
+            Assert.DoesNotContain("16.000 mA", Screens.After(m_Run.First, "wait 1.5", 3));
+        }
+
+        [Fact]
+        public void LogIsMailedAsCsvOfTheValuesRead()
+        {
+            string sent = Screens.After(m_Run.First, "tap Send Log");
+            Assert.Contains("[phone] opens android.intent.action.SEND type=message/rfc822", sent);
+            string[] lines = File.ReadAllLines(Regex.Match(sent, @"stream=(\S+\.csv)").Groups[1].Value);
+            Assert.Equal("Date;Time;Temperature;Unit;CurrentLoop;Unit;Status", lines[0]);
+            Assert.EndsWith(";50.00;Celcius;12.00;mA;OK", lines[1]);
+            Assert.Contains(lines, l => l.EndsWith(";16.00;mA;OK"));
+            Assert.True(lines.Length > 8);
+        }
+
+        [Fact]
+        public void FullScreenHoldsPortraitAndRotationSwitchesTheLayout()
+        {
+            Assert.DoesNotContain("(Send Log)", Screens.After(m_Run.First, "tap FullscreenEnter"));
+            Assert.Contains("(FullscreenExit)", Screens.After(m_Run.First, "rotate landscape", 1));
+            Assert.Contains("Min: ", Screens.After(m_Run.First, "tap FullscreenExit"));
+            Assert.Contains("(Data ", Screens.After(m_Run.First, "rotate portrait", 1));
+        }
+
+        [Fact]
+        public void PanAndPinchHoldThePlotAndDoubleTapShowsLiveDataAgain()
+        {
+            Assert.Equal(m_Run.Shot("drag.png"), m_Run.Shot("drag2.png"));
+            Assert.NotEqual(m_Run.Shot("drag2.png"), m_Run.Shot("pinch.png"));
+            Assert.NotEqual(m_Run.Shot("tap.png"), m_Run.Shot("tap2.png"));
+        }
+
+        [Fact]
+        public void LeavingThePageDisconnectsTheTransmitter()
+        {
+            Assert.Contains("[phone] Bluetooth: disconnected from T330", Screens.After(m_Run.First, "back"));
+        }
+    }
+}
