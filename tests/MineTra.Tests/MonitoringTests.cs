@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Devices.Bluetooth;
+using Devices.Nfc;
 using Newtonsoft.Json;
 using SkiaSharp;
 using Xunit;
@@ -13,6 +14,7 @@ namespace MineTra.Tests
     /// <summary>
     /// Monitoring over Bluetooth, run once from the phone on a simulated 330 transmitter (0..100 °C
     /// on 4..20 mA, its value a wave from 50 °C up); each test looks at its job's part of the run.
+    /// Monitoring over NFC runs on its own online transmitter.
     /// </summary>
     public class MonitoringTests : IClassFixture<MonitoringTests.Run>
     {
@@ -125,6 +127,23 @@ namespace MineTra.Tests
             Assert.Equal(m_Run.Shot("drag.png"), m_Run.Shot("drag2.png"));
             Assert.NotEqual(m_Run.Shot("drag2.png"), m_Run.Shot("pinch.png"));
             Assert.NotEqual(m_Run.Shot("tap.png"), m_Run.Shot("tap2.png"));
+        }
+
+        [Fact]
+        public void OnlineNfcTransmitterIsMonitoredAndLogged()
+        {
+            using (var phone = new PhoneRun())
+            {
+                new NfcDeviceFile { Chip = "NT3H2211", ManufactureId = "SC2001", ProductId = "MT0330-HEAD", Serial = "33000001", Online = true, ProcessValue = 348.15f, Settings = new NfcDeviceSettings() }
+                    .Save(Path.Combine(phone.Data, "n.json"));
+                string output = Screens.First(phone, "tap Monitoring", "nfc n.json", "wait 4", "rotate landscape", "tap Send Log");
+
+                string landscape = Screens.After(output, "rotate landscape");
+                Assert.Contains("Loop:16.000 mA Status:OK", landscape);
+                Assert.Contains("Min: 75.00 Max: 75.00 Mean: 75.00", landscape);
+                string[] lines = File.ReadAllLines(Regex.Match(output, @"stream=(\S+\.csv)").Groups[1].Value);
+                Assert.EndsWith(";75.00;Celcius;16.00;mA;OK", lines[1]);
+            }
         }
 
         [Fact]
