@@ -34,6 +34,7 @@ namespace MineTra.Droid
             Xamarin.Essentials.Platform.Init(this, savedInstanceState);
             UserDialogs.Init(this);
             CachedImageRenderer.Init(true);
+            new Xamarin.CommunityToolkit.Initializer.XCTInitCaller().CallInit();
             GlobalFontSettings.FontResolver = new AndroidFileFontResolver();
             NfcService.Instance.Initialize(this);
 
