@@ -55,7 +55,7 @@ namespace MineTra.Tests
                 string output = After(phone.Run(Concat(Start, new[] { "tap T2001.0002", "wait 1" })), "wait 1");
                 Assert.Contains("==== Configuration ====", output);
                 Assert.Contains("MT0530-HEAD / SN0002", output);
-                Assert.Contains("(Range -0...100 °C)", output);
+                Assert.Contains("(Range 0...100 °C)", output);
             }
         }
 
@@ -67,7 +67,7 @@ namespace MineTra.Tests
                 phone.Run(Concat(Start, new[] { "tap T2001.0001", "tap Tag", "type Transmitter tag = TT101", "back", "tap Range", "type Upper range = 250", "back", "tap Send", "tap T2001.0001", "wait 2" }));
                 string output = After(phone.Run("ble on a.json", "tap Read Configuration", "tap T2001.0001", "wait 1"), "wait 1");
                 Assert.Contains("(Tag / User sign TT101 /)", output);
-                Assert.Contains("(Range -0...250 °C)", output);
+                Assert.Contains("(Range 0...250 °C)", output);
             }
         }
 

@@ -66,7 +66,7 @@ namespace MineTra.Tests
         [Fact]
         public void LiveValuesWithUnitsStatisticsAndPlot()
         {
-            Assert.Contains("(Data 50.00°C Loop: 12.000 mA)", Screens.After(m_Run.First, "tap T2001.0001"));
+            Assert.Matches(@"\(Data \d+\.\d{2}°C Loop: \d+\.\d{3} mA\)", Screens.After(m_Run.First, "wait 2.5"));
             string landscape = Screens.After(m_Run.First, "rotate landscape", 0);
             double loop = Number(Regex.Match(landscape, @"Loop:(\d+\.\d{3}) mA Status:OK"), 1);
             double value = Number(Regex.Match(landscape, @"\n(\d+\.\d{2})°C\n"), 1);

@@ -44,7 +44,7 @@ namespace MineTra.Tests
                 Assert.Contains("(Transmitter / Serial number MT0330-HEAD / 33000001)", output);
                 Assert.Contains("(Tag / User sign TT-230 /)", output);
                 Assert.Contains("(Transmitter / Serial number MT130R-HEAD / 13000001)", output);
-                Assert.Contains("(Range -0...100 °C)", output);
+                Assert.Contains("(Range 0...100 °C)", output);
                 Assert.Contains("(Indicator / Serial number MT1805-LOOP / 18050001)", After(output, "nfc sc1805.json"));
             }
         }
@@ -107,7 +107,7 @@ namespace MineTra.Tests
         {
             using (var phone = PhoneWithDevices())
             {
-                string output = phone.Run(Start[0], Start[1], Start[2], "nfc-setting off", "tap Read", "nfc t330.json");
+                string output = phone.Run(Start[0], Start[1], Start[2], "nfc-setting off", "wait 1", "tap Read", "nfc t330.json");
 
                 Assert.Contains("NFC is off. Go to", output);
                 Assert.Contains("[phone] no app took the tag", output);
@@ -131,7 +131,7 @@ namespace MineTra.Tests
         {
             using (var phone = PhoneWithDevices())
             {
-                string output = phone.Run("tap Accept", "tap Bluetooth > switch", "answer Allow", "answer Allow", "tap Done", "bluetooth on", "nfc-setting off",
+                string output = phone.Run("tap Accept", "tap Bluetooth > switch", "answer Allow", "answer Allow", "tap Done", "bluetooth on", "nfc-setting off", "wait 1",
                     "tap Read", "tap Switch to NFC", "tap Switch to Bluetooth", "nfc-setting on", "wait 1", "nfc t330.json", "wait 3");
 
                 Assert.Contains("(Switch to Bluetooth)", After(output, "tap Switch to NFC"));
