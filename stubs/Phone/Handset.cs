@@ -185,13 +185,21 @@ namespace Phone
             }
         }
 
-        /// <summary>Lets the app finish what the last action started: the UI queue and the tasks it awaits.</summary>
+        /// <summary>
+        /// Lets the app finish what the last action started: the UI queue and the tasks it awaits,
+        /// while the thread pool still has work queued or has just done some (up to a second more).
+        /// </summary>
         void Settle()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 20; i++)
             {
+                long done = ThreadPool.CompletedWorkItemCount;
                 Forms.UiThread.WaitIdle(TimeSpan.FromSeconds(10));
                 Thread.Sleep(60);
+                if (i >= 3 && ThreadPool.PendingWorkItemCount == 0 && ThreadPool.CompletedWorkItemCount == done && Forms.UiThread.WaitIdle(TimeSpan.Zero))
+                {
+                    break;
+                }
             }
         }
 
