@@ -111,7 +111,7 @@ namespace MineTra.Droid
 
         static T Resolve<T>() where T : class
         {
-            return (LoadedApplication as App)?.Container.Resolve<T>();
+            return (Xamarin.Forms.Application.Current as App)?.Container.Resolve<T>();
         }
     }
 }

@@ -121,7 +121,7 @@ namespace MineTra.Indicators
         private string m_Firmware;
         [JsonIgnore] public string FirmwareVersion { get => m_Firmware; set => SetProperty(ref m_Firmware, value); }
 
-        private string m_PoNumber;
+        private string m_PoNumber = "";
         [JsonIgnore] public string PoNumber { get => m_PoNumber; set => SetProperty(ref m_PoNumber, value); }
 
         private string m_SerialNumber;

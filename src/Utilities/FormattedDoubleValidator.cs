@@ -39,7 +39,7 @@ namespace MineTra.Utilities
             string format = fixedDecimals ? "F" + m_Decimals : "0." + new string('#', m_Decimals);
             m_Value = value.Value;
             m_Text = (value.Value * ScaleFactor).ToString(format, CultureInfo.InvariantCulture);
-            // As on the phone's runtime (Mono), a value that rounds to zero shows no minus sign.
+            // A value that rounds to zero shows no minus sign.
             if (m_Text.StartsWith("-") && m_Text.Trim('-', '0', '.').Length == 0)
             {
                 m_Text = m_Text.Substring(1);

@@ -345,11 +345,11 @@ namespace MineTra.ViewModels
             get
             {
                 // Shows 0 °C (273.15 K) in the transmitter's unit, or the app's unit before a
-                // transmitter is set. The label always uses the app's unit name, even when the
-                // number is in the transmitter's unit.
+                // transmitter is set, labelled with the same unit.
                 return String.Format("Pt X resistance at {0:N0} {1} (10 - 1000 Ω)",
                     TemperatureConverter.ConvertValue(273.15, TemperatureUnit.Kelvin, this.TransmitterViewModel != null ?
-                    this.TransmitterViewModel.Transmitter.Unit : this.m_SettingsService.CurrentTemperatureUnit.Unit, false), this.m_SettingsService.CurrentTemperatureUnit.DisplayName);
+                    this.TransmitterViewModel.Transmitter.Unit : this.m_SettingsService.CurrentTemperatureUnit.Unit, false),
+                    this.TransmitterViewModel != null ? this.TransmitterViewModel.CurrentTemperatureUnit : this.m_SettingsService.CurrentTemperatureUnit.DisplayName);
             }
         }
 
@@ -360,6 +360,7 @@ namespace MineTra.ViewModels
             if (parameters.GetNavigationMode() == NavigationMode.New)
             {
                 this.TransmitterViewModel = parameters.GetValue<TransmitterViewModel>("TransmitterViewModel");
+                this.RaisePropertyChanged("PtXResistanceTitle");
                 var sensorType = this.TransmitterViewModel.Transmitter.SensorTypes.First(current => current.Type == this.TransmitterViewModel.Transmitter.SensorType);
                 this.SelectedSensorType = sensorType;
             }

@@ -615,7 +615,7 @@ namespace MineTra.ViewModels
             {
                 if (Transmitter == null)
                     return "0";
-                return $"{TemperatureConverter.ConvertValue(Transmitter.FixedColdJunctionTemperature, TemperatureUnit.Kelvin, m_SettingsService.CurrentTemperatureUnit.Unit):N0}";
+                return $"{TemperatureConverter.ConvertValue(Transmitter.FixedColdJunctionTemperature, TemperatureUnit.Kelvin, Transmitter.Unit):N0}";
             }
             set
             {
@@ -628,9 +628,9 @@ namespace MineTra.ViewModels
                     return;
                 }
 
-                // Input is in the app's unit and is stored in kelvin rounded to 2 decimals. For
-                // example, 25 °C becomes 298.15.
-                temperature = Math.Round(TemperatureConverter.ConvertValue(temperature, m_SettingsService.CurrentTemperatureUnit.Unit, TemperatureUnit.Kelvin), 2);
+                // Input is in the transmitter's unit and is stored in kelvin rounded to 2 decimals.
+                // For example, 25 °C becomes 298.15.
+                temperature = Math.Round(TemperatureConverter.ConvertValue(temperature, Transmitter.Unit, TemperatureUnit.Kelvin), 2);
                 ValidateFixedColdJunctionTemperature(temperature);
                 // A tolerance of double.Epsilon makes this practically an exact comparison. Unlike
                 // the other fields, an unchanged value raises no notification here.
@@ -747,8 +747,8 @@ namespace MineTra.ViewModels
             }
         }
 
-        public string FixedColdJunctionTemperatureMin => $"{TemperatureConverter.ConvertValue(m_FixedColdJunctionTemperatureMin, TemperatureUnit.Kelvin, Transmitter.Unit):N0} {m_SettingsService.CurrentTemperatureUnit.DisplayName}";
-        public string FixedColdJunctionTemperatureMax => $"{TemperatureConverter.ConvertValue(m_FixedColdJunctionTemperatureMax, TemperatureUnit.Kelvin, Transmitter.Unit):N0} {m_SettingsService.CurrentTemperatureUnit.DisplayName}";
+        public string FixedColdJunctionTemperatureMin => $"{TemperatureConverter.ConvertValue(m_FixedColdJunctionTemperatureMin, TemperatureUnit.Kelvin, Transmitter.Unit):N0} {CurrentTemperatureUnit}";
+        public string FixedColdJunctionTemperatureMax => $"{TemperatureConverter.ConvertValue(m_FixedColdJunctionTemperatureMax, TemperatureUnit.Kelvin, Transmitter.Unit):N0} {CurrentTemperatureUnit}";
 
         public string RangeLower
         {
@@ -848,9 +848,9 @@ namespace MineTra.ViewModels
         {
             get
             {
-                string min = string.Format("{0:N0} {1}", TemperatureConverter.ConvertValue(Transmitter.AmbientTemperatureMin, TemperatureUnit.Kelvin, Transmitter.Unit), m_SettingsService.CurrentTemperatureUnit.DisplayName);
-                string max = string.Format("{0:N0} {1}", TemperatureConverter.ConvertValue(Transmitter.AmbientTemperatureMax, TemperatureUnit.Kelvin, Transmitter.Unit), m_SettingsService.CurrentTemperatureUnit.DisplayName);
-                string current = string.Format("{0:N0} {1}", TemperatureConverter.ConvertValue(Transmitter.AmbientTemperatureCurrent, TemperatureUnit.Kelvin, Transmitter.Unit), m_SettingsService.CurrentTemperatureUnit.DisplayName);
+                string min = string.Format("{0:N0} {1}", TemperatureConverter.ConvertValue(Transmitter.AmbientTemperatureMin, TemperatureUnit.Kelvin, Transmitter.Unit), CurrentTemperatureUnit);
+                string max = string.Format("{0:N0} {1}", TemperatureConverter.ConvertValue(Transmitter.AmbientTemperatureMax, TemperatureUnit.Kelvin, Transmitter.Unit), CurrentTemperatureUnit);
+                string current = string.Format("{0:N0} {1}", TemperatureConverter.ConvertValue(Transmitter.AmbientTemperatureCurrent, TemperatureUnit.Kelvin, Transmitter.Unit), CurrentTemperatureUnit);
                 return $"{min} / {max} / {current}";
             }
         }
@@ -1098,7 +1098,7 @@ namespace MineTra.ViewModels
         /// <summary>
         /// Shown as a whole-number magnitude rounded down. A 10.7 K limit displays as ±10 K.
         /// </summary>
-        public string ErrorCorrection => $"Max possible error correction is +- {Math.Floor(Math.Abs(TemperatureConverter.ConvertDifference(MaxErrorCorrection, TemperatureUnit.Kelvin, Transmitter.Unit))):N0} {m_SettingsService.CurrentTemperatureUnit.DisplayName}";
+        public string ErrorCorrection => $"Max possible error correction is +- {Math.Floor(Math.Abs(TemperatureConverter.ConvertDifference(MaxErrorCorrection, TemperatureUnit.Kelvin, Transmitter.Unit))):N0} {CurrentTemperatureUnit}";
 
         private double MaxErrorCorrection
         {

@@ -22,7 +22,7 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>
         /// [phone] The Application last loaded, the one the phone's screen shows.
         /// </summary>
-        public static Application LoadedApplication { get; private set; }
+        static Application LoadedApplication { get; set; }
 
         /// <summary>
         /// The back key: the top modal page, or else the main page, handles it (a navigation page

@@ -38,6 +38,20 @@ namespace MineTra.Tests
         }
 
         [Fact]
+        public void ASavedIndicatorReopensWithItsInfoPageAndExportsBothFiles()
+        {
+            using (var phone = new PhoneRun())
+            {
+                Screens.First(phone, "tap New Configuration", "tap Indicator SC1805", "tap Save", "answer OK: Loop X");
+                string output = phone.Run("tap My Configurations", "tap Loop X", "tap Indicator", "tap Export Configuration Export", "tap Export Configuration Protocol");
+
+                Assert.Matches(@"\(Configuration Date / Counter \d{8} / 0\)", Screens.After(output, "tap Indicator"));
+                Assert.StartsWith(phone.Data, Attachment(output, "tcf"));
+                Assert.StartsWith(phone.Data, Attachment(output, "pdf"));
+            }
+        }
+
+        [Fact]
         public void AFileThatIsNoConfigurationIsRefused()
         {
             using (var phone = new PhoneRun())

@@ -139,5 +139,24 @@ namespace MineTra.Tests
                 Assert.Contains("(Tag / User sign TT-330 /)", After(output, "nfc t330.json"));
             }
         }
+
+        [Fact]
+        public void ATransmitterInFahrenheitShowsAndTakesItsTemperaturesInFahrenheit()
+        {
+            using (var phone = new PhoneRun())
+            {
+                new NfcDeviceFile { Chip = "NT3H2211", ManufactureId = "SC2001", ProductId = "MT0530-HEAD", Serial = "53000001", Online = true, Firmware = "0102", Settings = new NfcDeviceSettings { Unit = 2 } }
+                    .Save(Path.Combine(phone.Data, "t530.json"));
+                string output = phone.Run(Start[0], Start[1], Start[2], "tap Read", "nfc t530.json", "wait 3", "nfc away", "tap Transmitter", "back",
+                    "tap Error correction", "back", "tap Sensor type", "tap Sensor type", "tap T/C type K", "tap Fixed", "type Fixed cold junction temperature = 150",
+                    "tap Sensor type", "tap Pt X (a=0.003850)");
+
+                Assert.Contains("(Temperature Min / Max / Current 14 °F / 113 °F / 73 °F)", After(output, "tap Transmitter"));
+                Assert.Contains("Max possible error correction is +- 9 °F", After(output, "tap Error correction"));
+                Assert.Contains("(Upper cold junction temperature 185 °F)", After(output, "tap Fixed"));
+                Assert.Contains("[entry: 150]\n°F", After(output, "type Fixed").Replace("\r", ""));
+                Assert.Contains("Pt X resistance at 32 °F", After(output, "tap Pt X"));
+            }
+        }
     }
 }
