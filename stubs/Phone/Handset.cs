@@ -73,6 +73,8 @@ namespace Phone
             m_Activity.PerformCreate(null);
             Forms.UiThread.Invoke(() => m_Activity.OnCreateOptionsMenu(m_Menu));
             m_Activity.PerformResume();
+            // No hand is that quick: the first action waits until the app has first looked at the NFC switch (0.7 s in).
+            SpinWait.SpinUntil(() => MineTra.Droid.Nfc.NfcService.Instance.IsNfcEnabled == PhoneSystem.NfcEnabled, TimeSpan.FromSeconds(5));
             Settle();
             Print();
         }
@@ -228,7 +230,7 @@ namespace Phone
                 }
                 Xamarin.Forms.Platform.Android.Platform.ShowPage(page);
                 lines.Add("==== " + (page.Title ?? page.GetType().Name) + " ====");
-                if (m_Menu.Items.Count > 0 && page.Parent is NavigationPage && NavigationPage.GetHasNavigationBar(page))
+                if (m_Menu.Items.Count > 0 && ShowsToolbar(page))
                 {
                     lines.Add("[toolbar: " + string.Join(" ", m_Menu.Items.Select(i => "(" + i.TitleFormatted + ")")) + "]");
                 }
@@ -249,7 +251,7 @@ namespace Phone
                 }
                 if (alert.View is EditText edit)
                 {
-                    lines.Add("[entry: " + edit.Text + "]");
+                    lines.Add("[entry: " + edit.Text + "]" + (string.IsNullOrEmpty(edit.Text) && !string.IsNullOrEmpty(edit.Hint) ? " placeholder: " + edit.Hint : ""));
                 }
                 lines.Add(string.Join(" ", alert.Buttons.Select(b => "(" + b.Text + ")")));
             }
@@ -264,6 +266,9 @@ namespace Phone
             }
             Say(string.Join(Environment.NewLine, lines));
         }
+
+        /// <summary>Whether the page shows the toolbar: its navigation bar is shown.</summary>
+        static bool ShowsToolbar(Page page) => page?.Parent is NavigationPage && NavigationPage.GetHasNavigationBar(page);
 
         /// <summary>The element tree the user acts on: the top dialog layer, else the page.</summary>
         Element TopLayer()
@@ -286,7 +291,7 @@ namespace Phone
                 return;
             }
             var menuItem = m_Menu.Items.FirstOrDefault(i => i.TitleFormatted.Equals(text, StringComparison.OrdinalIgnoreCase));
-            if (menuItem != null && FormsDialogs.Count == 0)
+            if (menuItem != null && FormsDialogs.Count == 0 && ShowsToolbar(CurrentPage))
             {
                 Forms.UiThread.Invoke(() => m_Activity.OnOptionsItemSelected(menuItem));
                 return;
@@ -361,6 +366,10 @@ namespace Phone
             {
                 if (m_Prompt != null)
                 {
+                    if (!button.Equals("Allow", StringComparison.OrdinalIgnoreCase) && !button.Equals("Deny", StringComparison.OrdinalIgnoreCase))
+                    {
+                        throw new PhoneException("the permission prompt has no button \"" + button + "\" (Allow, Deny)");
+                    }
                     m_PromptAnswer.TrySetResult(button.Equals("Allow", StringComparison.OrdinalIgnoreCase));
                     return;
                 }

@@ -32,7 +32,7 @@ namespace Phone
     /// <summary>
     /// Walks the visible elements of a page in order and prints them: label text, [entry: text], (button),
     /// [switch: on|off], [picker: item], labels painted on a canvas as text, list rows as "- ...", group headers of grouped lists as lines; " [invalid]"
-    /// follows a control that shows a validation error.
+    /// follows a control that shows a validation error, " [disabled]" one that is not enabled.
     /// </summary>
     public class Screen
     {
@@ -76,7 +76,8 @@ namespace Phone
         {
             if (!string.IsNullOrWhiteSpace(text))
             {
-                Items.Add(new ScreenItem { Text = (m_Row != null ? "  " : "") + text, Element = element, Row = m_Row, Tap = tap });
+                string disabled = element is VisualElement visual && !(element is Label) && !visual.IsEnabled ? " [disabled]" : "";
+                Items.Add(new ScreenItem { Text = (m_Row != null ? "  " : "") + text + disabled, Element = element, Row = m_Row, Tap = tap });
             }
         }
 
@@ -153,7 +154,15 @@ namespace Phone
             }
             inner.Visit(e, null, true);
             var texts = inner.Items.Where(i => !(i.Element is Label label && IsGlyph(label.Text))).ToList();
-            return string.Join(" ", (texts.Count > 0 ? texts : inner.Items).Select(i => i.Text.Trim().Trim('(', ')')));
+            return string.Join(" ", (texts.Count > 0 ? texts : inner.Items).Select(i => Unbracket(i)));
+        }
+
+        /// <summary>The item's text without the one pair of brackets the phone puts around a button, image or indicator.</summary>
+        static string Unbracket(ScreenItem item)
+        {
+            string text = item.Text.Trim();
+            bool bracketed = item.Element is Button || item.Element is ImageButton || item.Element is Image || item.Element is ActivityIndicator;
+            return bracketed && text.StartsWith("(") && text.EndsWith(")") ? text.Substring(1, text.Length - 2) : text;
         }
 
         void Visit(Element e, Action tapParent, bool inside = false)

@@ -86,7 +86,7 @@ namespace MineTra.Tests
                 Assert.DoesNotContain("Configuration invalid", configuration);
                 Assert.Contains("(On ●)", Screens.After(output, "tap Display"));
                 Assert.Contains("[picker: 2]", Screens.After(output, "tap Display"));
-                Assert.Contains("(2 (-19.99 .. 99.99 ●)", Screens.After(output, "tap Range"));
+                Assert.Contains("(2 (-19.99 .. 99.99) ●)", Screens.After(output, "tap Range"));
             }
         }
 
