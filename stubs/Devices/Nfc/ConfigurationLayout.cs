@@ -47,7 +47,10 @@ namespace Devices.Nfc
             return SHA1.HashData(w.ToArray());
         }
 
-        /// <summary>A transmitter's user block (256 bytes) with the settings.</summary>
+        /// <summary>
+        /// A transmitter's user block (256 bytes) with the settings; the rest as a new configuration has them in the
+        /// app: fixed cold junction 293.15 K, PtX resistance 10 Ω, HART long tag "Long Tag".
+        /// </summary>
         public static byte[] TransmitterUser(NfcDeviceSettings s, uint counter)
         {
             var w = new ImageWriter();
@@ -55,9 +58,9 @@ namespace Devices.Nfc
             w.Number(counter, 4).Number(UserLength, 2).Bytes(new byte[8]);
             w.Packed(s.Tag, 8).Packed(s.Message, 32).Packed(s.Descriptor, 16).Text("", 8);
             Date(w).Number(s.Unit, 1).Number(0, 1).Number(s.SensorType, 1).Number(0, 1);
-            w.Number(0, 4).Number(0, 1).Number(0, 4).Number(0, 1).Float(s.RangeUpper).Float(s.RangeLower);
+            w.Number(0, 4).Number(0, 1).Number(293150, 4).Number(0, 1).Float(s.RangeUpper).Float(s.RangeLower);
             w.Number(20000, 2).Number(4000, 2).Number(0, 1).Number(2, 1).Number(0, 2).Number(2, 1).Number(0, 2);
-            w.Bytes(new byte[14 + 16 + 7 + 16 + 4 + 32 + 6]).Number(1, 1).Bytes(new byte[2 + 2 + 38]);
+            w.Bytes(new byte[14 + 16 + 2]).Number(10000, 4).Bytes(new byte[1 + 16 + 4]).Text("Long Tag", 32).Bytes(new byte[6]).Number(1, 1).Bytes(new byte[2 + 2 + 38]);
             w.EndCrc();
             return w.ToArray();
         }

@@ -90,7 +90,7 @@ namespace Devices.Nfc
                     m_File.Simulation = parameters[0] == 1 ? parameters[1] | (parameters[2] << 8) : null;
                     return (Success, null);
                 case 0xFE:
-                    return (Success, Encoding.ASCII.GetBytes("1.2.0"));
+                    return (Success, Encoding.ASCII.GetBytes(m_File.Firmware));
                 case 0xFF:
                     return (Success, Encoding.ASCII.GetBytes(m_File.ManufactureId));
                 default:
