@@ -91,9 +91,6 @@ namespace MineTra
             containerRegistry.RegisterForNavigation<ShowLicenseView, ShowLicenseViewModel>();
             containerRegistry.RegisterForNavigation<ProjectsView, ProjectsViewModel>();
             containerRegistry.RegisterForNavigation<SelectTransmitterView, SelectTransmitterViewModel>();
-            // The models whose configuration page the device extension does not name.
-            containerRegistry.RegisterForNavigation<ConfigurationView, ConfigurationViewModel>("Configuration230-View");
-            containerRegistry.RegisterForNavigation<ConfigurationView, ConfigurationViewModel>("Configuration310-View");
             containerRegistry.RegisterDevicesForNavigation();
 
             containerRegistry.RegisterDialog<HexInputView, HexInputViewModel>();

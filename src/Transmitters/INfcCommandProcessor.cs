@@ -16,11 +16,6 @@ namespace MineTra.Transmitters
         Task<string> getProjectIdAsync(INfcDevice device);
 
         /// <summary>
-        /// Whether the device behind the tag is powered and answers commands.
-        /// </summary>
-        Task<bool> IsOnlineAsync(INfcDevice device);
-
-        /// <summary>
         /// Reads the device's configuration.
         /// </summary>
         Task<NfcReadConfigurationResult> ReadConfigurationAsync(INfcDevice device, string password);
@@ -41,11 +36,6 @@ namespace MineTra.Transmitters
         Task ChangePasswordAsync(INfcDevice device, string password, string newPassword);
 
         /// <summary>
-        /// Reads loop voltage, device temperature and hours (null when not supported).
-        /// </summary>
-        Task<DeviceStatusData> GetDeviceStatusAsync(INfcDevice device, string password);
-
-        /// <summary>
         /// Reads the measured value and loop current (null when not supported).
         /// </summary>
         Task<MonitoringData> GetMonitoringDataAsync(INfcDevice device, string password);
@@ -64,11 +54,6 @@ namespace MineTra.Transmitters
         /// Whether a written configuration takes effect only after the device is powered again.
         /// </summary>
         Task<bool> IsPowerCycleRequired(INfcDevice device);
-
-        /// <summary>
-        /// Whether the device type supports monitoring.
-        /// </summary>
-        Task<bool> IsMonitoringSupported(INfcDevice device);
 
         /// <summary>
         /// Whether monitoring is possible now.

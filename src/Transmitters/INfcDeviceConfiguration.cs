@@ -22,11 +22,6 @@ namespace MineTra.Transmitters
         void SetWriteCommand(string password, string newPassword = null);
 
         /// <summary>
-        /// Puts a reset-to-defaults command with the password into the header.
-        /// </summary>
-        void SetResetToDefaultCommand(string password);
-
-        /// <summary>
         /// Takes over from the device's configuration what this one does not edit.
         /// </summary>
         void UpdateFromTransmitter(INfcDeviceConfiguration other);

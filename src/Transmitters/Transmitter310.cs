@@ -1,5 +1,3 @@
-using MineTra.Utilities;
-
 namespace MineTra.Transmitters
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using MineTra.Services;
 using MineTra.Transmitters;
-using MineTra.Utilities;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;

@@ -1,4 +1,4 @@
-using MineTra.Utilities;
+using MineTra.Transmitters;
 
 namespace MineTra.ViewModels
 {

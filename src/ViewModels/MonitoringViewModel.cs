@@ -453,7 +453,6 @@ namespace MineTra.ViewModels
                     DeviceMetadata simulatedDevice = new DeviceMetadata
                     {
                         DeviceType = "MineTra.Transmitters.Transmitter530",
-                        DeviceViewModel = "MineTra.ViewModels.TransmitterViewModel",
                         Name = "70C5300000",
                         Id = "1",
                         Image = "IPAQ330.png",

@@ -1,4 +1,4 @@
-namespace MineTra.Utilities
+namespace MineTra.Transmitters
 {
     /// <summary>
     /// The loop current a transmitter drives on a sensor fault: up scale (&gt;= 21 mA) or down scale

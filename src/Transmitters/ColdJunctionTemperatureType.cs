@@ -1,4 +1,4 @@
-namespace MineTra.Utilities
+namespace MineTra.Transmitters
 {
     /// <summary>
     /// Where a thermocouple's cold junction temperature comes from; the value is its byte code in

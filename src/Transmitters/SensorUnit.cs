@@ -1,4 +1,4 @@
-namespace MineTra.Utilities
+namespace MineTra.Transmitters
 {
     /// <summary>
     /// The unit a sensor type measures in; its limits and minimum span are given in it.
