@@ -1,4 +1,4 @@
-// Simulated device for the phone: an NT3H2211 (NTAG I2C plus) on a transmitter. Sector 0 holds the
+// Simulated device for the phone: an NT3H2211 on a transmitter. Sector 0 holds the
 // id, the session register (page 0xEC, bit 6: the transmitter is powered) and the mailbox (pages
 // 240-255); sector 1 the write section (pages 0-127) and the read section (128-255). Offline it is
 // memory only; online the transmitter answers the mailbox and keeps its configuration in the read

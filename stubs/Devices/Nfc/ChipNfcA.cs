@@ -1,4 +1,4 @@
-// Simulated device for the phone: a plain NXP NFC-A tag (NTAG 213) answering GET_VERSION, READ,
+// Simulated device for the phone: a plain NFC-A tag answering GET_VERSION, READ,
 // FAST_READ and WRITE over 4-byte pages; the base of the NT3H2211 and LPC8N04 chips.
 using System;
 using Android.Nfc;

@@ -9,8 +9,8 @@ namespace Prism.Mvvm
     /// The AutowireViewModel attached property. Set to true (navigation and the dialog service
     /// set it on the views they create unless the view set it itself) it makes the view's
     /// BindingContext its view model, built by the container: the view model registered with the
-    /// view, else by name, MineTra.Views.XView becoming MineTra.ViewModels.XViewModel or
-    /// MineTra.ViewModels.XModel (sub-namespaces kept). A page's view model gets a navigation
+    /// view, else by name, MineTra.Views.XView becoming MineTra.ViewModels.XViewModel
+    /// (sub-namespaces kept). A page's view model gets a navigation
     /// service of its own that navigates from that page.
     /// </summary>
     public static class ViewModelLocator
@@ -58,7 +58,7 @@ namespace Prism.Mvvm
         {
             var name = viewType.FullName.Replace(".Views.", ".ViewModels.");
             var stem = name.EndsWith("View") ? name.Substring(0, name.Length - "View".Length) : name;
-            return viewType.Assembly.GetType(stem + "ViewModel") ?? viewType.Assembly.GetType(stem + "Model");
+            return viewType.Assembly.GetType(stem + "ViewModel");
         }
     }
 }

@@ -143,14 +143,6 @@ namespace Android.App
             }
 
             /// <summary>
-            /// Sets the neutral button.
-            /// </summary>
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                return SetButton(DialogButtonType.Neutral, text, handler);
-            }
-
-            /// <summary>
             /// The dialog, not yet shown.
             /// </summary>
             public AlertDialog Create()

@@ -36,7 +36,6 @@ namespace Android.App
         {
             Content.PM.PackageManager.FeatureNfc,
             Content.PM.PackageManager.FeatureBluetooth,
-            Content.PM.PackageManager.FeatureBluetoothLe,
         };
 
         /// <summary>

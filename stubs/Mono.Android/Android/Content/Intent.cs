@@ -30,9 +30,6 @@ namespace Android.Content
         /// <summary>Mail recipients (string[]).</summary>
         public const string ExtraEmail = "android.intent.extra.EMAIL";
 
-        /// <summary>Mail copy recipients (string[]).</summary>
-        public const string ExtraCc = "android.intent.extra.CC";
-
         /// <summary>Subject.</summary>
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
 

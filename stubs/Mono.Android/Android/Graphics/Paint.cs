@@ -69,13 +69,5 @@ namespace Android.Graphics
         {
             m_Style = style;
         }
-
-        /// <summary>
-        /// Fill or stroke.
-        /// </summary>
-        public Style GetStyle()
-        {
-            return m_Style;
-        }
     }
 }

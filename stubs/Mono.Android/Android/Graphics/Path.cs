@@ -63,13 +63,5 @@ namespace Android.Graphics
         {
             m_FillType = fillType;
         }
-
-        /// <summary>
-        /// The fill rule.
-        /// </summary>
-        public FillType GetFillType()
-        {
-            return m_FillType;
-        }
     }
 }

@@ -18,9 +18,6 @@ namespace Android.Nfc
         /// <summary>A tag with the technologies asked for was discovered.</summary>
         public const string ActionTechDiscovered = "android.nfc.action.TECH_DISCOVERED";
 
-        /// <summary>A tag with an NDEF message was discovered.</summary>
-        public const string ActionNdefDiscovered = "android.nfc.action.NDEF_DISCOVERED";
-
         /// <summary>The discovered Tag, an extra of the intent.</summary>
         public const string ExtraTag = "android.nfc.extra.TAG";
 

@@ -1,7 +1,5 @@
 // Stand-in for Mono.Android: Android.Text.SpannableString, text with spans (links, fonts) over parts of it.
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Android.Text
 {
@@ -27,32 +25,6 @@ namespace Android.Text
         public void SetSpan(object what, int start, int end, SpanTypes flags)
         {
             m_Spans.Add((what, start, end));
-        }
-
-        /// <summary>
-        /// The spans of the type that overlap [start, end), in the order set.
-        /// </summary>
-        public object[] GetSpans(int start, int end, Type type)
-        {
-            return m_Spans.Where(span => type.IsInstanceOfType(span.What) && span.Start <= end && span.End >= start).Select(span => span.What).ToArray();
-        }
-
-        /// <summary>
-        /// Where the span starts, or -1.
-        /// </summary>
-        public int GetSpanStart(object what)
-        {
-            int i = m_Spans.FindIndex(span => span.What == what);
-            return i < 0 ? -1 : m_Spans[i].Start;
-        }
-
-        /// <summary>
-        /// Where the span ends, or -1.
-        /// </summary>
-        public int GetSpanEnd(object what)
-        {
-            int i = m_Spans.FindIndex(span => span.What == what);
-            return i < 0 ? -1 : m_Spans[i].End;
         }
 
         /// <summary>

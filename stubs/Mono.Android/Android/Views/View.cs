@@ -31,9 +31,13 @@ namespace Android.Views
         public event EventHandler<TouchEventArgs> Touch;
 
         /// <summary>
-        /// Raised for each generic motion event (mouse, trackpad) the view gets.
+        /// Generic motion events (mouse, trackpad); the phone has neither, so none is raised.
         /// </summary>
-        public event EventHandler<GenericMotionEventArgs> GenericMotion;
+        public event EventHandler<GenericMotionEventArgs> GenericMotion
+        {
+            add { }
+            remove { }
+        }
 
         /// <summary>
         /// The context (activity) the view runs in.
@@ -199,21 +203,6 @@ namespace Android.Views
                 }
             }
             return OnTouchEvent(e);
-        }
-
-        /// <summary>
-        /// Gives a generic motion event to the view's GenericMotion handlers.
-        /// </summary>
-        public bool DispatchGenericMotionEvent(MotionEvent e)
-        {
-            var handler = GenericMotion;
-            if (handler == null)
-            {
-                return false;
-            }
-            var args = new GenericMotionEventArgs(true, e);
-            handler(this, args);
-            return args.Handled;
         }
 
         /// <summary>

@@ -19,19 +19,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// The number of children.
-        /// </summary>
-        public int ChildCount => m_Children.Count;
-
-        /// <summary>
-        /// The child at the index.
-        /// </summary>
-        public View GetChildAt(int index)
-        {
-            return m_Children[index];
-        }
-
-        /// <summary>
         /// Adds a child at the end.
         /// </summary>
         public void AddView(View child)

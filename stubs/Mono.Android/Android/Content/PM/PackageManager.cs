@@ -19,11 +19,6 @@ namespace Android.Content.PM
         public const string FeatureBluetooth = "android.hardware.bluetooth";
 
         /// <summary>
-        /// Bluetooth Low Energy hardware.
-        /// </summary>
-        public const string FeatureBluetoothLe = "android.hardware.bluetooth_le";
-
-        /// <summary>
         /// Whether the phone has the feature.
         /// </summary>
         public bool HasSystemFeature(string name)

@@ -1,6 +1,4 @@
 // Stand-in for Mono.Android: Android.Text.Style.URLSpan, a link in text that opens its address.
-using Android.Content;
-using Android.Views;
 
 namespace Android.Text.Style
 {
@@ -21,13 +19,5 @@ namespace Android.Text.Style
         /// The address (http:, mailto:, tel:).
         /// </summary>
         public string URL { get; }
-
-        /// <summary>
-        /// Opens the address from the view's context.
-        /// </summary>
-        public virtual void OnClick(View widget)
-        {
-            widget.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(URL)));
-        }
     }
 }
