@@ -37,22 +37,15 @@ namespace MineTra.Tests
         }
 
         [Fact]
-        public void ScanListsBothTransmittersByTheirNames()
+        public void ScanListsBothTransmittersAndReadShowsTheTappedOne()
         {
             using (var phone = Phone())
             {
-                string output = After(phone.Run(Start), "tap Read Configuration");
-                Assert.Contains("- T2001.0001", output);
-                Assert.Contains("- T2001.0002", output);
-            }
-        }
-
-        [Fact]
-        public void ReadConfigurationShowsTheTappedTransmitter()
-        {
-            using (var phone = Phone())
-            {
-                string output = After(phone.Run(Concat(Start, new[] { "tap T2001.0002", "wait 1" })), "wait 1");
+                string run = phone.Run(Concat(Start, new[] { "tap T2001.0002", "wait 1" }));
+                string scan = Screens.After(run, "tap Read Configuration");
+                Assert.Contains("- T2001.0001", scan);
+                Assert.Contains("- T2001.0002", scan);
+                string output = After(run, "wait 1");
                 Assert.Contains("==== Configuration ====", output);
                 Assert.Contains("MT0530-HEAD / SN0002", output);
                 Assert.Contains("(Range 0...100 °C)", output);

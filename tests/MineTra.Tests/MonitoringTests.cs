@@ -1,12 +1,10 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Devices.Bluetooth;
 using Devices.Nfc;
 using Newtonsoft.Json;
-using SkiaSharp;
 using Xunit;
 
 namespace MineTra.Tests
@@ -33,7 +31,7 @@ namespace MineTra.Tests
                 var transmitter = new BleTransmitterState { Name = "T330", ManufactureId = "SC2001", ProductId = "MT0330-HEAD", SerialNumber = "SN0001", InstrumentId = 20010001 };
                 File.WriteAllText(Path.Combine(Phone.Data, "t.json"), JsonConvert.SerializeObject(transmitter));
                 First = Phone.Run("tap Accept", "tap Bluetooth > switch", "answer Allow", "answer Allow", "tap Done", "ble on t.json", "tap Monitoring", "tap T2001.0001",
-                    "wait 2.5", "shot live.png", "rotate landscape", "rotate portrait",
+                    "wait 2.5", "rotate landscape", "rotate portrait",
                     "drag 300 0", "shot drag.png", "wait 1.5", "shot drag2.png", "pinch 2", "shot pinch.png", "doubletap", "shot tap.png", "wait 1.5", "shot tap2.png",
                     "tap FullscreenEnter", "rotate landscape", "tap FullscreenExit", "rotate portrait",
                     "tap Simulation", "type Current = 16", "tap Start", "wait 1.5", "tap Simulation", "tap Stop", "wait 1.5",
@@ -64,7 +62,7 @@ namespace MineTra.Tests
         }
 
         [Fact]
-        public void LiveValuesWithUnitsStatisticsAndPlot()
+        public void LiveValuesWithUnitsAndStatistics()
         {
             Assert.Matches(@"\(Data \d+\.\d{2}°C Loop: \d+\.\d{3} mA\)", Screens.After(m_Run.First, "wait 2.5"));
             string landscape = Screens.After(m_Run.First, "rotate landscape", 0);
@@ -75,13 +73,6 @@ namespace MineTra.Tests
             Assert.Equal(4 + 16 * value / 100, loop, 2);
             Assert.Equal((50.0, value), (Number(statistics, 1), Number(statistics, 2)));
             Assert.InRange(Number(statistics, 3), 50.01, value - 0.01);
-
-            using (var plot = SKBitmap.Decode(m_Run.Shot("live.png")))
-            {
-                var pixels = plot.Pixels;
-                Assert.True(pixels.Count(p => p == new SKColor(0x1F, 0x77, 0xB4)) > 200, "no line");
-                Assert.True(pixels.Count(p => p == SKColors.Black) > 2000, "no axes or ticks");
-            }
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace MineTra.Tests
             Make("t230", "NT3H2211", "SC1904", "MT0230-HEAD", "23000001", false, "TT-230");
             Make("t130", "LPC8N04", "SC2001", "MT130R-HEAD", "13000001", false, "TT-130");
             Make("sc1805", "NTP5332", "SC1805", "MT1805-LOOP", "18050001", false, "a0b1");
-            Make("other", "NTAG213", null, null, "1", false, null);
+            Make("other", "NFC-A", null, null, "1", false, null);
             return phone;
         }
 
