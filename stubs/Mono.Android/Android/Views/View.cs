@@ -33,11 +33,9 @@ namespace Android.Views
         /// <summary>
         /// Generic motion events (mouse, trackpad); the phone has neither, so none is raised.
         /// </summary>
-        public event EventHandler<GenericMotionEventArgs> GenericMotion
-        {
-            add { }
-            remove { }
-        }
+#pragma warning disable CS0067
+        public event EventHandler<GenericMotionEventArgs> GenericMotion;
+#pragma warning restore CS0067
 
         /// <summary>
         /// The context (activity) the view runs in.
