@@ -229,7 +229,7 @@ namespace Devices.Bluetooth
             return new[]
             {
                 m_State.ProductId, m_State.HardwareVersion, m_State.SerialNumber, m_State.PoNumber, m_State.FirmwareVersion, "00",
-                Hex(m_State.HartSerialNumber, "X8"), Hex(m_State.OperationalHours, "X8"), Hex(233.15, "X4"), Hex(358.15, "X4"), Hex(35, "X2"),
+                Hex(m_State.HartSerialNumber, "X8"), Hex(m_State.OperationalHours, "X8"), Hex(m_State.AmbientTemperatureMin, "X4"), Hex(m_State.AmbientTemperatureMax, "X4"), Hex(m_State.LoopVoltageMax, "X2"),
                 Hex(m_State.ConfigurationCounter, "X8")
             }.Concat(m_State.Settings);
         }

@@ -118,6 +118,21 @@ namespace Devices.Bluetooth
         public double DeviceTemperature { get; set; } = 298.15;
 
         /// <summary>
+        /// The lowest ambient temperature the transmitter has seen, in kelvin.
+        /// </summary>
+        public double AmbientTemperatureMin { get; set; } = 233.15;
+
+        /// <summary>
+        /// The highest ambient temperature the transmitter has seen, in kelvin.
+        /// </summary>
+        public double AmbientTemperatureMax { get; set; } = 358.15;
+
+        /// <summary>
+        /// The highest loop voltage the transmitter has seen, in volts.
+        /// </summary>
+        public double LoopVoltageMax { get; set; } = 35;
+
+        /// <summary>
         /// Configuration fields 12 to 61 as the wire carries them.
         /// </summary>
         public List<string> Settings { get; set; }

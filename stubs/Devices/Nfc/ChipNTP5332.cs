@@ -63,7 +63,7 @@ namespace Devices.Nfc
         protected override void LayOut()
         {
             var user = ConfigurationLayout.IndicatorUser(File.Settings, 1);
-            var image = ConfigurationLayout.Header(File.ManufactureId, null).Concat(user).Concat(ConfigurationLayout.IndicatorFactory(File)).ToArray();
+            var image = ConfigurationLayout.Header(File, null).Concat(user).Concat(ConfigurationLayout.IndicatorFactory(File)).ToArray();
             Array.Copy(image, 0, Memory, ReadSection, image.Length);
         }
 

@@ -24,15 +24,16 @@ namespace Devices.Nfc
         public const int IndicatorUserLength = 144;
 
         /// <summary>
-        /// The header: version 2, manufacture id, no command, the argument (the password check for
-        /// offline writes), operating hours and ambient extremes.
+        /// The header: version 2, the file's manufacture id, no command, the argument (the password check for
+        /// offline writes), the file's operating hours, ambient extremes and maximum loop voltage.
         /// </summary>
-        public static byte[] Header(string manufactureId, byte[] argument)
+        public static byte[] Header(NfcDeviceFile file, byte[] argument)
         {
             var w = new ImageWriter();
             w.BeginCrc();
-            w.Number(2, 1).Text(manufactureId, 6).Number(0, 1).Bytes(argument ?? new byte[20]);
-            w.Number(1200, 4).Number(318, 2).Number(263, 2).Number(24, 1).Bytes(new byte[7]);
+            w.Number(2, 1).Text(file.ManufactureId, 6).Number(0, 1).Bytes(argument ?? new byte[20]);
+            w.Number(file.OperationalHours, 4).Number((long)Math.Round(file.AmbientTemperatureMax), 2).Number((long)Math.Round(file.AmbientTemperatureMin), 2);
+            w.Number((long)Math.Round(file.LoopVoltageMax), 1).Bytes(new byte[7]);
             w.EndCrc();
             return w.ToArray();
         }

@@ -40,6 +40,21 @@ namespace Devices.Nfc
         /// <summary>The loop voltage in mV.</summary>
         public int LoopVoltage { get; set; } = 24000;
 
+        /// <summary>The hours in operation.</summary>
+        public uint OperationalHours { get; set; } = 1200;
+
+        /// <summary>The electronics' temperature, in kelvin.</summary>
+        public double DeviceTemperature { get; set; } = 296;
+
+        /// <summary>The lowest ambient temperature the device has seen, in kelvin.</summary>
+        public double AmbientTemperatureMin { get; set; } = 263;
+
+        /// <summary>The highest ambient temperature the device has seen, in kelvin.</summary>
+        public double AmbientTemperatureMax { get; set; } = 318;
+
+        /// <summary>The highest loop voltage the device has seen, in volts.</summary>
+        public double LoopVoltageMax { get; set; } = 24;
+
         /// <summary>The simulated loop current in µA, null when the transmitter measures.</summary>
         public int? Simulation { get; set; }
 

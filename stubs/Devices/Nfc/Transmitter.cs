@@ -22,12 +22,13 @@ namespace Devices.Nfc
         private readonly int m_Offset;
         private bool m_IsUnlocked;
 
-        /// <summary>The transmitter of the file, its configuration at offset in memory.</summary>
+        /// <summary>The transmitter of the file, its configuration at offset in memory; its header follows the file.</summary>
         public Transmitter(NfcDeviceFile file, byte[] memory, int offset)
         {
             m_File = file;
             m_Memory = memory;
             m_Offset = offset;
+            SetHeader();
         }
 
         /// <summary>The configuration length: header, user and factory blocks.</summary>
@@ -83,7 +84,7 @@ namespace Devices.Nfc
                     SetHeader();
                     return (Success, null);
                 case 0x01:
-                    return (Success, new ImageWriter().Number(m_File.LoopVoltage, 2).Number(296, 2).Number(1200, 4).ToArray());
+                    return (Success, new ImageWriter().Number(m_File.LoopVoltage, 2).Number((long)Math.Round(m_File.DeviceTemperature), 2).Number(m_File.OperationalHours, 4).ToArray());
                 case 0x02:
                     return (Success, Log());
                 case 0x42:
@@ -129,7 +130,7 @@ namespace Devices.Nfc
         private void SetHeader()
         {
             var check = ConfigurationLayout.PasswordCheck(m_File.Password, Counter, m_File.Serial);
-            var header = ConfigurationLayout.Header(m_File.ManufactureId, check);
+            var header = ConfigurationLayout.Header(m_File, check);
             Array.Copy(header, 0, m_Memory, m_Offset, header.Length);
         }
 
