@@ -167,7 +167,8 @@ namespace MineTra.Services
             {
                 bool overwrite = await m_DialogService.ConfirmAsync("Configuration name already exists, overwrite?", "Warning", "Yes","No");
 
-                if (!overwrite)
+                // A rename onto its own name keeps the project as it is.
+                if (!overwrite || (isRename && fileName == projectName))
                 {
                     return false;
                 }
@@ -175,6 +176,10 @@ namespace MineTra.Services
 
             // The copy is loaded from disk, so unsaved edits to the source are not carried over.
             ProjectViewModel project = await LoadAsync(projectName);
+            if (project == null)
+            {
+                return false;
+            }
 
             project.Name = fileName;
 

@@ -36,6 +36,23 @@ namespace MineTra.Tests
         }
 
         [Fact]
+        public void RenamingOntoItsOwnNameKeepsItAndAnEntryWithoutItsFileIsNotCopied()
+        {
+            using (var phone = new PhoneRun())
+            {
+                Screens.First(phone, "tap New Configuration", "tap Transmitter 330", "tap Save", "answer OK: P1", "back", "back",
+                    "tap My Configurations", "tap P1 > CopyFile", "answer OK");
+                File.Delete(Path.Combine(phone.Data, "files", "P1(1).project"));
+
+                string output = phone.Run("tap My Configurations", "tap P1 > RenameFile", "answer OK: P1", "answer Yes",
+                    "tap P1(1) > CopyFile", "answer OK", "tap P1(1) > RenameFile", "answer OK: P2");
+                Assert.DoesNotContain("[app error]", output);
+                Assert.Contains("- (P1 Transmitter 330)", Screens.After(output, "answer Yes"));
+                Assert.Contains("\"Tag\"", Project(phone, "P1"));
+            }
+        }
+
+        [Fact]
         public void AProjectOpenedAndSavedAgainKeepsEveryField()
         {
             using (var phone = new PhoneRun())
