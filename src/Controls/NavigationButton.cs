@@ -50,7 +50,7 @@ namespace MineTra.Controls
           BindingMode.OneWay);
 
         public static readonly BindableProperty HasImageSourceProperty =
-           BindableProperty.Create("HasImageSourceProperty",
+           BindableProperty.Create("HasImageSource",
           typeof(bool),
           typeof(ContentViewControl),
           false,
@@ -110,9 +110,9 @@ namespace MineTra.Controls
         public ImageSource ImageName
         {
             // The bindable value is a string. The getter turns it into an ImageSource through the
-            // string conversion.
+            // string conversion, and the setter keeps a file source's file name.
             get { return (ImageSource)(string)GetValue(ImageNameProperty); }
-            set { SetValue(ImageNameProperty, value); }
+            set { SetValue(ImageNameProperty, (value as FileImageSource)?.File); }
         }
 
         public bool HasImageSource

@@ -47,7 +47,8 @@ namespace MineTra.Controls
             }
 
             // Rows must exist before UpdateSelected, or the bound selection would have nothing to
-            // mark.
+            // mark. The rows of the old collection go first.
+            ResetItems(o);
             AddItems(o, newValue as IList);
             UpdateSelected(o);
         }
@@ -60,7 +61,7 @@ namespace MineTra.Controls
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    AddItems(this, e.NewItems);
+                    AddItems(this, e.NewItems, e.NewStartingIndex);
                     UpdateSelected(this);
                     break;
                 case NotifyCollectionChangedAction.Remove:
@@ -259,7 +260,10 @@ namespace MineTra.Controls
 
             }
         }
-        public static void AddItems(RadioList o, IList items)
+        /// <summary>
+        /// Inserts the rows from the index on, or appends them when the index is negative.
+        /// </summary>
+        public static void AddItems(RadioList o, IList items, int index = -1)
         {
             try
             {
@@ -276,8 +280,9 @@ namespace MineTra.Controls
                         TextColor = o.TextColor
                     };
                     i.GestureRecognizers.Add(o.singleTap);
-                    o.Stackitems.Children.Add(i);
-                    o.RadioItems.Add(i);
+                    int at = index < 0 ? o.RadioItems.Count : index++;
+                    o.Stackitems.Children.Insert(at, i);
+                    o.RadioItems.Insert(at, i);
                 }
             }
             catch (Exception)

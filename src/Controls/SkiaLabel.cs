@@ -99,7 +99,7 @@ namespace MineTra.Controls
 
             //DRAW TEXT
             var value = Text ?? "";
-            var paint = new SKPaint
+            using var paint = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = TextColor == Color.Default
