@@ -44,8 +44,9 @@ namespace MineTra.Droid.Controls
                 e.PropertyName == Frame.OutlineColorProperty.PropertyName ||
                 e.PropertyName == FrameEx.BackgroundProperty.PropertyName)
             {
-               // Only these properties trigger a relayout.
+               // Only these properties trigger a relayout and a redraw.
                RequestLayout();
+               Invalidate();
             }
         }
 

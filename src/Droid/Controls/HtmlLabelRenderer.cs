@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Android.Content;
 using Android.Text.Util;
 using Android.Widget;
@@ -20,6 +21,18 @@ namespace MineTra.Droid.Controls
             base.OnElementChanged(e);
             // Makes web addresses, emails, phone numbers and map addresses in the label clickable.
             Linkify.AddLinks(Control, MatchOptions.All);
+        }
+
+        /// <summary>
+        /// The base renderer sets a changed text as plain text, so its links are made again.
+        /// </summary>
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Label.TextProperty.PropertyName)
+            {
+                Linkify.AddLinks(Control, MatchOptions.All);
+            }
         }
     }
 }

@@ -26,7 +26,7 @@ namespace MineTra.Droid.Controls
             m_EditText = new EditText(Context);
             m_EditText.TextSize = 16;
             m_EditText.Gravity = GravityFlags.Right;
-            m_EditText.SetPadding(m_EditText.PaddingLeft, m_EditText.PaddingTop, 20, m_EditText.PaddingEnd);
+            m_EditText.SetPadding(m_EditText.PaddingLeft, m_EditText.PaddingTop, 20, m_EditText.PaddingBottom);
             m_EditText.SetBackgroundColor(Android.Graphics.Color.Transparent);
 
             m_EditText.Background.SetColorFilter(Android.Graphics.Color.White, Android.Graphics.PorterDuff.Mode.SrcAtop);

@@ -270,7 +270,7 @@ namespace MineTra.Droid.Controls
 				break;
 				case MotionEventActions.Cancel:
 				{
-					activeTouches.RemoveAll(x => x.TouchID == id);
+					activeTouches.Clear();
 				}
 				break;
 			}

@@ -80,9 +80,6 @@ namespace Android.Views
         /// <summary>Bottom padding in pixels.</summary>
         public int PaddingBottom { get; private set; }
 
-        /// <summary>Padding at the end of the text direction (right, left to right).</summary>
-        public int PaddingEnd => PaddingRight;
-
         /// <summary>Left edge in the parent, pixels.</summary>
         public int Left { get; private set; }
 
@@ -163,6 +160,13 @@ namespace Android.Views
         public void RequestLayout()
         {
             IsLayoutRequested = true;
+        }
+
+        /// <summary>
+        /// Asks for the view to be drawn again; the screen has no pixels, so nothing is drawn.
+        /// </summary>
+        public void Invalidate()
+        {
         }
 
         /// <summary>
