@@ -48,6 +48,8 @@ namespace MineTra.Services
             }
             else
             {
+                if (m_BluetoothLe != null)
+                    m_BluetoothLe.StateChanged -= OnStateChanged;
                 m_BluetoothLe = null;
             }
             return m_BluetoothLe != null;

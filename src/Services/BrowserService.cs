@@ -39,9 +39,13 @@ namespace MineTra.Services
                     if (r.Parameters != null)
                     {
                         string selected = r.Parameters.GetValue<string>("Selected");
-                        // Null when the dialog returns no matching name, in which case
-                        // Browser.OpenAsync gets a null link.
+                        // Null when the dialog returns no matching name, in which case no
+                        // browser is opened.
                         var link = metadata.SubCategories.FirstOrDefault((x) => x.Name == selected)?.Link;
+                        if (link == null)
+                        {
+                            return;
+                        }
 
                         ThreadHelper.RunOnUIThreadAsync(async () =>
                         {
@@ -106,9 +110,10 @@ namespace MineTra.Services
                 await m_DialogService.AlertAsync("Mail not supported", "Error");
                 // Email is not supported on this device
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 // Some other exception occurred
+                await m_DialogService.AlertAsync("Mail error " + e.Message, "Error");
             }
         }
 

@@ -100,7 +100,7 @@ namespace MineTra.Services
 
         public bool HasShownMonitoringInfo
         {
-            get => Preferences.Get("HasShownMonitoringInfo", true);
+            get => Preferences.Get("HasShownMonitoringInfo", false);
             set => Preferences.Set("HasShownMonitoringInfo", value);
         }
 

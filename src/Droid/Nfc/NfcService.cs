@@ -246,7 +246,7 @@ namespace MineTra.Droid.Nfc
             // A second caller cancels the first caller's pending wait; only one OpenAsync waits at
             // a time.
             m_NfcDeviceBaseTaskCompletionSource?.TrySetCanceled();
-            m_NfcDeviceBaseTaskCompletionSource = new TaskCompletionSource<INfcDevice>();
+            var completionSource = m_NfcDeviceBaseTaskCompletionSource = new TaskCompletionSource<INfcDevice>();
 
             if (cancellationToken != CancellationToken.None)
             {
@@ -262,7 +262,7 @@ namespace MineTra.Droid.Nfc
                 }, useSynchronizationContext: false);
             }
 
-            return await m_NfcDeviceBaseTaskCompletionSource.Task;
+            return await completionSource.Task;
         }
 
         /// <summary>
