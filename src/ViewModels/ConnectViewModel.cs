@@ -375,8 +375,8 @@ namespace MineTra.ViewModels
         /// </summary>
         protected override async void OnNavigatedTo(INavigationParameters parameters)
         {
-            // Initialization runs only on first navigation; returning via Back just re-enables the
-            // existing child and restarts the Bluetooth scan.
+            // Initialization runs only on first navigation; returning via Back re-enables the
+            // existing child, listens for a tag again and restarts the Bluetooth scan.
             if (parameters.GetNavigationMode() == NavigationMode.New)
             {
                 await m_ConnectionServiceProvider.BluetoothConnectionService.CheckBluetoothAdapter();
@@ -385,6 +385,12 @@ namespace MineTra.ViewModels
                 // lock the switch button.
                 m_NfcSwitchOnTag = false;
 
+                // Action is parsed case-insensitively, before the method is chosen, so the child
+                // gets it at assignment; a missing or unknown "Action" parameter throws here.
+                var action = Enum.Parse<ConnectDeviceAction>((string)parameters["Action"], true);
+                ConnectDeviceArguments = new ConnectDeviceArguments(action);
+                ConnectDeviceAction = ConnectDeviceArguments.ConnectDeviceAction;
+
                 await InitializeConnectionMethodAsync();
 
                 // Frame index is zero here unless an earlier animation left it mid-cycle; the icon
@@ -392,12 +398,6 @@ namespace MineTra.ViewModels
                 ScanAnimationImage = AnimationImages[m_CurrentAnimationImageIndex];
 
                 await CurrentConnectViewModel.EnableAsync();
-
-                // Action is parsed case-insensitively; a missing or unknown "Action" parameter
-                // throws here, after the child has already been enabled.
-                var action = Enum.Parse<ConnectDeviceAction>((string)parameters["Action"], true);
-                ConnectDeviceArguments = new ConnectDeviceArguments(action);
-                ConnectDeviceAction = ConnectDeviceArguments.ConnectDeviceAction;
 
                 if (m_ProjectService.CurrentProject != null)
                 {
@@ -438,6 +438,11 @@ namespace MineTra.ViewModels
             {
                 await CurrentConnectViewModel.EnableAsync();
 
+                if ((CurrentConnectViewModel != NfcConnectViewModel) && (NfcConnectViewModel != null))
+                {
+                    m_ConnectionServiceProvider.NfcConnectionService.TagReceived += NfcConnectionService_TagReceived;
+                }
+
                 if (CurrentConnectViewModel == BluetoothConnectViewModel)
                 {
                     BluetoothConnectViewModel.ScanCommand.Execute();
@@ -455,7 +460,7 @@ namespace MineTra.ViewModels
         protected override async void OnNavigatedFrom(INavigationParameters parameters)
         {
             // Children are disabled when the page is left; the tag subscription is removed too,
-            // since re-entry as New subscribes again.
+            // since re-entry, as New or Back, subscribes again.
             await CurrentConnectViewModel.DisableAsync();
 
             if (NfcConnectViewModel != null)
@@ -649,14 +654,16 @@ namespace MineTra.ViewModels
             // Modulo against the current set's length; with three frames the index runs 0,1,2,0.
             m_CurrentAnimationImageIndex %= AnimationImages.Length;
 
+            // The frame is shown and the timer re-armed on the UI thread, and only if StopAnimation
+            // has not cleared the timer meanwhile, which ends the cycle after a stop.
             await RunOnUIThreadAsync(() =>
             {
-                ScanAnimationImage = AnimationImages[m_CurrentAnimationImageIndex];
+                if (m_AnimationTimer != null)
+                {
+                    ScanAnimationImage = AnimationImages[m_CurrentAnimationImageIndex];
+                    m_AnimationTimer.Change(AnimationInterval, Timeout.Infinite);
+                }
             }).ConfigureAwait(false);
-
-            // Re-armed only if StopAnimation has not cleared the timer meanwhile, which ends the
-            // cycle after a stop.
-            m_AnimationTimer?.Change(AnimationInterval, Timeout.Infinite);
         }
 
         #endregion

@@ -141,6 +141,19 @@ namespace MineTra.Tests
         }
 
         [Fact]
+        public void BackFromThePermissionPageATagStillSwitchesToNfc()
+        {
+            using (var phone = PhoneWithDevices())
+            {
+                // "Setting" taps the page's link, not the toolbar's Settings.
+                string output = phone.Run("tap Accept", "tap Bluetooth > switch", "answer Allow", "answer Allow", "tap Done",
+                    "tap Read", "bluetooth off", "tap Setting", "tap Done", "nfc t330.json", "wait 3");
+
+                Assert.Contains("(Tag / User sign TT-330 /)", After(output, "nfc t330.json"));
+            }
+        }
+
+        [Fact]
         public void ATransmitterInFahrenheitShowsAndTakesItsTemperaturesInFahrenheit()
         {
             using (var phone = new PhoneRun())
