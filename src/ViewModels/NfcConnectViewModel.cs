@@ -290,11 +290,21 @@ namespace MineTra.ViewModels
                         IsReadOrWriteWorkInProgress = false;
                     }
                 }
+
+                // The loop also ends when the page is disabled; then nothing was written.
+                if (tryAgain)
+                {
+                    return true;
+                }
             }
             catch (TaskCanceledException)
             {
                 // graceful cancel
                 return true;
+            }
+            catch (NfcAbortExcepetion)
+            {
+                throw;
             }
             catch (Exception)
             {
@@ -446,6 +456,12 @@ namespace MineTra.ViewModels
                     }
                 }
 
+                // The loop also ends when the page is disabled; then nothing was read.
+                if (tryAgain)
+                {
+                    return true;
+                }
+
                 // This product is refused for monitoring only after its configuration has been
                 // read, because the manufacture ID comes from that read.
                 if (ConnectDeviceAction == ConnectDeviceAction.Monitoring && configuration.ManufactureId == "SC1904")
@@ -472,7 +488,7 @@ namespace MineTra.ViewModels
             }
             catch (TaskCanceledException)
             {
-                return false;
+                return true;
             }
             catch (Exception)
             {
@@ -733,6 +749,7 @@ namespace MineTra.ViewModels
                         State = NfcConnectViewModelState.None;
                         m_CancellationTokenSource?.Cancel();
                         m_CancellationTokenSource = null;
+                        device?.Close();
                         IsReadOrWriteWorkInProgress = false;
                     }
                 }
