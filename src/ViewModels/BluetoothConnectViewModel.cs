@@ -110,15 +110,16 @@ namespace MineTra.ViewModels
         private async void ConnectNewDevice(BluetoothDeviceViewModel deviceViewModel)
         {
             m_TaskTimer.BeginTask("BLE ConnectNewDevice");
-            Title = "Connecting to device...";
-            IsWorkInProgress = true;
             // These flags are set before the scan stops so the list cannot start a second connect
             // meanwhile; the finally block clears them on every path.
             IsConnecting = true;
             IsReadOrWriteWorkInProgress = true;
             var result = BluetoothConnectViewModelResult.Success;
-            // Scanning is stopped before pairing starts.
+            // Scanning is stopped before pairing starts; stopping resets the title and the busy
+            // state, so both are set after it.
             await StopScanAsync();
+            Title = "Connecting to device...";
+            IsWorkInProgress = true;
             try
             {
                 m_TaskTimer.BeginTask("BLE Connect Device");
@@ -691,11 +692,10 @@ namespace MineTra.ViewModels
         private async Task StopScanAsync()
         {
             m_TaskTimer.BeginTask("BLE StopScanAsync");
-            Title = DefaultTitle;
             try
             {
-                // ConfigureAwait(false) lets the rest run off the UI thread, so IsWorkInProgress
-                // is set back on it below.
+                // ConfigureAwait(false) lets the rest run off the UI thread, so the bound
+                // properties are set back on it below.
                 await m_BluetoothConnectionService.StopScanAsync().ConfigureAwait(false);
             }
             catch (Exception)
@@ -708,8 +708,12 @@ namespace MineTra.ViewModels
                 m_ScanTimer.Dispose();
                 m_ScanTimer = null;
             }
-            IsAnimating = false;
-            await RunOnUIThreadAsync(() => IsWorkInProgress = false).ConfigureAwait(false);
+            await RunOnUIThreadAsync(() =>
+            {
+                Title = DefaultTitle;
+                IsAnimating = false;
+                IsWorkInProgress = false;
+            }).ConfigureAwait(false);
         }
 
         /// <summary>
