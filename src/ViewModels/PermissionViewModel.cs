@@ -34,6 +34,7 @@ namespace MineTra.ViewModels
         public DelegateCommand DoneCommand { get; internal set; }
 
         private string DoneURI;
+        private bool m_IsDone;
 
         public PermissionViewModel(INavigationService navigationService,
             IEventAggregator eventAggregator,
@@ -95,9 +96,9 @@ namespace MineTra.ViewModels
         {
             base.OnNavigatedFrom(parameters);
 
-            // Only warns when leaving by going back; forward navigation through Done has already
-            // asked the user.
-            if (parameters.GetNavigationMode() == NavigationMode.Back)
+            // Only warns when leaving by going back without Done; leaving through Done, forward or
+            // back, has already asked the user.
+            if (parameters.GetNavigationMode() == NavigationMode.Back && !m_IsDone)
             {
                 if (!(await IsPermissionValid()))
                     await DialogService.AlertAsync("Bluetooth modem will not work without correct permissions.", "Permission", null);
@@ -204,6 +205,7 @@ namespace MineTra.ViewModels
             }
             if (continueOperation)
             {
+                m_IsDone = true;
                 // Compared without case, so "back" and "Back" also pop the page.
                 if (DoneURI.ToUpper() == "BACK")
                 {
