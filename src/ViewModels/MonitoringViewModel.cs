@@ -84,15 +84,19 @@ namespace MineTra.ViewModels
 
         private void AddPointToMemoryLog(double temperature, TemperatureUnit temperatureUnit, double? current, string deviceStatus)
         {
-            m_LogData.Add(new LogDataRecord
+            // The timer thread adds while the UI thread may be taking the export's snapshot.
+            lock (m_LogData)
             {
-                LogTime = DateTime.Now,
-                LogTemperature = temperature,
-                LogTemperatureUnit = temperatureUnit,
-                LogCurrent = current,
-                LogCurrentUnit = new Unit("mA"),
-                DeviceStatus = deviceStatus
-            });
+                m_LogData.Add(new LogDataRecord
+                {
+                    LogTime = DateTime.Now,
+                    LogTemperature = temperature,
+                    LogTemperatureUnit = temperatureUnit,
+                    LogCurrent = current,
+                    LogCurrentUnit = new Unit("mA"),
+                    DeviceStatus = deviceStatus
+                });
+            }
             RaisePropertyChanged("HasLogData");
         }
 
@@ -336,16 +340,23 @@ namespace MineTra.ViewModels
                     var current = r.Parameters.GetValue<double?>("SimulationCurrent");
 
                     var cancellationTokenSource = new CancellationTokenSource(ReadTimeout);
-                    // Loop simulation shares the semaphore with periodic reads so that only one
-                    // request is on the connection at a time; the wait gives up after ReadTimeout.
-                    await m_SemaphoreSlim.WaitAsync(cancellationTokenSource.Token);
                     try
                     {
-                        await m_ConnectionService.LoopSimulationAsync(current, m_SettingsService.Password, cancellationTokenSource.Token);
+                        // Loop simulation shares the semaphore with periodic reads so that only one
+                        // request is on the connection at a time; the wait gives up after ReadTimeout.
+                        await m_SemaphoreSlim.WaitAsync(cancellationTokenSource.Token);
+                        try
+                        {
+                            await m_ConnectionService.LoopSimulationAsync(current, m_SettingsService.Password, cancellationTokenSource.Token);
+                        }
+                        finally
+                        {
+                            m_SemaphoreSlim.Release();
+                        }
                     }
-                    finally
+                    catch (Exception ex)
                     {
-                        m_SemaphoreSlim.Release();
+                        await m_DialogService.AlertAsync($"Loop simulation failed: {ex.Message}");
                     }
                 }
             });
@@ -355,9 +366,14 @@ namespace MineTra.ViewModels
         {
             string source = "Date;Time;Temperature;Unit;CurrentLoop;Unit;Status\n";
             var eol = "\n";
-            // A snapshot of the log is taken so that records added by a tick during the export
-            // don't change the list being iterated.
-            foreach (LogDataRecord logEntry in m_LogData.ToArray())
+            // A snapshot of the log is taken, under the lock the ticks add under, so that records
+            // added by a tick during the export don't change the list being iterated.
+            LogDataRecord[] logData;
+            lock (m_LogData)
+            {
+                logData = m_LogData.ToArray();
+            }
+            foreach (LogDataRecord logEntry in logData)
             {
                 source +=
                     logEntry.LogTime.ToString("yyyy-MM-dd") + ";" +
@@ -498,8 +514,8 @@ namespace MineTra.ViewModels
         public bool IsPortrait { get; private set; }
 
         /// <summary>
-        /// Any rotation event, or leaving fullscreen, drops fullscreen and sets exactly one of the
-        /// landscape and portrait flags.
+        /// A rotation event outside fullscreen, or leaving fullscreen, drops fullscreen and sets
+        /// exactly one of the landscape and portrait flags.
         /// </summary>
         void UpdateRotation(DisplayRotation rotation)
         {
@@ -512,7 +528,11 @@ namespace MineTra.ViewModels
 
         private void DeviceDisplay_MainDisplayInfoChanged(object sender, DisplayInfoChangedEventArgs e)
         {
-            UpdateRotation(e.DisplayInfo.Rotation);
+            // Fullscreen holds portrait, so a rotation while in it is the one forcing portrait.
+            if (!IsFullscreen)
+            {
+                UpdateRotation(e.DisplayInfo.Rotation);
+            }
         }
 
         protected override void OnNavigatedFrom(INavigationParameters parameters)

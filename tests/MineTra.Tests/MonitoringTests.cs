@@ -138,6 +138,21 @@ namespace MineTra.Tests
         }
 
         [Fact]
+        public void AFailedNfcSimulationRequestIsReported()
+        {
+            using (var phone = new PhoneRun())
+            {
+                new NfcDeviceFile { Chip = "NT3H2211", ManufactureId = "SC2001", ProductId = "MT0330-HEAD", Serial = "33000001", Online = true }
+                    .Save(Path.Combine(phone.Data, "n.json"));
+                string output = Screens.First(phone, "tap Monitoring", "nfc n.json", "wait 3", "nfc-setting off", "wait 1",
+                    "tap Simulation", "type Current = 15.5", "tap Start");
+
+                Assert.DoesNotContain("[app error]", output);
+                Assert.Contains("Loop simulation failed: Nfc must be enabled", Screens.After(output, "tap Start"));
+            }
+        }
+
+        [Fact]
         public void LeavingThePageDisconnectsTheTransmitter()
         {
             Assert.Contains("[phone] Bluetooth: disconnected from T330", Screens.After(m_Run.First, "back"));
