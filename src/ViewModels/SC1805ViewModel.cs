@@ -351,9 +351,8 @@ namespace MineTra.ViewModels
         {
             get
             {
-                // Correction counts as active only if both points differ from 4000 and 20000.
-                // Changing just one point leaves it reported inactive.
-                return SystemErrorCorrectionLow != 4000 && SystemErrorCorrectionHigh != 20000;
+                // Correction counts as active if either point differs from 4000 or 20000.
+                return SystemErrorCorrectionLow != 4000 || SystemErrorCorrectionHigh != 20000;
             }
         }
 
@@ -491,7 +490,7 @@ namespace MineTra.ViewModels
             // Uses the same parsing and scaling as SpanStringToNumber but without clamping, so
             // values outside -1999..9999 are reported invalid here. Throws if str is null.
             str = str.Replace(",", ".");
-            if (double.TryParse(str, NumberStyles.Any, CultureInfo.InvariantCulture, out double res))
+            if (double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double res))
             {
                 var num = (int)Math.Round(res * Math.Pow(10, Decimals), 0);
                 return num <= maxNumber && num >= minNumber;

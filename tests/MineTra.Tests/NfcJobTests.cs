@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Devices.Nfc;
 using Xunit;
@@ -46,6 +47,27 @@ namespace MineTra.Tests
                 Assert.Contains("(Transmitter / Serial number MT130R-HEAD / 13000001)", output);
                 Assert.Contains("(Range 0...100 °C)", output);
                 Assert.Contains("(Indicator / Serial number MT1805-LOOP / 18050001)", After(output, "nfc sc1805.json"));
+            }
+        }
+
+        [Fact]
+        public void AnSc1805WithOneCorrectedCurrentPointShowsItsCorrectionActive()
+        {
+            using (var phone = PhoneWithDevices())
+            {
+                phone.Run(Start[0], Start[1], Start[2], "tap Read", "nfc sc1805.json", "wait 2");
+                string path = Path.Combine(phone.Data, "sc1805.json");
+                var device = NfcDeviceFile.Load(path);
+                byte[] memory = Convert.FromHexString(device.Memory);
+                int user = 384 * 4 + ConfigurationLayout.HeaderLength, length = ConfigurationLayout.IndicatorUserLength;
+                BitConverter.TryWriteBytes(memory.AsSpan(user + 93), (ushort)4100);
+                BitConverter.TryWriteBytes(memory.AsSpan(user + length - 4), ImageWriter.Crc(memory, user, length - 4));
+                device.Memory = Convert.ToHexString(memory);
+                device.Save(path);
+                string output = phone.Run("tap Read", "nfc sc1805.json", "wait 2", "tap Error correction");
+
+                Assert.Contains("(System error correction status active)", After(output, "tap Error correction"));
+                Assert.Contains("(Error correction low 4 => 4.1mA)", After(output, "tap Error correction"));
             }
         }
 
