@@ -94,9 +94,8 @@ namespace MineTra.ViewModels
             m_CvdBValidator = new FormattedDoubleValidator(4) { ScaleFactor = 1e7 };
             m_CvdCValidator = new FormattedDoubleValidator(4) { ScaleFactor = 1e12 };
 
-            // The sensor type is marked read-only whenever the transmitter offers more than one
-            // type.
-            IsSensorTypeReadOnly = transmitter.SensorTypes.Length > 1;
+            // The sensor type is marked read-only when the transmitter offers only one type.
+            IsSensorTypeReadOnly = transmitter.SensorTypes.Length <= 1;
 
             ImageName = imageName;
 
@@ -833,7 +832,7 @@ namespace MineTra.ViewModels
             get
             {
                 // The device stores the date as yyyyMMdd. Any other text yields an empty string.
-                if (!DateTime.TryParseExact(m_Transmitter.ConfigurationDate, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime configurationDate))
+                if (!DateTime.TryParseExact(m_Transmitter.ConfigurationDate, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out DateTime configurationDate))
                     return string.Empty;
 
                 return configurationDate.ToLocalTime().ToString("d");

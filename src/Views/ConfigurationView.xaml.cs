@@ -138,7 +138,8 @@ namespace MineTra.Views
                 (IValueConverter)GetResource("InvertBooleanIValueConverter")));
             sensorTypeButton.Icon = (string)GetResource("SensorType");
             sensorTypeButton.Margin = new Thickness(0, -5, 0, -5);
-            sensorTypeButton.SetBinding(IsEnabledProperty, new Binding("Project.TransmitterViewModel.IsSensorTypeReadOnly"));
+            sensorTypeButton.SetBinding(IsEnabledProperty, new Binding("Project.TransmitterViewModel.IsSensorTypeReadOnly", BindingMode.OneWay,
+                (IValueConverter)GetResource("InvertBooleanIValueConverter")));
             contentGrid.Children.Add(sensorTypeButton);
 
             // Range

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -87,6 +88,25 @@ namespace MineTra.Tests
                 Assert.Contains("(On ●)", Screens.After(output, "tap Display"));
                 Assert.Contains("[picker: 2]", Screens.After(output, "tap Display"));
                 Assert.Contains("(2 (-19.99 .. 99.99) ●)", Screens.After(output, "tap Range"));
+            }
+        }
+
+        [Fact]
+        public void TheConfigurationDateIsShownAsStoredOnAPhoneWestOfUtc()
+        {
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "America/New_York");
+            try
+            {
+                using (var phone = new PhoneRun())
+                {
+                    string output = Screens.First(phone, "tap New Configuration", "tap Transmitter 330", "tap Transmitter");
+                    Assert.Contains("(Configuration Date / Counter " + DateTime.UtcNow.ToString("d") + " / 0)", Screens.After(output, "tap Transmitter"));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
             }
         }
 
