@@ -97,6 +97,7 @@ namespace MineTra.ViewModels
             set
             {
                 SetProperty(ref m_TransmitterViewModel, value);
+                RaisePropertyChanged(nameof(FilterLevels));
                 RaisePropertyChanged(nameof(FilterLevel));
             }
         }

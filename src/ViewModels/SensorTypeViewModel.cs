@@ -389,7 +389,7 @@ namespace MineTra.ViewModels
                 parameters.Add("SensorWires", SelectedWires ?? 2);
 
                 // When both name and wire count match, that entry is used; otherwise the first
-                // entry with that name is used. If nothing matches, null is set.
+                // entry with that name is used. If nothing matches, the selection is kept.
                 this.m_PrismDialogService.ShowDialog("SelectSensorTypeView", parameters, r =>
                 {
                     if (r.Parameters != null)
@@ -401,7 +401,10 @@ namespace MineTra.ViewModels
                         {
                             sensorType = this.TransmitterViewModel.Transmitter.SensorTypes.Where(sensorType => sensorType.Name == sensorName).FirstOrDefault();
                         }
-                        SelectedSensorType = sensorType;
+                        if (sensorType != null)
+                        {
+                            SelectedSensorType = sensorType;
+                        }
                     }
                 });
             }
