@@ -105,6 +105,10 @@ namespace MineTra.ViewModels
         private async void Open(ProjectMetadataViewModel selectedProjectMetadata)
         {
             var project = await ProjectService.LoadAsync(selectedProjectMetadata.Name);
+            if (project == null)
+            {
+                return;
+            }
             var parameters = new NavigationParameters();
             parameters.Add("project", project);
 

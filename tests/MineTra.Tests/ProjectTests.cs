@@ -36,7 +36,7 @@ namespace MineTra.Tests
         }
 
         [Fact]
-        public void RenamingOntoItsOwnNameKeepsItAndAnEntryWithoutItsFileIsNotCopied()
+        public void RenamingOntoItsOwnNameKeepsItAndAnEntryWithoutItsFileIsNotCopiedOrOpened()
         {
             using (var phone = new PhoneRun())
             {
@@ -45,7 +45,7 @@ namespace MineTra.Tests
                 File.Delete(Path.Combine(phone.Data, "files", "P1(1).project"));
 
                 string output = phone.Run("tap My Configurations", "tap P1 > RenameFile", "answer OK: P1", "answer Yes",
-                    "tap P1(1) > CopyFile", "answer OK", "tap P1(1) > RenameFile", "answer OK: P2");
+                    "tap P1(1) > CopyFile", "answer OK", "tap P1(1) > RenameFile", "answer OK: P2", "tap P1(1)");
                 Assert.DoesNotContain("[app error]", output);
                 Assert.Contains("- (P1 Transmitter 330)", Screens.After(output, "answer Yes"));
                 Assert.Contains("\"Tag\"", Project(phone, "P1"));
