@@ -261,8 +261,8 @@ namespace MineTra.Data
             if (msdata != null && msdata.Length >= 8)
             {
                 var instrumentId = ((uint)msdata[4] << 24) | ((uint)msdata[5] << 16) | ((uint)msdata[6] << 8) | msdata[7];
-                // Insert(4) throws when the id has fewer than 4 digits, i.e. is below 1000.
-                var digitsFormatted = instrumentId.ToString().Insert(4, ".");
+                // The id is padded to at least 4 digits, so an id below 1000 such as 999 gives "0999.".
+                var digitsFormatted = instrumentId.ToString("D4").Insert(4, ".");
                 var name = $"{Convert.ToChar(msdata[3])}{digitsFormatted}";
                 return name;
             }

@@ -53,6 +53,17 @@ namespace MineTra.Tests
         }
 
         [Fact]
+        public void ATransmitterNumberedBelow1000IsListed()
+        {
+            using (var phone = Phone(new BleTransmitterState { Name = "Small", ManufactureId = "SC2001", ProductId = "MT0330-HEAD", SerialNumber = "SN0009", InstrumentId = 999 }))
+            {
+                string scan = Screens.After(phone.Run(Start), "tap Read Configuration");
+                Assert.Contains("- T0999.", scan);
+                Assert.Contains("- T2001.0002", scan);
+            }
+        }
+
+        [Fact]
         public void SentConfigurationAndTagAreReadBack()
         {
             using (var phone = Phone())
