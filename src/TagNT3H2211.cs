@@ -62,11 +62,13 @@ public class TagNT3H2211 : INfcDevice
             }
             catch (Exception) { }
             if (await ActiveSector() == sector)
-                break;
+            {
+                m_CurrentSector = sector;
+                return true;
+            }
         }
 
-        m_CurrentSector = sector;
-        return true;
+        return false;
     }
 
     public bool IsConnected { get { return _tag.IsConnected; } }

@@ -92,11 +92,11 @@ namespace MineTra.Data
 				int response = await ActiveSector();
 				if (response == sector)
 				{
-					break;
+					m_CurrentSector = sector;
+					return true;
 				}
 			}
-			m_CurrentSector = sector;
-			return true;
+			return false;
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Threading.Tasks;
 using Devices.Nfc;
@@ -34,6 +35,40 @@ namespace MineTra.Tests
             var pending = (NfcTransmitterConfiguration)(await processor.ReadConfigurationAsync(tag, "")).Configuration;
             Assert.Equal(ResponseCode.InvalidPassword, refused.Response.ResponseCode);
             Assert.Equal(("1234", (byte)0x40), (pending.Header.OldPassword, pending.Header.Command));
+        }
+
+        [Fact]
+        public async Task SectorSelectOnATagWithoutSectorsFails()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "minetra-nfca.json");
+            new NfcDeviceFile { Chip = "NFC-A", Serial = "1" }.Save(path);
+            var chip = new ChipTag(NfcChip.Open(path));
+
+            Assert.False(await new TagNT3H2211(chip).SelectSectorAsync(1));
+            Assert.False(await new SectorDevice(chip).SelectSectorAsync(1));
+        }
+
+        /// <summary>
+        /// The app's sector-selecting base class over a simulated chip.
+        /// </summary>
+        private class SectorDevice : NfcDeviceBase
+        {
+            private readonly ChipTag m_Tag;
+
+            public SectorDevice(ChipTag tag)
+            {
+                m_Tag = tag;
+                Identifier = tag.Identifier;
+            }
+
+            public override bool IsConnected => true;
+            public override Task ConnectAsync() => Task.CompletedTask;
+            public override void DisconnectAsync() { }
+            public override void Close() { }
+            public override Task<byte[]> ReadPagesAsync(int pageOffset) => m_Tag.TransceiveAsync(new byte[] { 0x30, (byte)pageOffset });
+            public override Task<byte[]> ReadPagesFastAsync(int startPage, int endPage) => throw new NotSupportedException();
+            protected override Task WritePageAsync(int pageOffset, byte[] data) => throw new NotSupportedException();
+            protected override Task<byte[]> TransceiveAsync(byte[] data) => m_Tag.TransceiveAsync(data);
         }
 
         [Fact]
