@@ -203,11 +203,15 @@ namespace MineTra.Nfc.Tag
 
         public Task PlatformExtendedWriteMultipleBlock(NfcIso15693RequestFlag flags, ushort blockNumber, byte[] data)
         {
-            byte[] payload = new byte[3 + data.Length];
+            byte[] payload = new byte[5 + data.Length];
+            // The count field carries the number of blocks minus one, as for the read.
+            ushort blockCount = (ushort)(data.Length / BlockSize - 1);
             payload[0] = (byte)Iso15693Oprations.ExtendedWriteMultipleBlocks;
             payload[1] = (byte)blockNumber;
             payload[2] = (byte)(blockNumber >> 8);
-            data.CopyTo(payload, 3);
+            payload[3] = (byte)blockCount;
+            payload[4] = (byte)(blockCount >> 8);
+            data.CopyTo(payload, 5);
             return TranceiveAsync(flags, payload);
         }
 
