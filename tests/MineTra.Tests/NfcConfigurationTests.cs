@@ -57,7 +57,7 @@ namespace MineTra.Tests
         }
 
         [Fact]
-        public void TransmitterImageWithACorruptUserBlockFailsItsCrc()
+        public void TransmitterImageWithACorruptUserOrFactoryBlockFailsItsCrc()
         {
             var configuration = new TransmitterBase(Metadata).GetNfcConfigurationForWrite();
             byte[] image = BufferUtil.Concat(configuration.ToArray(), FactoryBlockSC2001());
@@ -65,6 +65,11 @@ namespace MineTra.Tests
 
             var exception = Assert.Throws<InvalidOperationException>(() => new NfcTransmitterConfiguration(image));
             Assert.Equal("User CRC incorrect", exception.Message);
+
+            image[60] ^= 0x01;
+            image[image.Length - 20] ^= 0x80;
+            exception = Assert.Throws<InvalidOperationException>(() => new NfcTransmitterConfiguration(image));
+            Assert.Equal("Factory CRC incorrect", exception.Message);
         }
 
         [Fact]

@@ -77,9 +77,9 @@ namespace MineTra.Transmitters.Nfc
             FirmwareVersion = reader.ReadASCIIString(11);
             var blankStuff = reader.ReadBytes(35);
 
-            // The CRC result is computed but does not stop construction, so a factory block with a
-            // bad CRC is still returned.
             bool crcOk = reader.EndCrcSection();
+            if (!crcOk)
+                throw new InvalidOperationException("Factory CRC incorrect");
         }
 
         public string ProductId { get; protected set; }

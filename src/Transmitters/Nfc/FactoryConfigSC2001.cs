@@ -54,8 +54,9 @@ namespace MineTra.Transmitters.Nfc
             int additionalBytesToRead = size2 - (reader.Position - beginPosition) - 4;
             reader.ReadBytes(additionalBytesToRead);
 
-            // The CRC result is not checked, matching the other factory layouts.
             bool crcOk = reader.EndCrcSection();
+            if (!crcOk)
+                throw new InvalidOperationException("Factory CRC incorrect");
         }
     }
 }

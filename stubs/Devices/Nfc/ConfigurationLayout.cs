@@ -74,7 +74,7 @@ namespace Devices.Nfc
             w.BeginCrc();
             Date(w.Number(1, 4).Number(sc2001 ? 188 : 192, 2).Number(0, 4).Bytes(new byte[2]));
             w.Text(file.ProductId, 11).Text("01", 2).Text(file.Serial, 16).Text("PO1", 10).Text("", 10).Number(0, 2);
-            w.Bytes(sc2001 ? new byte[108] : Encoding.ASCII.GetBytes(file.Firmware.PadRight(13, '\0')));
+            w.Bytes(sc2001 ? new byte[118] : Encoding.ASCII.GetBytes(file.Firmware.PadRight(13, '\0')));
             w.EndCrc();
             return w.ToArray();
         }
