@@ -1,4 +1,8 @@
 using System.IO;
+using System.Threading.Tasks;
+using MineTra.Devices.Utilites;
+using MineTra.Services;
+using MineTra.Utilities;
 using Xunit;
 
 namespace MineTra.Tests
@@ -49,6 +53,14 @@ namespace MineTra.Tests
                 phone.Run("tap My Configurations", "tap P1", "tap Save");
                 Assert.Equal(saved, Project(phone, "P1"));
             }
+        }
+
+        [Fact]
+        public async Task AProjectOfAProductWithoutMetadataGivesNoDevice()
+        {
+            var factory = new DeviceFactory(new DeviceMetadataService(null), null, null);
+
+            Assert.Null(await factory.CreateDevice("{}", new ProjectMetadata("SC2001", "MT9999-HEAD", "P1")));
         }
     }
 }

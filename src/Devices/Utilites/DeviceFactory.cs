@@ -28,14 +28,13 @@ namespace MineTra.Devices.Utilites
         }
 
         /// <summary>
-        /// Looks up metadata by product id; with no match the result is a null Task, not a Task
-        /// holding null, so awaiting it throws.
+        /// Looks up metadata by product id; with no match the result is a Task holding null.
         /// </summary>
         public Task<IDevice> CreateDevice(string configuration, ProjectMetadata projectMetadata)
         {
             var transmitterMetadaData = m_DeviceMetadataService.GetDeviceByProductId(projectMetadata.ProductId);
             if (transmitterMetadaData == null)
-                return null;
+                return Task.FromResult<IDevice>(null);
             return CreateDevice(configuration, transmitterMetadaData);
         }
 
@@ -127,9 +126,10 @@ namespace MineTra.Devices.Utilites
                 }
             }
 
-            // Reached only when no metadata succeeded, so this overwrites any message collected in
-            // the loop.
-            errorMessage = "Not supported transmitter";
+            // Reached only when no metadata succeeded; the generic message stands only when the
+            // loop collected none.
+            if (string.IsNullOrEmpty(errorMessage))
+                errorMessage = "Not supported transmitter";
             return null;
         }
 
