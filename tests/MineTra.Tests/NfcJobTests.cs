@@ -89,6 +89,19 @@ namespace MineTra.Tests
         }
 
         [Fact]
+        public void AnOfflineTransmitterRefusesANewPasswordOfMoreThanEightCharacters()
+        {
+            using (var phone = PhoneWithDevices())
+            {
+                string output = phone.Run(Start[0], Start[1], Start[2], "tap Read", "nfc t230.json", "wait 2", "tap Transmitter", "tap Change Password",
+                    "answer OK: 0000", "answer OK: 123456789", "wait 2");
+
+                Assert.Contains("[toast] ERROR:Failed to change password", output);
+                Assert.DoesNotContain("Please power cycle the transmitter to apply password", output);
+            }
+        }
+
+        [Fact]
         public void LoopCurrentSimulationDrivesTheOnlineTransmittersLoop()
         {
             using (var phone = PhoneWithDevices())

@@ -103,7 +103,7 @@ namespace MineTra.Transmitters.Nfc
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Command.GetHashCode();
         }
 
         /// <summary>
@@ -156,12 +156,11 @@ namespace MineTra.Transmitters.Nfc
         public byte LoopVoltageMax { get; private set; }
 
         /// <summary>
-        /// Only the old password length is checked; a new password longer than 8 bytes would
-        /// overrun into the trailing bytes or past the array.
+        /// Both passwords are limited to 8 characters, so the new one fits bytes 8..15.
         /// </summary>
         internal void SetWriteCommand(String password, String newPassword)
         {
-            if (password.Length > 8)
+            if (password.Length > 8 || newPassword?.Length > 8)
                 throw new InvalidOperationException("Passwords can only be 8 characters");
 
             Command = WriteCommand;
