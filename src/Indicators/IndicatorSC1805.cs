@@ -440,8 +440,9 @@ namespace MineTra.Indicators
 
         /// <summary>
         /// The configuration date is stamped with the time of writing, not with the stored
-        /// ConfigurationDate. The counter and the filter fields are left at their defaults here;
-        /// UpdateFromTransmitter copies them from the configuration read from the device.
+        /// ConfigurationDate. The counter, the temperature unit and the filter fields are left at
+        /// their defaults here; UpdateFromTransmitter copies them from the configuration read from
+        /// the device.
         /// </summary>
         public INfcDeviceConfiguration GetNfcConfigurationForWrite()
         {
@@ -568,7 +569,7 @@ namespace MineTra.Indicators
                 equalUtil.AddCheck(User.UserSign, other.User.UserSign, true);
                 equalUtil.AddCheck(User.Message, other.User.Message, true);
                 equalUtil.AddCheck(User.Descriptor, other.User.Descriptor, true);
-                equalUtil.AddCheck(User.Message, other.User.Message, true);
+                equalUtil.AddCheck(User.UpdateInterval, other.User.UpdateInterval);
                 equalUtil.AddCheck(User.SpanHigh, other.User.SpanHigh);
                 equalUtil.AddCheck(User.SpanLow, other.User.SpanLow);
                 equalUtil.AddCheck(User.Decimals, other.User.Decimals);
@@ -580,14 +581,16 @@ namespace MineTra.Indicators
 
             /// <summary>
             /// The cast throws if the configuration comes from another device type. The counter is
-            /// taken from the device and raised by one. Calibration and filter values this class
-            /// does not edit are carried over so that writing does not overwrite them.
+            /// taken from the device and raised by one. The temperature unit, calibration and
+            /// filter values this class does not edit are carried over so that writing does not
+            /// overwrite them.
             /// </summary>
             public void UpdateFromTransmitter(INfcDeviceConfiguration otherConfig)
             {
                 var cfg = (NfcConfiguration) otherConfig;
 
                 User.ConfigCounter = cfg.User.ConfigCounter + 1;
+                User.SystemTemperatureUnit = cfg.User.SystemTemperatureUnit;
                 User.CurrenSpanLow = cfg.User.CurrenSpanLow;
                 User.CurrenSpanHigh = cfg.User.CurrenSpanHigh;
                 User.IsSpikeFilterEnabled = cfg.User.IsSpikeFilterEnabled;

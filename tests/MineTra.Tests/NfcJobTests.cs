@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using Devices.Nfc;
+using MineTra.Indicators.SC1805;
+using MineTra.Utilities;
 using Xunit;
 
 namespace MineTra.Tests
@@ -98,6 +101,21 @@ namespace MineTra.Tests
 
                 Assert.Contains("[toast] ERROR:Failed to change password", output);
                 Assert.DoesNotContain("Please power cycle the transmitter to apply password", output);
+            }
+        }
+
+        [Fact]
+        public void SendToAnSC1805KeepsItsTemperatureUnit()
+        {
+            using (var phone = PhoneWithDevices())
+            {
+                string output = phone.Run(Start[0], Start[1], Start[2], "tap Read", "nfc sc1805.json", "wait 2", "tap Send", "wait 3");
+                byte[] memory = Convert.FromHexString(NfcDeviceFile.Load(Path.Combine(phone.Data, "sc1805.json")).Memory);
+                // The write section: blocks 256 to 383.
+                var written = new NfcConfiguration(memory[1024..1536], null);
+
+                Assert.Contains("Write to another one? Move to next Device", output);
+                Assert.Equal(TemperatureUnit.Celcius, written.User.SystemTemperatureUnit);
             }
         }
 
