@@ -89,9 +89,8 @@ namespace MineTra.Transmitters
             monitoringData.Current = 0;
 
             // Dynamic variables follow in groups of three fields starting at field 8: number, one
-            // field unused here, then value. The value field i + 2 must exist, otherwise indexing
-            // throws.
-            for (int i = 8; i < sections.Length; i+=3)
+            // field unused here, then value. Only complete groups are read.
+            for (int i = 8; i + 2 < sections.Length; i+=3)
             {
                 byte vno = (byte)HexConverter.Convert(sections[i], 1);
                 if (vno == DynamicVariableLoopCurrent)

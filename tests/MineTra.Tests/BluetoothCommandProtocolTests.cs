@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using MineTra.Data;
 using MineTra.Services;
+using MineTra.Transmitters;
 using Xunit;
 
 namespace MineTra.Tests
@@ -75,6 +76,18 @@ namespace MineTra.Tests
             Assert.Equal("SC2001", answered.CommandInterface.ManufactureId);
             Assert.Equal(3, silent.Requests.Count);
             Assert.Null(silent.CommandInterface.ManufactureId);
+        }
+
+        [Fact]
+        public void LogWithAPartialLastVariableGroupKeepsTheCurrentAtZero()
+        {
+            var data = new MonitoringData();
+            string log = string.Join(Rs, "01", "00000000", "00", "01", "41B80000", "00", "00", "02", "01", "00", "1F40", "00");
+
+            new BluetoothCommandInterfaceGeneric("SC2001").GetMonitoringDataFromLog(data, "2.1", log);
+
+            Assert.Equal(23.0, data.Data);
+            Assert.Equal(0.0, data.Current);
         }
 
         [Fact]
