@@ -88,10 +88,8 @@ namespace MineTra.Data
         /// <returns>Json</returns>
         public async Task<string> ReadIdentityAsync()
         {
-            // When m_CommandProtocol is null, ?. makes the awaited task null and the await throws
-            // NullReferenceException instead of returning empty. The same holds for every awaited
-            // command below.
-            BluetoothResponse response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.ReadIdentityCommand, retries: 2);
+            // With no command protocol there is no response, so the result is empty.
+            BluetoothResponse response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.ReadIdentityCommand, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return response?.Data ?? string.Empty;
         }
 
@@ -128,7 +126,7 @@ namespace MineTra.Data
         /// <returns>Json</returns>
         public async Task<string> ReadConfigurationAsync()
         {
-            BluetoothResponse response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.ReadConfigurationCommand, retries: 2);
+            BluetoothResponse response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.ReadConfigurationCommand, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return response?.Data ?? string.Empty;
         }
 
@@ -139,7 +137,7 @@ namespace MineTra.Data
         /// <returns>Json</returns>
         public async Task<ResponseCode?> WriteConfigurationAsync(string configuration)
         {
-            var response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.WriteConfigurationCommand, data: configuration, retries: 2);
+            var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.WriteConfigurationCommand, data: configuration, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             // MapResponseCode receives null when there was no response.
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
@@ -151,7 +149,7 @@ namespace MineTra.Data
         /// <returns>Json</returns>
         public async Task<ResponseCode?> WriteIdentityAsync(string configuration)
         {
-            var response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.WriteIdentityCommand, data: configuration, retries: 2);
+            var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.WriteIdentityCommand, data: configuration, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
         
@@ -161,7 +159,7 @@ namespace MineTra.Data
         /// <returns>Json</returns>
         public async Task<ResponseCode?> ResetToDefaultAsync()
         {
-            var response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.ResetToDefaultCommand, retries: 2);
+            var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.ResetToDefaultCommand, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
 
@@ -170,7 +168,7 @@ namespace MineTra.Data
         /// </summary>
         public async Task<ResponseCode?> UnlockDevice(string password)
         {
-            var response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.UnlockDeviceCommand, data: GetActualPassword(password), retries: 2);
+            var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.UnlockDeviceCommand, data: GetActualPassword(password), retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
 
@@ -183,7 +181,7 @@ namespace MineTra.Data
             // delimiter used in the simulation payloads.
             string data = $"{GetActualPassword(password)}{(char)30}{GetActualPassword(newPassword)}";
             
-            var response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.ChangePasswordCommand, data: data, retries: 2);
+            var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.ChangePasswordCommand, data: data, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
         
@@ -197,7 +195,7 @@ namespace MineTra.Data
             var current = HexConverter.Convert(currentInUA, "X4", 1000.0);
             // Payload is flag "01" (start), a separator, then the current value.
             string data = $"01{(char) 30}{current}";
-            var response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.SimulationCommand, data: data, retries: 2);
+            var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.SimulationCommand, data: data, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
 
@@ -208,7 +206,7 @@ namespace MineTra.Data
         {
             // Flag "00" stops simulation; the current field is sent as zero.
             string data = $"00{(char)30}0000";
-            var response = await m_CommandProtocol?.SendCommandAsync(CommandInterface.SimulationCommand, data: data, retries: 2);
+            var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.SimulationCommand, data: data, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
 
