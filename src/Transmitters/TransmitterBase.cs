@@ -665,12 +665,11 @@ namespace MineTra.Transmitters
             // and the first read then fails with a null reference.
             var transmitterConfiguration = configuration as NfcTransmitterConfiguration;
 
-            // The header is read first because it throws on a manufacturer mismatch before any
-            // user settings are copied. The factory read can still throw after the user block has
-            // been applied.
+            // The header and the factory block are read first because they throw on a
+            // manufacturer or product mismatch before any user settings are copied.
             ReadNfcConfigurationHeader(transmitterConfiguration);
-            ReadNfcConfigurationUser(transmitterConfiguration);
             ReadNfcConfigurationFactory(transmitterConfiguration);
+            ReadNfcConfigurationUser(transmitterConfiguration);
 
             // A missing temperature falls back to 273.15 K, which is 0 °C, as in the Bluetooth
             // status path.
@@ -791,9 +790,8 @@ namespace MineTra.Transmitters
             ErrorCorrectionMeasuredLower = configuration.User.ErrorCorrectionMeasuredLower;
             ErrorCorrectionMeasuredUpper = configuration.User.ErrorCorrectionMeasuredUpper;
 
-            // The division by 1000u is integer, so only whole ohms survive the read. For example,
-            // 100500 gives 100, while the write side multiplies by 1000.0.
-            PtXResistance = configuration.User.PtXResistance / 1000u;
+            // Stored in thousandths like the write side, so 100500 gives 100.5.
+            PtXResistance = configuration.User.PtXResistance / 1000.0;
 
             HartFinalAssemblyNumber = configuration.User.HartFinalAssemblyNumber;
             HartLongTag = configuration.User.HartLongTag;
@@ -803,8 +801,7 @@ namespace MineTra.Transmitters
 
         private void ReadNfcConfigurationFactory(NfcTransmitterConfiguration configuration)
         {
-            // By the time this runs, the header and user data have already been copied into the
-            // object.
+            // By the time this runs, only the header data has been copied into the object.
             if (!Metadata.IsCompatibleProductId(configuration.Factory.ProductId))
             {
                 throw new InvalidOperationException("Incompatible Product!");
