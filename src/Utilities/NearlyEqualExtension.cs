@@ -48,13 +48,13 @@ namespace MineTra.Utilities
                 return true;
             }
 
-            // 5.180654E-318 is the double threshold used like the float one above, so near-zero
-            // inputs use the scaled absolute test.
-            if (a == 0 || b == 0 || diff < 5.180654E-318)
+            // 2.2250738585072014E-308 is the smallest normal double, used like the float one
+            // above, so near-zero inputs use the scaled absolute test.
+            if (a == 0 || b == 0 || diff < 2.2250738585072014E-308)
             {
                 // a or b are zero or both are extremely close to it
                 // Relative error is less meaningful here
-                return diff < (epsilon * 5.180654E-318);
+                return diff < (epsilon * 2.2250738585072014E-308);
             }
             
             // Use relative error
