@@ -77,7 +77,7 @@ namespace MineTra.Controls
 
         public object ItemSelected
         {
-            get => (object)GetValue(ItemSelectedProperty);
+            get => GetValue(ItemSelectedProperty);
             set => SetValue(ItemSelectedProperty, value);
         }
 
@@ -168,9 +168,8 @@ namespace MineTra.Controls
         public static readonly BindableProperty HeaderTextColorProperty =
           BindableProperty.Create("HeaderTextColor", typeof(Color), typeof(RadioList), Color.Black, BindingMode.OneWay, null, (b, o, n) =>
           {
-              var o2 = (b as RadioList).Title;
               // A value that is not a Color falls back to black.
-              o2.TextColor = n as Color? ?? Color.Black;
+              (b as RadioList).Title.TextColor = n as Color? ?? Color.Black;
           });
 
         public double HeaderFontSize
@@ -182,9 +181,8 @@ namespace MineTra.Controls
         public static readonly BindableProperty HeaderFontSizeProperty =
           BindableProperty.Create("HeaderFontSize", typeof(double), typeof(RadioList), 16.0, BindingMode.OneWay, null, (b, o, n) =>
           {
-              var o2 = (b as RadioList).Title;
               // A value that is not a double falls back to 16.
-              o2.FontSize = n as double? ?? 16;
+              (b as RadioList).Title.FontSize = n as double? ?? 16;
           });
 
         public string Header
@@ -244,7 +242,7 @@ namespace MineTra.Controls
                 {
                     // Rows are matched by value, and only the first match goes for each removed
                     // item, so a value listed twice in the source needs two removals.
-                    RadioListItem o2 = o.RadioItems.Where(x => x.value == item).FirstOrDefault() as RadioListItem;
+                    RadioListItem o2 = o.RadioItems.Where(x => x.value == item).FirstOrDefault();
                     if (o2 != null)
                     {
                         // Removed from both the layout and RadioItems so the two lists stay in
