@@ -36,21 +36,21 @@ namespace MineTra.Controls
         /// </summary>
         private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var o = bindable as RadioList;
-            if (oldValue is INotifyCollectionChanged observableoldValue && o != null)
+            var radioList = bindable as RadioList;
+            if (oldValue is INotifyCollectionChanged observableoldValue && radioList != null)
             {
-                observableoldValue.CollectionChanged -= o.Collectionchanged;
+                observableoldValue.CollectionChanged -= radioList.Collectionchanged;
             }
-            if (newValue is INotifyCollectionChanged observablenewValue && o != null)
+            if (newValue is INotifyCollectionChanged observablenewValue && radioList != null)
             {
-                observablenewValue.CollectionChanged += o.Collectionchanged;
+                observablenewValue.CollectionChanged += radioList.Collectionchanged;
             }
 
             // Rows must exist before UpdateSelected, or the bound selection would have nothing to
             // mark. The rows of the old collection go first.
-            ResetItems(o);
-            AddItems(o, newValue as IList);
-            UpdateSelected(o);
+            ResetItems(radioList);
+            AddItems(radioList, newValue as IList);
+            UpdateSelected(radioList);
         }
 
         /// <summary>
@@ -108,13 +108,13 @@ namespace MineTra.Controls
             {
                 if (newValue != null)
                 {
-                    if (bindable is RadioList o)
+                    if (bindable is RadioList radioList)
                     {
-                        if (o.RadioItems != null)
+                        if (radioList.RadioItems != null)
                         {
-                            foreach (RadioListItem i in o.RadioItems)
+                            foreach (RadioListItem row in radioList.RadioItems)
                             {
-                                i.TextColor = (Color)newValue;
+                                row.TextColor = (Color)newValue;
                             }
                         }
                     }
@@ -142,13 +142,13 @@ namespace MineTra.Controls
         {
             try
             {
-                if (bindable is RadioList o)
+                if (bindable is RadioList radioList)
                 {
-                    if (o.RadioItems != null)
+                    if (radioList.RadioItems != null)
                     {
-                        foreach (RadioListItem i in o.RadioItems)
+                        foreach (RadioListItem row in radioList.RadioItems)
                         {
-                            i.FontSize = (double)newValue;
+                            row.FontSize = (double)newValue;
                         }
                     }
                 }
@@ -202,13 +202,13 @@ namespace MineTra.Controls
         /// Every row is recomputed, so the previously active row is cleared when the selection
         /// moves, and a selection matching no row leaves all rows inactive.
         /// </summary>
-        public static void UpdateSelected(RadioList o)
+        public static void UpdateSelected(RadioList radioList)
         {
             try
             {
-                foreach (RadioListItem item in o.RadioItems)
+                foreach (RadioListItem item in radioList.RadioItems)
                 {
-                    item.IsActive = item.value == o.ItemSelected;
+                    item.IsActive = item.value == radioList.ItemSelected;
                 }
             }
             catch (Exception)
@@ -217,24 +217,24 @@ namespace MineTra.Controls
             }
         }
 
-        public static void ResetItems(RadioList o)
+        public static void ResetItems(RadioList radioList)
         {
             try
             {
-                o.Stackitems.Children.Clear();
-                o.RadioItems.Clear();
+                radioList.Stackitems.Children.Clear();
+                radioList.RadioItems.Clear();
             }
             catch (Exception)
             {
 
             }
         }
-        public static void RemoveItems(RadioList o, IList items)
+        public static void RemoveItems(RadioList radioList, IList items)
         {
             try
             {
                 // A null control or null list is ignored.
-                if (o == null || items == null)
+                if (radioList == null || items == null)
                 {
                     return;
                 }
@@ -242,13 +242,13 @@ namespace MineTra.Controls
                 {
                     // Rows are matched by value, and only the first match goes for each removed
                     // item, so a value listed twice in the source needs two removals.
-                    RadioListItem o2 = o.RadioItems.Where(x => x.value == item).FirstOrDefault();
-                    if (o2 != null)
+                    RadioListItem row = radioList.RadioItems.Where(x => x.value == item).FirstOrDefault();
+                    if (row != null)
                     {
                         // Removed from both the layout and RadioItems so the two lists stay in
                         // step.
-                        o.Stackitems.Children.Remove(o2);
-                        o.RadioItems.Remove(o2);
+                        radioList.Stackitems.Children.Remove(row);
+                        radioList.RadioItems.Remove(row);
 
                     }
                 }
@@ -261,26 +261,26 @@ namespace MineTra.Controls
         /// <summary>
         /// Inserts the rows from the index on, or appends them when the index is negative.
         /// </summary>
-        public static void AddItems(RadioList o, IList items, int index = -1)
+        public static void AddItems(RadioList radioList, IList items, int index = -1)
         {
             try
             {
-                if (o == null || items == null)
+                if (radioList == null || items == null)
                 {
                     return;
                 }
                 foreach (var item in items)
                 {
                     // New rows take the control's current font size and text color.
-                    RadioListItem i = new RadioListItem(item)
+                    RadioListItem row = new RadioListItem(item)
                     {
-                        FontSize = o.FontSize,
-                        TextColor = o.TextColor
+                        FontSize = radioList.FontSize,
+                        TextColor = radioList.TextColor
                     };
-                    i.GestureRecognizers.Add(o.singleTap);
-                    int at = index < 0 ? o.RadioItems.Count : index++;
-                    o.Stackitems.Children.Insert(at, i);
-                    o.RadioItems.Insert(at, i);
+                    row.GestureRecognizers.Add(radioList.singleTap);
+                    int at = index < 0 ? radioList.RadioItems.Count : index++;
+                    radioList.Stackitems.Children.Insert(at, row);
+                    radioList.RadioItems.Insert(at, row);
                 }
             }
             catch (Exception)
