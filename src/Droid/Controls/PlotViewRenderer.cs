@@ -156,11 +156,11 @@ namespace MineTra.Droid.Controls
 			// for zoom orientation.
 			if (activeTouches.Count == 2)
 			{
-				var a = activeTouches[0];
-				var b = activeTouches[1];
+				var touch1 = activeTouches[0];
+				var touch2 = activeTouches[1];
 
-				zoomCenter = PointMath.Center(a.Position, b.Position);
-				startingDistance.Set(PointMath.Substract(a.Position, b.Position));
+				zoomCenter = PointMath.Center(touch1.Position, touch2.Position);
+				startingDistance.Set(PointMath.Substract(touch1.Position, touch2.Position));
 			}
 		}
 
@@ -232,13 +232,13 @@ namespace MineTra.Droid.Controls
 						var touch2 = activeTouches[1];
 
 						// Pan is how far the two-finger midpoint moved since the previous Move.
-						var center = PointMath.Substract(PointMath.Center(touch1.Position, touch2.Position), zoomCenter);
+						var centerMove = PointMath.Substract(PointMath.Center(touch1.Position, touch2.Position), zoomCenter);
 						zoomCenter = PointMath.Center(touch1.Position, touch2.Position);
 
 						// The change in separation drives the zoom. Multiplying by the starting
 						// span's sign keeps its direction independent of finger order, and Y is
 						// inverted.
-						var centerChange = PointMath.Substract(touch1.Delta, touch2.Delta);
+						var distanceChange = PointMath.Substract(touch1.Delta, touch2.Delta);
 
 						movementSum += (int)System.Math.Abs(touch1.Delta.X);
 						movementSum += (int)System.Math.Abs(touch1.Delta.Y);
@@ -246,12 +246,12 @@ namespace MineTra.Droid.Controls
 						movementSum += (int)System.Math.Abs(touch2.Delta.X);
 						movementSum += (int)System.Math.Abs(touch2.Delta.Y);
 
-						double scaleX =  (centerChange.X * System.Math.Sign(startingDistance.X));
-						double scaleY = (-1) * (centerChange.Y * System.Math.Sign(startingDistance.Y));
+						double scaleX =  (distanceChange.X * System.Math.Sign(startingDistance.X));
+						double scaleY = (-1) * (distanceChange.Y * System.Math.Sign(startingDistance.Y));
 
 						if (this.IsActive && element != null)
 						{
-							element.PanZoom((float) center.X, (float) center.Y, (float) scaleX, (float) scaleY);
+							element.PanZoom((float) centerMove.X, (float) centerMove.Y, (float) scaleX, (float) scaleY);
 						}
 					}
 
