@@ -144,7 +144,6 @@ namespace MineTra.Controls
             base.OnPaintSurface(e);
 
             SKImageInfo info = e.Info;
-            SKSurface surface = e.Surface;
             SKCanvas canvas = e.Surface.Canvas;
 
             Stopwatch stopwatch = new Stopwatch();

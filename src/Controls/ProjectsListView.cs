@@ -19,8 +19,7 @@ namespace MineTra.Controls
 
         protected override Cell CreateDefault(object item)
         {
-            var cell = base.CreateDefault(item);
-            return cell;
+            return base.CreateDefault(item);
         }
 
         protected override void SetupContent(Cell content, int index)

@@ -23,8 +23,7 @@ namespace MineTra.Controls
        propertyName: "Text", returnType: typeof(string), declaringType: typeof(SkiaLabel), defaultValue: "",
        defaultBindingMode: BindingMode.OneWay, propertyChanged: (bindable, oldval, newval) =>
        {
-           var v = (SkiaLabel)bindable;
-           v.Redraw();
+           ((SkiaLabel)bindable).Redraw();
 
        });
 
@@ -90,7 +89,6 @@ namespace MineTra.Controls
         {
             base.OnPaintSurface(e);
             SKImageInfo info = e.Info;
-            SKSurface surface = e.Surface;
             SKCanvas canvas = e.Surface.Canvas;
             // Clearing on every paint keeps earlier text from showing through.
             canvas.Clear(BackgroundColor.ToSKColor());
