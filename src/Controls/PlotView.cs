@@ -20,9 +20,9 @@ namespace MineTra.Controls
             null,
             BindingMode.TwoWay,
             null,
-            (binding, oldval, newval) =>
+            (bindable, oldval, newval) =>
             {
-                var plotView = (PlotView)binding;
+                var plotView = (PlotView)bindable;
                 if (plotView != null)
                 {
                     plotView.Figure = (Figure)newval;
@@ -37,9 +37,9 @@ namespace MineTra.Controls
             null,
             BindingMode.TwoWay,
             null,
-            (binding, oldval, newval) =>
+            (bindable, oldval, newval) =>
             {
-                (binding as PlotView)?.Redraw();
+                (bindable as PlotView)?.Redraw();
             });
 
         public Rotation PlotRotation
@@ -221,15 +221,15 @@ namespace MineTra.Controls
 
             if (showRenderTime)
             {
-                using (SKPaint paint1 = new SKPaint())
+                using (SKPaint paint = new SKPaint())
                 {
-                    paint1.TextSize = 64.0f;
-                    paint1.IsAntialias = true;
-                    paint1.Color = SKColors.Black;
-                    paint1.IsStroke = false;
-                    paint1.TextAlign = SKTextAlign.Left;
+                    paint.TextSize = 64.0f;
+                    paint.IsAntialias = true;
+                    paint.Color = SKColors.Black;
+                    paint.IsStroke = false;
+                    paint.TextAlign = SKTextAlign.Left;
                     // Drawn on the transformed canvas, so the label turns with the plot.
-                    canvas.DrawText(stopwatch.ElapsedMilliseconds.ToString(), 128, 64, paint1);
+                    canvas.DrawText(stopwatch.ElapsedMilliseconds.ToString(), 128, 64, paint);
                 }
             }
         }    
