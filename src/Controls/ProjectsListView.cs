@@ -14,7 +14,7 @@ namespace MineTra.Controls
         public ProjectsListView() : base(ListViewCachingStrategy.RecycleElement)
         {
             ItemTapped += OnItemTapped;
-            ItemSelected += CommandAwareListView_ItemSelected;
+            ItemSelected += OnItemSelected;
         }
 
         protected override Cell CreateDefault(object item)
@@ -30,7 +30,7 @@ namespace MineTra.Controls
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create("Command", typeof(ICommand), typeof(CommandAwareListView));
 
-        private void CommandAwareListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // Clears selection so no row stays highlighted.
             SelectedItem = null;
