@@ -51,12 +51,6 @@ namespace MineTra.Droid.Nfc
         Timer m_EnabledCheckTimer;
         bool m_IsNfcEnabled;
 
-        /// <summary>
-        /// Passed as the PendingIntent flag so Android 12 and later accept the foreground dispatch
-        /// intent; the system must be able to fill in the tag extras.
-        /// </summary>
-        readonly int FLAG_MUTABLE = 0x02000000;
-
 
         public event EventHandler TagReceived;
         private static readonly Lazy<NfcService> m_LazyInstance = new Lazy<NfcService>(() => new NfcService());
@@ -110,7 +104,7 @@ namespace MineTra.Droid.Nfc
                 // Only ACTION_TAG_DISCOVERED is filtered, limited to tags exposing one of these
                 // technologies; must be paired with OnPause.
                 m_NfcAdapter.EnableForegroundDispatch(activity,
-                    PendingIntent.GetActivity(activity, 0, intent, (PendingIntentFlags)FLAG_MUTABLE),
+                    PendingIntent.GetActivity(activity, 0, intent, PendingIntentFlags.Mutable),
                     new[] { new IntentFilter(NfcAdapter.ActionTagDiscovered) },
                     new[] { new[] { MifareUltralightTech, MifareClassicTech, NfcVTech, NdefTech } });
             }
