@@ -23,19 +23,17 @@ namespace MineTra.Droid.Controls
 
             if(e.NewElement!=null && Control!=null)
             {
-                var editText = Control;
-
-                editText.Background.SetColorFilter(Android.Graphics.Color.White, PorterDuff.Mode.SrcAtop);
-                editText.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                Control.Background.SetColorFilter(Android.Graphics.Color.White, PorterDuff.Mode.SrcAtop);
+                Control.SetBackgroundColor(Android.Graphics.Color.Transparent);
 
                 if (e.NewElement.Keyboard == Keyboard.Numeric)
                 {
                     // Numeric entries accept signed whole numbers. No decimal flag is set.
-                    editText.InputType = InputTypes.ClassNumber | InputTypes.NumberFlagSigned;
+                    Control.InputType = InputTypes.ClassNumber | InputTypes.NumberFlagSigned;
                 }
 
                 // Focusing selects the existing text so typing replaces it.
-                editText.SetSelectAllOnFocus(true);
+                Control.SetSelectAllOnFocus(true);
 
 
             }

@@ -40,8 +40,7 @@ namespace MineTra.Droid.Services
 
             try
             {
-                var adapter = BluetoothAdapter.DefaultAdapter;
-                return adapter.IsEnabled;
+                return BluetoothAdapter.DefaultAdapter.IsEnabled;
             }
             catch
             {
@@ -84,8 +83,7 @@ namespace MineTra.Droid.Services
 
             // Before Android 12 nothing is requested; the result only reflects whether Bluetooth
             // is switched on.
-            PermissionStatus status = IsBluetoothEnabled() ? PermissionStatus.Granted : PermissionStatus.Disabled;
-            return status;
+            return IsBluetoothEnabled() ? PermissionStatus.Granted : PermissionStatus.Disabled;
         }
 
         public async Task<PermissionStatus> CheckLocationPermissionStatusAsync()
