@@ -39,11 +39,11 @@ namespace MineTra.Controls
             var radioList = bindable as RadioList;
             if (oldValue is INotifyCollectionChanged observableoldValue && radioList != null)
             {
-                observableoldValue.CollectionChanged -= radioList.Collectionchanged;
+                observableoldValue.CollectionChanged -= radioList.OnCollectionChanged;
             }
             if (newValue is INotifyCollectionChanged observablenewValue && radioList != null)
             {
-                observablenewValue.CollectionChanged += radioList.Collectionchanged;
+                observablenewValue.CollectionChanged += radioList.OnCollectionChanged;
             }
 
             // Rows must exist before UpdateSelected, or the bound selection would have nothing to
@@ -56,7 +56,7 @@ namespace MineTra.Controls
         /// <summary>
         /// Only Add, Remove and Reset change the rows; other actions leave them as they are.
         /// </summary>
-        private void Collectionchanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             switch (e.Action)
             {
