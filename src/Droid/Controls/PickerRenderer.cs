@@ -40,7 +40,7 @@ namespace MineTra.Droid.Controls
 
             // Only BindablePicker gets the colour swap. Its text uses TextColor when enabled and
             // DisabledColor otherwise, updated only when IsEnabled changes.
-            if (e.PropertyName == "IsEnabled")
+            if (e.PropertyName == VisualElement.IsEnabledProperty.PropertyName)
             {
                 if (sender is BindablePicker element)
                 {
