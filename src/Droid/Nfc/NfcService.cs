@@ -81,8 +81,7 @@ namespace MineTra.Droid.Nfc
         {
             get
             {
-                PackageManager packageManager = Application.Context.PackageManager;
-                return packageManager.HasSystemFeature(PackageManager.FeatureNfc) && m_NfcAdapter != null;
+                return Application.Context.PackageManager.HasSystemFeature(PackageManager.FeatureNfc) && m_NfcAdapter != null;
             }
         }
 
