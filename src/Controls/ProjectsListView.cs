@@ -14,13 +14,12 @@ namespace MineTra.Controls
         public ProjectsListView() : base(ListViewCachingStrategy.RecycleElement)
         {
             ItemTapped += OnItemTapped;
-            ItemSelected += CommandAwareListView_ItemSelected;
+            ItemSelected += OnItemSelected;
         }
 
         protected override Cell CreateDefault(object item)
         {
-            var cell = base.CreateDefault(item);
-            return cell;
+            return base.CreateDefault(item);
         }
 
         protected override void SetupContent(Cell content, int index)
@@ -31,7 +30,7 @@ namespace MineTra.Controls
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create("Command", typeof(ICommand), typeof(CommandAwareListView));
 
-        private void CommandAwareListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // Clears selection so no row stays highlighted.
             SelectedItem = null;

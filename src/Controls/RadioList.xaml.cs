@@ -36,27 +36,27 @@ namespace MineTra.Controls
         /// </summary>
         private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var o = bindable as RadioList;
-            if (oldValue is INotifyCollectionChanged observableoldValue && o != null)
+            var radioList = bindable as RadioList;
+            if (oldValue is INotifyCollectionChanged observableoldValue && radioList != null)
             {
-                observableoldValue.CollectionChanged -= o.Collectionchanged;
+                observableoldValue.CollectionChanged -= radioList.OnCollectionChanged;
             }
-            if (newValue is INotifyCollectionChanged observablenewValue && o != null)
+            if (newValue is INotifyCollectionChanged observablenewValue && radioList != null)
             {
-                observablenewValue.CollectionChanged += o.Collectionchanged;
+                observablenewValue.CollectionChanged += radioList.OnCollectionChanged;
             }
 
             // Rows must exist before UpdateSelected, or the bound selection would have nothing to
             // mark. The rows of the old collection go first.
-            ResetItems(o);
-            AddItems(o, newValue as IList);
-            UpdateSelected(o);
+            ResetItems(radioList);
+            AddItems(radioList, newValue as IList);
+            UpdateSelected(radioList);
         }
 
         /// <summary>
         /// Only Add, Remove and Reset change the rows; other actions leave them as they are.
         /// </summary>
-        private void Collectionchanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             switch (e.Action)
             {
@@ -77,7 +77,7 @@ namespace MineTra.Controls
 
         public object ItemSelected
         {
-            get => (object)GetValue(ItemSelectedProperty);
+            get => GetValue(ItemSelectedProperty);
             set => SetValue(ItemSelectedProperty, value);
         }
 
@@ -108,13 +108,13 @@ namespace MineTra.Controls
             {
                 if (newValue != null)
                 {
-                    if (bindable is RadioList o)
+                    if (bindable is RadioList radioList)
                     {
-                        if (o.RadioItems != null)
+                        if (radioList.RadioItems != null)
                         {
-                            foreach (RadioListItem i in o.RadioItems)
+                            foreach (RadioListItem row in radioList.RadioItems)
                             {
-                                i.TextColor = (Color)newValue;
+                                row.TextColor = (Color)newValue;
                             }
                         }
                     }
@@ -142,13 +142,13 @@ namespace MineTra.Controls
         {
             try
             {
-                if (bindable is RadioList o)
+                if (bindable is RadioList radioList)
                 {
-                    if (o.RadioItems != null)
+                    if (radioList.RadioItems != null)
                     {
-                        foreach (RadioListItem i in o.RadioItems)
+                        foreach (RadioListItem row in radioList.RadioItems)
                         {
-                            i.FontSize = (double)newValue;
+                            row.FontSize = (double)newValue;
                         }
                     }
                 }
@@ -168,9 +168,8 @@ namespace MineTra.Controls
         public static readonly BindableProperty HeaderTextColorProperty =
           BindableProperty.Create("HeaderTextColor", typeof(Color), typeof(RadioList), Color.Black, BindingMode.OneWay, null, (b, o, n) =>
           {
-              var o2 = (b as RadioList).Title;
               // A value that is not a Color falls back to black.
-              o2.TextColor = n as Color? ?? Color.Black;
+              (b as RadioList).Title.TextColor = n as Color? ?? Color.Black;
           });
 
         public double HeaderFontSize
@@ -182,9 +181,8 @@ namespace MineTra.Controls
         public static readonly BindableProperty HeaderFontSizeProperty =
           BindableProperty.Create("HeaderFontSize", typeof(double), typeof(RadioList), 16.0, BindingMode.OneWay, null, (b, o, n) =>
           {
-              var o2 = (b as RadioList).Title;
               // A value that is not a double falls back to 16.
-              o2.FontSize = n as double? ?? 16;
+              (b as RadioList).Title.FontSize = n as double? ?? 16;
           });
 
         public string Header
@@ -204,13 +202,13 @@ namespace MineTra.Controls
         /// Every row is recomputed, so the previously active row is cleared when the selection
         /// moves, and a selection matching no row leaves all rows inactive.
         /// </summary>
-        public static void UpdateSelected(RadioList o)
+        public static void UpdateSelected(RadioList radioList)
         {
             try
             {
-                foreach (RadioListItem item in o.RadioItems)
+                foreach (RadioListItem item in radioList.RadioItems)
                 {
-                    item.IsActive = item.value == o.ItemSelected;
+                    item.IsActive = item.value == radioList.ItemSelected;
                 }
             }
             catch (Exception)
@@ -219,24 +217,24 @@ namespace MineTra.Controls
             }
         }
 
-        public static void ResetItems(RadioList o)
+        public static void ResetItems(RadioList radioList)
         {
             try
             {
-                o.Stackitems.Children.Clear();
-                o.RadioItems.Clear();
+                radioList.Stackitems.Children.Clear();
+                radioList.RadioItems.Clear();
             }
             catch (Exception)
             {
 
             }
         }
-        public static void RemoveItems(RadioList o, IList items)
+        public static void RemoveItems(RadioList radioList, IList items)
         {
             try
             {
                 // A null control or null list is ignored.
-                if (o == null || items == null)
+                if (radioList == null || items == null)
                 {
                     return;
                 }
@@ -244,13 +242,13 @@ namespace MineTra.Controls
                 {
                     // Rows are matched by value, and only the first match goes for each removed
                     // item, so a value listed twice in the source needs two removals.
-                    RadioListItem o2 = o.RadioItems.Where(x => x.value == item).FirstOrDefault() as RadioListItem;
-                    if (o2 != null)
+                    RadioListItem row = radioList.RadioItems.Where(x => x.value == item).FirstOrDefault();
+                    if (row != null)
                     {
                         // Removed from both the layout and RadioItems so the two lists stay in
                         // step.
-                        o.Stackitems.Children.Remove(o2);
-                        o.RadioItems.Remove(o2);
+                        radioList.Stackitems.Children.Remove(row);
+                        radioList.RadioItems.Remove(row);
 
                     }
                 }
@@ -263,26 +261,26 @@ namespace MineTra.Controls
         /// <summary>
         /// Inserts the rows from the index on, or appends them when the index is negative.
         /// </summary>
-        public static void AddItems(RadioList o, IList items, int index = -1)
+        public static void AddItems(RadioList radioList, IList items, int index = -1)
         {
             try
             {
-                if (o == null || items == null)
+                if (radioList == null || items == null)
                 {
                     return;
                 }
                 foreach (var item in items)
                 {
                     // New rows take the control's current font size and text color.
-                    RadioListItem i = new RadioListItem(item)
+                    RadioListItem row = new RadioListItem(item)
                     {
-                        FontSize = o.FontSize,
-                        TextColor = o.TextColor
+                        FontSize = radioList.FontSize,
+                        TextColor = radioList.TextColor
                     };
-                    i.GestureRecognizers.Add(o.singleTap);
-                    int at = index < 0 ? o.RadioItems.Count : index++;
-                    o.Stackitems.Children.Insert(at, i);
-                    o.RadioItems.Insert(at, i);
+                    row.GestureRecognizers.Add(radioList.singleTap);
+                    int at = index < 0 ? radioList.RadioItems.Count : index++;
+                    radioList.Stackitems.Children.Insert(at, row);
+                    radioList.RadioItems.Insert(at, row);
                 }
             }
             catch (Exception)
