@@ -7,7 +7,7 @@ using Prism.Navigation;
 
 namespace MineTra.Views
 {
-    public partial class MainView : ContentPage, INavigationAware, INavigatedAware
+    public partial class MainView : ContentPage, INavigationAware
     {
         public MainView()
         {
