@@ -21,9 +21,7 @@ namespace MineTra.Fonts
                     // position is not needed for the result.
                     ms.Position = 0;
 
-                    byte[] ba = ms.ToArray();
-
-                    return ba;
+                    return ms.ToArray();
                 }
             }
 

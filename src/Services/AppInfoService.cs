@@ -39,11 +39,10 @@ namespace MineTra.Services
         public async Task<bool> LoadAsync()
         {
             var json = await AppPackageFileHelper.ReadFileAsync("appinfo.json");
-            var x = json;
             // A null or empty file deserializes to null, so every property below falls back
             // through "?.": AppName becomes "AppName" and the rest become null. Malformed JSON
             // throws instead.
-            var obj = JsonConvert.DeserializeObject<AppInfo>(x);
+            var obj = JsonConvert.DeserializeObject<AppInfo>(json);
             AppName = obj?.AppName ?? "AppName";
             Id = obj?.Id;
             HomePageUrl = obj?.HomePageUrl;
@@ -74,8 +73,7 @@ namespace MineTra.Services
         /// </summary>
         public async Task<string[]> GetLicensesAsync()
         {
-            var result = await Assets.GetFilesAsync("Licenses", "txt");
-            var files = result;
+            var files = await Assets.GetFilesAsync("Licenses", "txt");
             return files.Select(x => System.IO.Path.GetFileNameWithoutExtension(x)).ToArray();
         }
 

@@ -105,8 +105,7 @@ namespace MineTra.Services
                 try
                 {
                     LocationManager locationManager = (LocationManager)Xamarin.Essentials.Platform.AppContext.GetSystemService(Android.Content.Context.LocationService);
-                    var value = locationManager.IsLocationEnabled;
-                    return value;
+                    return locationManager.IsLocationEnabled;
                 }
                 catch (Java.Lang.NoSuchMethodError)
                 {
@@ -283,8 +282,7 @@ namespace MineTra.Services
             // Overwrites the status read with the API version, so the status after the log read is
             // the one returned.
             monitoringData.Status = response.DeviceStatus;
-            var data = response.Data;
-            ConnectedDevice.CommandInterface.GetMonitoringDataFromLog(monitoringData, apiVersion, data);
+            ConnectedDevice.CommandInterface.GetMonitoringDataFromLog(monitoringData, apiVersion, response.Data);
             return monitoringData;
         }
         /// <summary>

@@ -23,8 +23,7 @@ namespace MineTra.Services
             var type = metadata.GetSubCategoryByProductId(productId);
             if (type != null)
             {
-                var uri = type.Link;
-                await Browser.OpenAsync(uri);
+                await Browser.OpenAsync(type.Link);
             }
             else
             {
