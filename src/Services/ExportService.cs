@@ -48,14 +48,12 @@ namespace MineTra.Services
             get
             {
                 // Amenden with , ; : as devider to array
-                List<string> emails = m_SettingsService.DefaultEmail.Split('"')    // Split all elements separated by quotes character (")
+                return m_SettingsService.DefaultEmail.Split('"')                   // Split all elements separated by quotes character (")
                     .Select((element, index) =>
                         index % 2 == 0                                          // If even index
                         ? element.Split(new[] { ',', ';', ':' }, StringSplitOptions.RemoveEmptyEntries) // Split the item along the comma
                         : new string[] { element })                             // Keep the entire item
                     .SelectMany(element => element).ToList();                   // Concatenate all the split items and accept them as an Array.
-
-                return emails.ToList();
             }
         }
 
@@ -182,8 +180,7 @@ namespace MineTra.Services
         {
             try
             {
-                ProjectViewModel project;
-                project = await m_ProjectService.LoadAsync(projectName);
+                ProjectViewModel project = await m_ProjectService.LoadAsync(projectName);
 
                 if (UseEmailExport)
                 {
