@@ -42,17 +42,17 @@ namespace MineTra.Services
             // A null or empty file deserializes to null, so every property below falls back
             // through "?.": AppName becomes "AppName" and the rest become null. Malformed JSON
             // throws instead.
-            var obj = JsonConvert.DeserializeObject<AppInfo>(json);
-            AppName = obj?.AppName ?? "AppName";
-            Id = obj?.Id;
-            HomePageUrl = obj?.HomePageUrl;
-            PrivacyPolicyUrl = obj?.PrivacyPolicyUrl;
-            ImprintUrl = obj?.ImprintUrl;
-            ContactEmail = obj?.ContactEmail;
-            ContactPhone = obj?.ContactPhone;
-            ContactPhoneShort = obj?.ContactPhoneShort;
-            ContactUrl = obj?.ContactUrl;
-            BleGattServiceId = obj?.BleGattServiceId;
+            var appInfo = JsonConvert.DeserializeObject<AppInfo>(json);
+            AppName = appInfo?.AppName ?? "AppName";
+            Id = appInfo?.Id;
+            HomePageUrl = appInfo?.HomePageUrl;
+            PrivacyPolicyUrl = appInfo?.PrivacyPolicyUrl;
+            ImprintUrl = appInfo?.ImprintUrl;
+            ContactEmail = appInfo?.ContactEmail;
+            ContactPhone = appInfo?.ContactPhone;
+            ContactPhoneShort = appInfo?.ContactPhoneShort;
+            ContactUrl = appInfo?.ContactUrl;
+            BleGattServiceId = appInfo?.BleGattServiceId;
             // Returns true whenever no exception is thrown, even if the file held no usable
             // values.
             return true;
@@ -60,11 +60,11 @@ namespace MineTra.Services
 
         private string GetDeviceInfo()
         {
-            var man = Xamarin.Essentials.DeviceInfo.Manufacturer;
+            var manufacturer = Xamarin.Essentials.DeviceInfo.Manufacturer;
             var model = Xamarin.Essentials.DeviceInfo.Model;
             var version = Xamarin.Essentials.DeviceInfo.Version;
             // Example: manufacturer "Acme", model "X1", version "13" gives "Acme X1: OS 13".
-            return $"{man} {model}: OS {version}";
+            return $"{manufacturer} {model}: OS {version}";
         }
 
         /// <summary>

@@ -20,10 +20,10 @@ namespace MineTra.Services
 
         public async Task OpenProductPageAsync(DeviceMetadata metadata, string productId)
         {
-            var type = metadata.GetSubCategoryByProductId(productId);
-            if (type != null)
+            var subCategory = metadata.GetSubCategoryByProductId(productId);
+            if (subCategory != null)
             {
-                await Browser.OpenAsync(type.Link);
+                await Browser.OpenAsync(subCategory.Link);
             }
             else
             {
@@ -88,8 +88,8 @@ namespace MineTra.Services
         }
         public Task SendEmail(string subject, string body, string recipient)
         {
-            var receipient = new List<string>() { recipient };
-            return SendEmail(subject, body, receipient);
+            var recipients = new List<string>() { recipient };
+            return SendEmail(subject, body, recipients);
         }
 
         public async Task SendEmail(string subject, string body, List<string> recipients)

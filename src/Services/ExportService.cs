@@ -239,17 +239,17 @@ namespace MineTra.Services
             gfx.DrawString(transmitterProtocol.Title, new XFont(font, 20), brush, 250, 80);
 
             // Ausgabe der Tabelle
-            var rowHeight = 130;
+            var rowY = 130;
             var lineHeight = 15;
 
             // Rows start at y=130 and step 15. There is no page break, so long field lists run
             // into the date line at y=750; the 41st row sits at y=730.
-            foreach (ConfigurationProtocolField t in transmitterProtocol.Fields)
+            foreach (ConfigurationProtocolField row in transmitterProtocol.Fields)
             {
-                gfx.DrawString(t.Key, xfont, brush, 50, rowHeight);
-                gfx.DrawString(t.Value, xfontbold, brush, 320, rowHeight);
+                gfx.DrawString(row.Key, xfont, brush, 50, rowY);
+                gfx.DrawString(row.Value, xfontbold, brush, 320, rowY);
 
-                rowHeight += lineHeight;
+                rowY += lineHeight;
             }
 
             gfx.DrawString("Date", xfont, brush, 50, 750);

@@ -44,12 +44,12 @@ namespace MineTra.Utilities
 
         public void Normalize()
         {
-            var l = Length;
+            var length = Length;
             // A zero vector stays (0, 0), because dividing by its zero length would give NaN.
-            if (l > 0)
+            if (length > 0)
             {
-                x /= l;
-                y /= l;
+                x /= length;
+                y /= length;
             }
         }
 
