@@ -35,7 +35,7 @@ namespace MineTra.Services
         static readonly string FileExtension = ".tcf";
         private readonly IAppInfoService m_AppInfoService;
         private readonly IDialogService m_DialogService;
-        private readonly IDeviceMetadataService m_TransmitterService;
+        private readonly IDeviceMetadataService m_DeviceMetadataService;
         private readonly DeviceFactory m_DeviceFactory;
         private readonly IProjectService m_ProjectService;
         private readonly ISettingsService m_SettingsService;
@@ -80,11 +80,11 @@ namespace MineTra.Services
         /// </summary>
         private bool UseEmailExport => DeviceInfo.Platform == DevicePlatform.Android || m_SettingsService.DefaultEmail.Trim().Length > 0;
 
-        public ExportService(IAppInfoService appInfoService, IDialogService dialogService, IDeviceMetadataService transmitterService, DeviceFactory deviceFactory, IProjectService projectService, ISettingsService settingsService)
+        public ExportService(IAppInfoService appInfoService, IDialogService dialogService, IDeviceMetadataService deviceMetadataService, DeviceFactory deviceFactory, IProjectService projectService, ISettingsService settingsService)
         {
             m_AppInfoService = appInfoService;
             m_DialogService = dialogService;
-            m_TransmitterService = transmitterService;
+            m_DeviceMetadataService = deviceMetadataService;
             m_DeviceFactory = deviceFactory;
             m_ProjectService = projectService;
             m_SettingsService = settingsService;
@@ -334,7 +334,7 @@ namespace MineTra.Services
                 ReadContent(exportedContent, out var productId, out var content);
 
                 // Find product with this metadata
-                DeviceMetadata metadata = m_TransmitterService.GetDeviceById(productId);
+                DeviceMetadata metadata = m_DeviceMetadataService.GetDeviceById(productId);
                 if (metadata is null)
                     throw new InvalidDataException("Transmitter is not supported by this app!");
 

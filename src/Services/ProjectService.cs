@@ -31,9 +31,9 @@ namespace MineTra.Services
 
         public ProjectViewModel CurrentProject { get; set; }
 
-        public ProjectService(IDialogService dialogService, IDeviceMetadataService transmitterMetadataService, Devices.Utilites.DeviceFactory deviceFactory)
+        public ProjectService(IDialogService dialogService, IDeviceMetadataService deviceMetadataService, Devices.Utilites.DeviceFactory deviceFactory)
         {
-            m_DeviceMetadataService = transmitterMetadataService;
+            m_DeviceMetadataService = deviceMetadataService;
             m_DeviceFactory = deviceFactory;
             m_DialogService = dialogService;
 
