@@ -22,7 +22,7 @@ namespace MineTra.Services
 
         Task<PermissionStatus> CheckBlePermissionStatusAsync();
 
-        Task<PermissionStatus> RequestBlePermissionhAsync();
+        Task<PermissionStatus> RequestBlePermissionAsync();
 
         Task<PermissionStatus> CheckLocationPermissionStatusAsync();
 

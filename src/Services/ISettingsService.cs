@@ -52,7 +52,7 @@ namespace MineTra.Services
         /// <summary>
         /// Whether the user granted Bluetooth use (Android before 12).
         /// </summary>
-        bool BlePermissingGranted { get; set; }
+        bool BlePermissionGranted { get; set; }
 
         /// <summary>
         /// Whether the user granted location use for Bluetooth.

@@ -117,7 +117,7 @@ namespace MineTra.Services
             set => Preferences.Set("DefaultEmail", value);
         }
 
-        public bool BlePermissingGranted
+        public bool BlePermissionGranted
         {
             get => Preferences.Get("BlePermissingGranted", false);
             set => Preferences.Set("BlePermissingGranted", value);

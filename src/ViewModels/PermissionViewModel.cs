@@ -113,7 +113,7 @@ namespace MineTra.ViewModels
             // Turning the switch off makes no request; it only stores false below.
             if((bool)state)
             {
-                PermissionStatus result = await PermissionsService.RequestBlePermissionhAsync();
+                PermissionStatus result = await PermissionsService.RequestBlePermissionAsync();
                 switch (result)
                 {
                     // Unknown is shown as a timeout and Disabled as a settings problem; in both
@@ -139,7 +139,7 @@ namespace MineTra.ViewModels
             }
             // Always runs, so the stored flag follows the switch even when it was turned off or a
             // request failed.
-            SettingsService.BlePermissingGranted = BluetoothPermission.State;
+            SettingsService.BlePermissionGranted = BluetoothPermission.State;
         }
 
         private async void onLocationPermissionChange( object state)

@@ -69,7 +69,7 @@ namespace MineTra.Droid.Services
 
             // Before Android 12 there is no runtime Bluetooth permission, so the stored setting
             // stands in for the grant.
-            PermissionStatus status = SettingsService.BlePermissingGranted ? PermissionStatus.Granted : PermissionStatus.Denied;
+            PermissionStatus status = SettingsService.BlePermissionGranted ? PermissionStatus.Granted : PermissionStatus.Denied;
             
             if (status == PermissionStatus.Granted && !IsBluetoothEnabled())
                 status = PermissionStatus.Disabled;
@@ -77,7 +77,7 @@ namespace MineTra.Droid.Services
             return status;
         }
 
-        public async Task<PermissionStatus> RequestBlePermissionhAsync()
+        public async Task<PermissionStatus> RequestBlePermissionAsync()
         {
             if (IsMinimumAndroid12)
                 return await Permissions.RequestAsync<BLEPermissionAndroid12>();
