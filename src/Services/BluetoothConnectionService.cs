@@ -18,14 +18,14 @@ namespace MineTra.Services
     {
         private static IBluetoothLE m_BluetoothLe;
         bool m_IsScanning = false;
-        private INewPermissionsService PermissionsService;
+        private INewPermissionsService m_PermissionsService;
 
         public BluetoothConnectionService(IAppInfoService appInfoService, INewPermissionsService permissionsService)
         {
             // Throws if BleGattServiceId is null or not a valid Guid, so AppInfoService.LoadAsync
             // must have run with a valid value first.
             GattServiceId = new Guid(appInfoService.BleGattServiceId);
-            PermissionsService = permissionsService;
+            m_PermissionsService = permissionsService;
         }
 
         /// <summary>
@@ -34,8 +34,8 @@ namespace MineTra.Services
         /// </summary>
         public override async Task<bool> CheckBluetoothAdapter()
         {
-            var bleStatus = await PermissionsService.CheckBlePermissionStatusAsync();
-            var locationStatus = await PermissionsService.CheckLocationPermissionStatusAsync();
+            var bleStatus = await m_PermissionsService.CheckBlePermissionStatusAsync();
+            var locationStatus = await m_PermissionsService.CheckLocationPermissionStatusAsync();
             if (bleStatus == PermissionStatus.Granted && locationStatus == PermissionStatus.Granted)
             {
                 // The adapter is static, so the StateChanged handler is attached only once, when
