@@ -33,11 +33,11 @@ namespace MineTra.Services
 
 
                 m_PrismDialogService.ShowDialog(name: "PickTransmitterView", parameters: param,
-                callback: (r) =>
+                callback: (result) =>
                 {
-                    if (r.Parameters != null)
+                    if (result.Parameters != null)
                     {
-                        string selected = r.Parameters.GetValue<string>("Selected");
+                        string selected = result.Parameters.GetValue<string>("Selected");
                         // Null when the dialog returns no matching name, in which case no
                         // browser is opened.
                         var link = metadata.SubCategories.FirstOrDefault((x) => x.Name == selected)?.Link;
