@@ -20,11 +20,10 @@ namespace MineTra.Services
 
         public async Task OpenProductPageAsync(DeviceMetadata metadata, string productId)
         {
-            var type = metadata.GetSubCategoryByProductId(productId);
-            if (type != null)
+            var subCategory = metadata.GetSubCategoryByProductId(productId);
+            if (subCategory != null)
             {
-                var uri = type.Link;
-                await Browser.OpenAsync(uri);
+                await Browser.OpenAsync(subCategory.Link);
             }
             else
             {
@@ -34,11 +33,11 @@ namespace MineTra.Services
 
 
                 m_PrismDialogService.ShowDialog(name: "PickTransmitterView", parameters: param,
-                callback: (r) =>
+                callback: (result) =>
                 {
-                    if (r.Parameters != null)
+                    if (result.Parameters != null)
                     {
-                        string selected = r.Parameters.GetValue<string>("Selected");
+                        string selected = result.Parameters.GetValue<string>("Selected");
                         // Null when the dialog returns no matching name, in which case no
                         // browser is opened.
                         var link = metadata.SubCategories.FirstOrDefault((x) => x.Name == selected)?.Link;
@@ -89,8 +88,8 @@ namespace MineTra.Services
         }
         public Task SendEmail(string subject, string body, string recipient)
         {
-            var receipient = new List<string>() { recipient };
-            return SendEmail(subject, body, receipient);
+            var recipients = new List<string>() { recipient };
+            return SendEmail(subject, body, recipients);
         }
 
         public async Task SendEmail(string subject, string body, List<string> recipients)

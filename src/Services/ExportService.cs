@@ -35,7 +35,7 @@ namespace MineTra.Services
         static readonly string FileExtension = ".tcf";
         private readonly IAppInfoService m_AppInfoService;
         private readonly IDialogService m_DialogService;
-        private readonly IDeviceMetadataService m_TransmitterService;
+        private readonly IDeviceMetadataService m_DeviceMetadataService;
         private readonly DeviceFactory m_DeviceFactory;
         private readonly IProjectService m_ProjectService;
         private readonly ISettingsService m_SettingsService;
@@ -48,14 +48,12 @@ namespace MineTra.Services
             get
             {
                 // Amenden with , ; : as devider to array
-                List<string> emails = m_SettingsService.DefaultEmail.Split('"')    // Split all elements separated by quotes character (")
+                return m_SettingsService.DefaultEmail.Split('"')                   // Split all elements separated by quotes character (")
                     .Select((element, index) =>
                         index % 2 == 0                                          // If even index
                         ? element.Split(new[] { ',', ';', ':' }, StringSplitOptions.RemoveEmptyEntries) // Split the item along the comma
                         : new string[] { element })                             // Keep the entire item
                     .SelectMany(element => element).ToList();                   // Concatenate all the split items and accept them as an Array.
-
-                return emails.ToList();
             }
         }
 
@@ -82,11 +80,11 @@ namespace MineTra.Services
         /// </summary>
         private bool UseEmailExport => DeviceInfo.Platform == DevicePlatform.Android || m_SettingsService.DefaultEmail.Trim().Length > 0;
 
-        public ExportService(IAppInfoService appInfoService, IDialogService dialogService, IDeviceMetadataService transmitterService, DeviceFactory deviceFactory, IProjectService projectService, ISettingsService settingsService)
+        public ExportService(IAppInfoService appInfoService, IDialogService dialogService, IDeviceMetadataService deviceMetadataService, DeviceFactory deviceFactory, IProjectService projectService, ISettingsService settingsService)
         {
             m_AppInfoService = appInfoService;
             m_DialogService = dialogService;
-            m_TransmitterService = transmitterService;
+            m_DeviceMetadataService = deviceMetadataService;
             m_DeviceFactory = deviceFactory;
             m_ProjectService = projectService;
             m_SettingsService = settingsService;
@@ -182,8 +180,7 @@ namespace MineTra.Services
         {
             try
             {
-                ProjectViewModel project;
-                project = await m_ProjectService.LoadAsync(projectName);
+                ProjectViewModel project = await m_ProjectService.LoadAsync(projectName);
 
                 if (UseEmailExport)
                 {
@@ -242,17 +239,17 @@ namespace MineTra.Services
             gfx.DrawString(transmitterProtocol.Title, new XFont(font, 20), brush, 250, 80);
 
             // Ausgabe der Tabelle
-            var rowHeight = 130;
+            var rowY = 130;
             var lineHeight = 15;
 
             // Rows start at y=130 and step 15. There is no page break, so long field lists run
             // into the date line at y=750; the 41st row sits at y=730.
-            foreach (ConfigurationProtocolField t in transmitterProtocol.Fields)
+            foreach (ConfigurationProtocolField row in transmitterProtocol.Fields)
             {
-                gfx.DrawString(t.Key, xfont, brush, 50, rowHeight);
-                gfx.DrawString(t.Value, xfontbold, brush, 320, rowHeight);
+                gfx.DrawString(row.Key, xfont, brush, 50, rowY);
+                gfx.DrawString(row.Value, xfontbold, brush, 320, rowY);
 
-                rowHeight += lineHeight;
+                rowY += lineHeight;
             }
 
             gfx.DrawString("Date", xfont, brush, 50, 750);
@@ -337,7 +334,7 @@ namespace MineTra.Services
                 ReadContent(exportedContent, out var productId, out var content);
 
                 // Find product with this metadata
-                DeviceMetadata metadata = m_TransmitterService.GetDeviceById(productId);
+                DeviceMetadata metadata = m_DeviceMetadataService.GetDeviceById(productId);
                 if (metadata is null)
                     throw new InvalidDataException("Transmitter is not supported by this app!");
 
