@@ -1,4 +1,3 @@
-using MineTra.Devices.Utilites;
 using MineTra.Devices.Utilities;
 using MineTra.Droid.Nfc;
 using MineTra.Services;

@@ -1,5 +1,5 @@
 using MineTra.Devices;
-using MineTra.Devices.Utilites;
+using MineTra.Devices.Utilities;
 using MineTra.Transmitters;
 using MineTra.ViewModels;
 using MineTra.ViewModels.Devices;

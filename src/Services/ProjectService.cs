@@ -26,12 +26,12 @@ namespace MineTra.Services
     {
         private readonly IDeviceMetadataService m_DeviceMetadataService;
         private readonly IDialogService m_DialogService;
-        private readonly Devices.Utilites.DeviceFactory m_DeviceFactory;
+        private readonly Devices.Utilities.DeviceFactory m_DeviceFactory;
         private ObservableCollection<ProjectMetadataViewModel> m_Projects;
 
         public ProjectViewModel CurrentProject { get; set; }
 
-        public ProjectService(IDialogService dialogService, IDeviceMetadataService transmitterMetadataService, Devices.Utilites.DeviceFactory deviceFactory)
+        public ProjectService(IDialogService dialogService, IDeviceMetadataService transmitterMetadataService, Devices.Utilities.DeviceFactory deviceFactory)
         {
             m_DeviceMetadataService = transmitterMetadataService;
             m_DeviceFactory = deviceFactory;

@@ -1,7 +1,7 @@
 using Prism.Commands;
 using Prism.Navigation;
 using MineTra.Data;
-using MineTra.Devices.Utilites;
+using MineTra.Devices.Utilities;
 using MineTra.Enums;
 using MineTra.Services;
 using MineTra.ViewModels.Devices;

@@ -11,7 +11,7 @@ using Prism.Events;
 using Prism.Navigation;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using MineTra.Devices.Utilites;
+using MineTra.Devices.Utilities;
 using MineTra.Enums;
 
 namespace MineTra.ViewModels

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using Android.Content.PM;
 using MineTra.Fonts;
 using MineTra.Transmitters;
-using MineTra.Devices.Utilites;
+using MineTra.Devices.Utilities;
 using MineTra.Services;
 using MineTra.Utilities;
 using MineTra.ViewModels.Devices;

@@ -10,7 +10,7 @@ using MineTra.Services;
 using MineTra.Transmitters;
 using MineTra.Utilities;
 using Prism.Commands;
-using MineTra.Devices.Utilites;
+using MineTra.Devices.Utilities;
 using MineTra.ViewModels.Devices;
 
 namespace MineTra.ViewModels

@@ -1,4 +1,4 @@
-using MineTra.Devices.Utilites;
+using MineTra.Devices.Utilities;
 using MineTra.Services;
 using MineTra.Transmitters;
 using MineTra.Utilities;

@@ -1,6 +1,6 @@
 using System.IO;
 using System.Threading.Tasks;
-using MineTra.Devices.Utilites;
+using MineTra.Devices.Utilities;
 using MineTra.Services;
 using MineTra.Utilities;
 using Xunit;

@@ -8,7 +8,7 @@ using PCLExt.FileStorage;
 using System;
 using System.Threading.Tasks;
 
-namespace MineTra.Devices.Utilites
+namespace MineTra.Devices.Utilities
 {
     /// <summary>
     /// Builds device models and their view models by reflection, using the type names stored in
