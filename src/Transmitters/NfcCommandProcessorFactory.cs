@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using MineTra.Data;
+using MineTra.Nfc;
 
 namespace MineTra.Transmitters
 {

@@ -1,4 +1,5 @@
 using MineTra.Data;
+using MineTra.Nfc;
 using MineTra.Services;
 using MineTra.Transmitters.Nfc;
 using MineTra.Utilities;
