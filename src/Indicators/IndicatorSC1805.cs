@@ -623,11 +623,11 @@ namespace MineTra.Indicators
 
             public NfcFactoryConfig(ByteReader reader)
             {
-                // The CRC section starts before the stored CRC word, so that word is counted
+                // The CRC section starts before the stored size word, so that word is counted
                 // inside the checked range.
                 reader.BeginCrcSection();
 
-                var crc = reader.ReadUint16();
+                var size = reader.ReadUint16();
 
                 ConfigCounter = reader.ReadUint32();
                 FirmwareCrc = reader.ReadUint32();
@@ -773,7 +773,7 @@ namespace MineTra.Indicators
             {
                 reader.BeginCrcSection();
 
-                var crc = reader.ReadUint16();
+                var size = reader.ReadUint16();
                 ConfigCounter = reader.ReadUint32();
                 var magic = reader.ReadBytes(8);
                 Tag = reader.ReadASCIIString(8).Trim();
@@ -821,10 +821,10 @@ namespace MineTra.Indicators
             /// </summary>
             public void Write(ByteWriter writer)
             {
-                ushort modeWord = 144;
+                ushort size = 144;
 
                 writer.BeginCrcSection();
-                writer.WriteUint16(modeWord);
+                writer.WriteUint16(size);
                 writer.WriteUint32(ConfigCounter);
                 writer.WriteASCIIString("", 8);
                 writer.WriteASCIIString(Tag, 8);
