@@ -638,8 +638,7 @@ namespace MineTra.Indicators
                 var month = reader.ReadByte();
                 var day = reader.ReadByte();
                 // The year byte is an offset from 1900. For example, year 123, month 5, day 7
-                // gives "19230507"... more precisely year + 1900, so 123 gives 2023 and the result
-                // is "20230507".
+                // gives "20230507".
                 CalibrationDate = $"{year + 1900:0000}{month:00}{day:00}";
 
                 ProductId = reader.ReadASCIIString(11).Trim();
