@@ -32,10 +32,10 @@ namespace MineTra.Devices.Utilities
         /// </summary>
         public Task<IDevice> CreateDevice(string configuration, ProjectMetadata projectMetadata)
         {
-            var transmitterMetadaData = m_DeviceMetadataService.GetDeviceByProductId(projectMetadata.ProductId);
-            if (transmitterMetadaData == null)
+            var transmitterMetadata = m_DeviceMetadataService.GetDeviceByProductId(projectMetadata.ProductId);
+            if (transmitterMetadata == null)
                 return Task.FromResult<IDevice>(null);
-            return CreateDevice(configuration, transmitterMetadaData);
+            return CreateDevice(configuration, transmitterMetadata);
         }
 
         /// <summary>
@@ -50,12 +50,12 @@ namespace MineTra.Devices.Utilities
 
                 // DeviceType must name a type with a constructor taking DeviceMetadata, or this
                 // throws.
-                var obj = Activator.CreateInstance(type, deviceMetadata) as IDevice;
+                var device = Activator.CreateInstance(type, deviceMetadata) as IDevice;
               
-                var device = CreateByDevice(obj);
-                device.Device.UserSign = m_SettingsService.UserSign;
-                device.Device.Unit = m_SettingsService.CurrentTemperatureUnit.Unit;
-                return device;
+                var viewModel = CreateByDevice(device);
+                viewModel.Device.UserSign = m_SettingsService.UserSign;
+                viewModel.Device.Unit = m_SettingsService.CurrentTemperatureUnit.Unit;
+                return viewModel;
             }
             catch (Exception ex)
             {
