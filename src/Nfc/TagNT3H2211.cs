@@ -59,7 +59,7 @@ namespace MineTra.Nfc
 
                 try
                 {
-                    byte[] data = await _tag.TransceiveAsync(commandPacket2);
+                    await _tag.TransceiveAsync(commandPacket2);
                 }
                 catch (Exception) { }
                 if (await ActiveSector() == sector)
@@ -96,8 +96,6 @@ namespace MineTra.Nfc
 
         public async Task<byte[]> ReadPagesFastAsync(int startPage, int endPage)
         {
-            int numberOfPages = endPage - startPage + 1;
-            int byteLength = numberOfPages * BytesPerPage;
             int maxTranceiveLength = _tag.MaxTranceiveLength;
             // Two bytes of the transceive limit are held back, and the rest sets how many pages fit in
             // one fast read. Example: a limit of 64 gives 15 pages per command.
