@@ -69,7 +69,7 @@ namespace MineTra.Data
 				return true;
 			}
 
-			byte[] commandPacket1 = new byte[] { SectorSelectCommand, (byte)0xff };
+			byte[] commandPacket1 = new byte[] { SectorSelectCommand, 0xff };
 			byte[] commandPacket2 = new byte[] { sector, 0x00, 0x00, 0x00 };
 
 			// Keep trying to active it
