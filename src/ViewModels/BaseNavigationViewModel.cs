@@ -52,14 +52,12 @@ namespace MineTra.ViewModels
 
         protected async Task<INavigationResult> GoBackAsync()
         {
-            var result = await _NavigationService.GoBackAsync();
-            return result;
+            return await _NavigationService.GoBackAsync();
         }
 
         protected async Task<INavigationResult> NavigateAsync(string name, INavigationParameters parameters = null)
         {
-            var result = await _NavigationService.NavigateAsync(name, parameters, useModalNavigation: false, animated: false);
-            return result;
+            return await _NavigationService.NavigateAsync(name, parameters, useModalNavigation: false, animated: false);
         }
 
         /// <summary>
@@ -81,7 +79,7 @@ namespace MineTra.ViewModels
                 lastSettingsTimestamp = ts;
             }
 
-            var result = await _NavigationService.NavigateAsync(SettingsViewUri);
+            await _NavigationService.NavigateAsync(SettingsViewUri);
         }
 
         /// <summary>

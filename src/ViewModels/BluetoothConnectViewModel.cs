@@ -571,7 +571,7 @@ namespace MineTra.ViewModels
                 };
 
                 // The absolute route resets the navigation stack to the configuration view.
-                var navResult = await m_NavigationService.NavigateAsync("/NavigationPage/MainView/" + deviceViewModel.ConfigurationViewUri, navParams);
+                await m_NavigationService.NavigateAsync("/NavigationPage/MainView/" + deviceViewModel.ConfigurationViewUri, navParams);
             }
             else if (ConnectDeviceAction == ConnectDeviceAction.Monitoring)
             {
@@ -585,7 +585,7 @@ namespace MineTra.ViewModels
                 // Force device to use the saved Temp unit while monitoring
                 deviceViewModel.Device.Unit = SettingsService.CurrentTemperatureUnit.Unit;
 
-                var navResult = await m_NavigationService.NavigateAsync("/NavigationPage/MainView/" + deviceViewModel.MonitorViewUri, navParams);
+                await m_NavigationService.NavigateAsync("/NavigationPage/MainView/" + deviceViewModel.MonitorViewUri, navParams);
             }
 
             return BluetoothConnectViewModelResult.Success;

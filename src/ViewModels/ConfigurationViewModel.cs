@@ -154,7 +154,7 @@ namespace MineTra.ViewModels
 
         private async void SendConfiguration()
         {
-            var result = await NavigateAsync("ConnectView?Action=Write");
+            await NavigateAsync("ConnectView?Action=Write");
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace MineTra.ViewModels
             {
                 {"TransmitterViewModel", Project.DeviceViewModel}
             };
-            var result = await NavigateAsync(viewName, parameters);
+            await NavigateAsync(viewName, parameters);
         }
 
         private async Task SaveAsync()

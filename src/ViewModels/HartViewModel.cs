@@ -65,8 +65,7 @@ namespace MineTra.ViewModels
             {
                 if (TransmitterViewModel?.Transmitter != null)
                 {
-                    var viewModel = HartPollingAddresses.FirstOrDefault(current => current.Value == TransmitterViewModel.Transmitter.HartPollingAddress);
-                    return viewModel;
+                    return HartPollingAddresses.FirstOrDefault(current => current.Value == TransmitterViewModel.Transmitter.HartPollingAddress);
                 }
 
                 // Without a transmitter, address 0 is shown.

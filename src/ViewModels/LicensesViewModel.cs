@@ -33,7 +33,7 @@ namespace MineTra.ViewModels
         /// </summary>
         private async void ShowLicense(string license)
         {
-            var _ = await NavigateAsync("ShowLicenseView?License=" + license);
+            await NavigateAsync("ShowLicenseView?License=" + license);
         }
 
         

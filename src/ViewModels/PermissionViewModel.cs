@@ -104,7 +104,7 @@ namespace MineTra.ViewModels
                     await DialogService.AlertAsync("Bluetooth modem will not work without correct permissions.", "Permission", null);
             }
             // The result is not used; the call runs for its side effects only.
-            bool stateResult = await BluetoothConnectionService.CheckBluetoothAdapter();
+            await BluetoothConnectionService.CheckBluetoothAdapter();
 
         }
 

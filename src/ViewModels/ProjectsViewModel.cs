@@ -58,7 +58,7 @@ namespace MineTra.ViewModels
 
         private async void DeleteProject(ProjectMetadataViewModel project)
         {
-            var deleted = await ProjectService.DeleteAsync(project.Name);
+            await ProjectService.DeleteAsync(project.Name);
                 // Raised whether or not the delete succeeded, so the empty-state view refreshes in
                 // either case.
                 RaisePropertyChanged(nameof(HasProjects));
@@ -66,7 +66,7 @@ namespace MineTra.ViewModels
 
         private async void RenameProject(ProjectMetadataViewModel project)
         {
-            var renamed = await ProjectService.RenameAsync(project.Name);
+            await ProjectService.RenameAsync(project.Name);
         }
 
         private async void DuplicateProject(ProjectMetadataViewModel project)
@@ -115,7 +115,7 @@ namespace MineTra.ViewModels
             // The device decides which configuration page opens, so the page it routes to can
             // differ by transmitter.
             string navigationUri = "/NavigationPage/MainView/" + project.DeviceViewModel.ConfigurationViewUri;
-            var result = await NavigateAsync(navigationUri, parameters);
+            await NavigateAsync(navigationUri, parameters);
         }
     }
 }

@@ -80,7 +80,7 @@ namespace MineTra.ViewModels
             // The configuration page reads the project under the key "project".
             var p = new NavigationParameters();
             p.Add("project", projectVM);
-            var navResult = await NavigateAsync(deviceVM.ConfigurationViewUri, p);
+            await NavigateAsync(deviceVM.ConfigurationViewUri, p);
         }
 
         protected override void OnNavigatedTo(INavigationParameters parameters)

@@ -72,7 +72,7 @@ namespace MineTra.ViewModels
 
         private async void GoToPermission()
         {
-            var navResult = await NavigateAsync(nameof(PermissionView), new NavigationParameters { { "DoneURI", "back" } });
+            await NavigateAsync(nameof(PermissionView), new NavigationParameters { { "DoneURI", "back" } });
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace MineTra.ViewModels
 
         private async void GoToLicence()
         {
-            var navResult = await NavigateAsync("LicensesView", null);
+            await NavigateAsync("LicensesView", null);
         }
 
         /// <summary>

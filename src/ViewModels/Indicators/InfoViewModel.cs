@@ -166,7 +166,7 @@ namespace MineTra.ViewModels.Indicators
         async void ResetToDefault()
         {
             // Navigate to connection page
-            var result = await NavigateAsync("ConnectView?Action=ResetToDefault");
+            await NavigateAsync("ConnectView?Action=ResetToDefault");
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace MineTra.ViewModels.Indicators
         async void ChangePassword()
         {
             // Navigate to connection page
-            var result = await NavigateAsync("ConnectView?Action=ChangePassword");
+            await NavigateAsync("ConnectView?Action=ChangePassword");
         }
 
         /// <summary>

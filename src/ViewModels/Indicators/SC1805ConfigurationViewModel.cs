@@ -222,7 +222,7 @@ namespace MineTra.ViewModels.Indicators
             };
 
             // Navigate
-            var result = await NavigateAsync(viewName, parameters);
+            await NavigateAsync(viewName, parameters);
         }
 
         /// <summary>
