@@ -43,11 +43,11 @@ namespace MineTra.ViewModels
             if (parameters.GetNavigationMode() == Prism.Navigation.NavigationMode.New)
             {
 
-                var tasks = await m_AppInfoService.GetLicensesAsync();
+                var licenses = await m_AppInfoService.GetLicensesAsync();
                 Licenses.Clear();
                 // The old list is cleared before the new items are added, so a repeated load does
                 // not duplicate entries.
-                tasks.ForEach(x => Licenses.Add(x));
+                licenses.ForEach(x => Licenses.Add(x));
             }
             base.OnNavigatedTo(parameters);
         }

@@ -428,16 +428,16 @@ namespace MineTra.ViewModels
                 // One simulated cycle spans 20 ticks; the sine maps 0..1 of the cycle to a
                 // temperature between 273.15 and 373.15 and a current between 4 and 20.
                 var phase = Math.Sin(Math.PI * 2 * ((simulationState++ % 20) / 20.0));
-                var t = MathUtils.Map(phase, -1, 1, tempMin, tempMax);
-                var i = MathUtils.Map(phase, -1, 1, 4, 20);
+                var temperature = MathUtils.Map(phase, -1, 1, tempMin, tempMax);
+                var current = MathUtils.Map(phase, -1, 1, 4, 20);
                 // The simulated fault shows near both ends of the sine: a current below 6 or above
                 // 18 reports "SENSOR OPEN".
-                DeviceStatus = i < 6 || i > 18 ? "SENSOR OPEN" : "OK";
-                var converted = m_TransmitterViewModel.SensorType.ConvertToUnit(t, m_TransmitterViewModel.Transmitter.Unit);
+                DeviceStatus = current < 6 || current > 18 ? "SENSOR OPEN" : "OK";
+                var converted = m_TransmitterViewModel.SensorType.ConvertToUnit(temperature, m_TransmitterViewModel.Transmitter.Unit);
                 AddPointToSeries(converted);
                 UpdateFigure();
-                CurrentLogValue = new LogValueViewModel(DateTime.Now, t, i);
-                AddPointToMemoryLog(converted, m_TransmitterViewModel.Transmitter.Unit, i, DeviceStatus);
+                CurrentLogValue = new LogValueViewModel(DateTime.Now, temperature, current);
+                AddPointToMemoryLog(converted, m_TransmitterViewModel.Transmitter.Unit, current, DeviceStatus);
                 
             }
             else

@@ -498,10 +498,10 @@ namespace MineTra.ViewModels
 
             if (ConnectDeviceAction == ConnectDeviceAction.Read)
             {
-                NavigationParameters p = new NavigationParameters();
-                p.Add("project", new ProjectViewModel(deviceViewModel));
+                NavigationParameters parameters = new NavigationParameters();
+                parameters.Add("project", new ProjectViewModel(deviceViewModel));
                 var url = "/NavigationPage/MainView/" + deviceViewModel.ConfigurationViewUri;
-                await m_NavigationService.NavigateAsync(url, p);
+                await m_NavigationService.NavigateAsync(url, parameters);
             }
             else if (ConnectDeviceAction == ConnectDeviceAction.Monitoring)
             {
@@ -517,13 +517,13 @@ namespace MineTra.ViewModels
                     await AlertErrorAsync("Monitoring is not possible when offline!");
                     return true;
                 }
-                NavigationParameters p = new NavigationParameters();
-                p.Add("MonitorArguments", new MonitoringViewModelArguments(deviceViewModel, m_NfcConnectionService));
+                NavigationParameters parameters = new NavigationParameters();
+                parameters.Add("MonitorArguments", new MonitoringViewModelArguments(deviceViewModel, m_NfcConnectionService));
                 var url = "/NavigationPage/MainView/" + deviceViewModel.MonitorViewUri;
                 // The unit is set before navigation so the monitoring view starts in the user's
                 // chosen temperature unit.
                 deviceViewModel.Device.Unit = SettingsService.CurrentTemperatureUnit.Unit;
-                await m_NavigationService.NavigateAsync(url, p);
+                await m_NavigationService.NavigateAsync(url, parameters);
             }
             return true;
         }
@@ -572,60 +572,60 @@ namespace MineTra.ViewModels
             IsWorkInProgress = true;
             IsConnecting = true;
 
-            bool workInProgress = false;
+            bool scanDone = false;
 
             try
             {
-                while (!workInProgress && IsEnabled)
+                while (!scanDone && IsEnabled)
                 {
                     // ChangePassword, ConfigSimulation, Read and Monitoring continue
                     // straight to the loop test. Their result alone decides whether scanning goes
                     // on.
                     if (ConnectDeviceAction == ConnectDeviceAction.ChangePassword)
                     {
-                        workInProgress = await ChangePasswordAsync();
+                        scanDone = await ChangePasswordAsync();
                         continue;
                     }
                     else if (ConnectDeviceAction == ConnectDeviceAction.ConfigSimulation)
                     {
-                        workInProgress = await ConfigSimulationAsync();
+                        scanDone = await ConfigSimulationAsync();
                         continue;
                     }
                     else if (ConnectDeviceAction == ConnectDeviceAction.ResetToDefault)
                     {
                         try
                         {
-                            workInProgress = await ResetToDefaultAsync();
+                            scanDone = await ResetToDefaultAsync();
                             // A reset that succeeded switches the action to Read, so the reset
                             // device's configuration is loaded and shown.
-                            if (workInProgress)
+                            if (scanDone)
                             {
                                 //the reset works, now, reload the device to show
                                 ConnectDeviceAction = ConnectDeviceAction.Read;
-                                workInProgress = await ReadConfigurationAsync();
+                                scanDone = await ReadConfigurationAsync();
                             }
                             
                         }
                         catch (NfcAbortExcepetion)
                         {
                             GoBack();
-                            workInProgress = true;
+                            scanDone = true;
                             continue;
                         }
                     }
                     else if (ConnectDeviceAction == ConnectDeviceAction.Read || ConnectDeviceAction == ConnectDeviceAction.Monitoring)
                     {
-                        workInProgress = await ReadConfigurationAsync();
+                        scanDone = await ReadConfigurationAsync();
                         continue;
                     }
                     else if (ConnectDeviceAction == ConnectDeviceAction.Write)
                     {
-                        workInProgress = await WriteConfigurationAsync();
+                        scanDone = await WriteConfigurationAsync();
                         // In manual-scan mode each write needs its own scan by the user. The loop
                         // stops here and the WriteAnother state offers a Scan button instead.
                         if (m_NfcConnectionService.IsNfcManualScanRequired)
                         {
-                            workInProgress = true;
+                            scanDone = true;
                             State = NfcConnectViewModelState.WriteAnother;
                             continue;
                         }
@@ -720,12 +720,12 @@ namespace MineTra.ViewModels
 
                             //'NfcException'
                             case 2:
-                                var result = failedReason as NfcException;
+                                var resetResultException = failedReason as NfcException;
 
                                 m_CancellationTokenSource = null;
                                 device?.Close();
                                 IsReadOrWriteWorkInProgress = false;
-                                if (result.Response.ResponseCode == ResponseCode.InvalidPassword)
+                                if (resetResultException.Response.ResponseCode == ResponseCode.InvalidPassword)
                                 {
                                     device?.DisconnectAsync();
                                     var ok = await GetPasswordAsync("Transmitter is locked");

@@ -63,28 +63,28 @@ namespace MineTra.ViewModels
 
                 // The transmitter stores the span as low < high plus an inverted flag. Example: 20
                 // to 4 gives low 4, high 20, inverted 1; 4 to 20 gives low 4, high 20, inverted 0.
-                double current0 = value.SpanLeftCurrentLoopValue;
-                double current1 = value.SpanRightCurrentLoopValue;
+                double lowCurrent = value.SpanLeftCurrentLoopValue;
+                double highCurrent = value.SpanRightCurrentLoopValue;
                 byte inverted = 0;
                 if (value.SpanLeftCurrentLoopValue < value.SpanRightCurrentLoopValue)
                 {
 
-                    current0 = value.SpanLeftCurrentLoopValue;
-                    current1 = value.SpanRightCurrentLoopValue;
+                    lowCurrent = value.SpanLeftCurrentLoopValue;
+                    highCurrent = value.SpanRightCurrentLoopValue;
                     inverted = 0;
                 }
                 else
                 {
-                    current0 = value.SpanRightCurrentLoopValue;
-                    current1 = value.SpanLeftCurrentLoopValue;
+                    lowCurrent = value.SpanRightCurrentLoopValue;
+                    highCurrent = value.SpanLeftCurrentLoopValue;
                     inverted = 1;
                 }
                 // Written and marked dirty only if any stored value differs, so loading the
                 // matching option on page entry leaves the project clean.
-                if (!current0.NearlyEqual(TransmitterViewModel.Transmitter.SpanLowCurrentLoopValue, double.Epsilon) || !current1.NearlyEqual(TransmitterViewModel.Transmitter.SpanHighCurrentLoopValue, double.Epsilon) || inverted != TransmitterViewModel.Transmitter.OutputInverted)
+                if (!lowCurrent.NearlyEqual(TransmitterViewModel.Transmitter.SpanLowCurrentLoopValue, double.Epsilon) || !highCurrent.NearlyEqual(TransmitterViewModel.Transmitter.SpanHighCurrentLoopValue, double.Epsilon) || inverted != TransmitterViewModel.Transmitter.OutputInverted)
                 {
-                    TransmitterViewModel.Transmitter.SpanLowCurrentLoopValue = current0;
-                    TransmitterViewModel.Transmitter.SpanHighCurrentLoopValue = current1;
+                    TransmitterViewModel.Transmitter.SpanLowCurrentLoopValue = lowCurrent;
+                    TransmitterViewModel.Transmitter.SpanHighCurrentLoopValue = highCurrent;
                     TransmitterViewModel.Transmitter.OutputInverted = inverted;
                     TransmitterViewModel.IsDirty = true;
                 }

@@ -72,24 +72,24 @@ namespace MineTra.ViewModels
             return value.ToString(format, CultureInfo.InvariantCulture);
         }
 
-        private short SpanStringToNumber(string str, int decimals)
+        private short SpanStringToNumber(string text, int decimals)
         {
             const int maxNumber = 9999;
             const int minNumber = -1999;
 
             // Accepts a comma as the decimal separator, so "12,5" parses like "12.5".
-            str = str.Replace(",", ".");
+            text = text.Replace(",", ".");
             // Throws on text that cannot be parsed. The callers catch this and leave the stored
             // span unchanged.
-            double res = double.Parse(str, CultureInfo.InvariantCulture);
+            double value = double.Parse(text, CultureInfo.InvariantCulture);
             // For example, "12.345" with 2 decimals gives 1234.5, which rounds to 1234 (Math.Round
             // rounds half to even).
-            var num = (int)Math.Round(res * Math.Pow(10, decimals), 0);
+            var number = (int)Math.Round(value * Math.Pow(10, decimals), 0);
             // Clamps to the range -1999..9999, so out-of-range input is stored as the nearest
             // limit. CheckSpanInput is what reports such input as invalid.
-            num = Math.Min(num, maxNumber);
-            num = Math.Max(num, minNumber);
-            return (short)num;
+            number = Math.Min(number, maxNumber);
+            number = Math.Max(number, minNumber);
+            return (short)number;
         }
         #endregion
 
@@ -178,7 +178,7 @@ namespace MineTra.ViewModels
             }
         }
 
-        public bool IsUserSignValid => ValidateASciiString(UserSign, Indicator.MaxUserSignLength);
+        public bool IsUserSignValid => ValidateAsciiString(UserSign, Indicator.MaxUserSignLength);
 
         public string UserSign
         {
@@ -193,7 +193,7 @@ namespace MineTra.ViewModels
             }
         }
 
-        public bool IsMessageValid => ValidateASciiString(Message, Indicator.MaxMessageLength);
+        public bool IsMessageValid => ValidateAsciiString(Message, Indicator.MaxMessageLength);
 
         public string Message
         {
@@ -210,7 +210,7 @@ namespace MineTra.ViewModels
 
         public string OutputDescription => "output settings";
 
-        public bool IsDescriptorValid => ValidateASciiString(Descriptor, Indicator.MaxDescriptorLength);
+        public bool IsDescriptorValid => ValidateAsciiString(Descriptor, Indicator.MaxDescriptorLength);
 
         public string Descriptor
         {
@@ -280,15 +280,15 @@ namespace MineTra.ViewModels
         }
 
 
-        bool ValidateASciiString(string str, int maxLength)
+        bool ValidateAsciiString(string text, int maxLength)
         {
             // Empty or null text is valid for the user sign, message and descriptor.
-            if (string.IsNullOrEmpty(str))
+            if (string.IsNullOrEmpty(text))
             {
                 return true;
             }
 
-            if (str.Length <= maxLength && StringUtils.IsAscii(str))
+            if (text.Length <= maxLength && StringUtils.IsAscii(text))
             {
                 return true;
             }
@@ -482,18 +482,18 @@ namespace MineTra.ViewModels
             }
         }
 
-        private bool CheckSpanInput(string str)
+        private bool CheckSpanInput(string text)
         {
             const double maxNumber = 9999;
             const double minNumber = -1999;
 
             // Uses the same parsing and scaling as SpanStringToNumber but without clamping, so
-            // values outside -1999..9999 are reported invalid here. Throws if str is null.
-            str = str.Replace(",", ".");
-            if (double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double res))
+            // values outside -1999..9999 are reported invalid here. Throws if text is null.
+            text = text.Replace(",", ".");
+            if (double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value))
             {
-                var num = (int)Math.Round(res * Math.Pow(10, Decimals), 0);
-                return num <= maxNumber && num >= minNumber;
+                var number = (int)Math.Round(value * Math.Pow(10, Decimals), 0);
+                return number <= maxNumber && number >= minNumber;
             }
             return false;
         }

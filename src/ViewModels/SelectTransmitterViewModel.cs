@@ -63,13 +63,13 @@ namespace MineTra.ViewModels
             try
             {
                 // A missing provider or NFC service counts as "no NFC on the phone".
-                bool? nfc = (m_ConnectionServiceProvider?.NfcConnectionService?.IsNfcSupported);
-                bool nfcValid = nfc ?? false;  // Use null-coalescing operator to provide a default value
-                var ble = deviceVM.Device.IsBluetoothConnectionSupported;
-                var o_nfc = deviceVM.Device.IsNfcConnectionSupported;
+                bool? phoneNfc = (m_ConnectionServiceProvider?.NfcConnectionService?.IsNfcSupported);
+                bool phoneHasNfc = phoneNfc ?? false;  // Use null-coalescing operator to provide a default value
+                var deviceHasBluetooth = deviceVM.Device.IsBluetoothConnectionSupported;
+                var deviceHasNfc = deviceVM.Device.IsNfcConnectionSupported;
                 // Warn only when the model has no Bluetooth, supports NFC, and the phone lacks
                 // NFC, so the page is usable in demo only.
-                if (!ble && (o_nfc && !nfcValid))
+                if (!deviceHasBluetooth && (deviceHasNfc && !phoneHasNfc))
                 {
                     await m_DialogService.AlertAsync("No NFC available on phone, only demo.", "Warning");
                 }
@@ -78,9 +78,9 @@ namespace MineTra.ViewModels
             {
             }
             // The configuration page reads the project under the key "project".
-            var p = new NavigationParameters();
-            p.Add("project", projectVM);
-            await NavigateAsync(deviceVM.ConfigurationViewUri, p);
+            var parameters = new NavigationParameters();
+            parameters.Add("project", projectVM);
+            await NavigateAsync(deviceVM.ConfigurationViewUri, parameters);
         }
 
         protected override void OnNavigatedTo(INavigationParameters parameters)
