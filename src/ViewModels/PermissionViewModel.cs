@@ -148,8 +148,7 @@ namespace MineTra.ViewModels
             {
                 // If location services are off, no request is made, because it could not succeed;
                 // the user is sent to settings instead.
-                bool rtvalue = PermissionsService.IsLocationEnabled();
-                if (rtvalue)
+                if (PermissionsService.IsLocationEnabled())
                 {
                     PermissionStatus result = await PermissionsService.RequestLocationPermissionAsync();
                     switch (result)
