@@ -42,14 +42,14 @@ namespace MineTra.ViewModels
         /// </summary>
         TaskTimer m_TaskTimer;
 
-        public BluetoothConnectViewModel(INavigationService navigationService, IBluetoothConnectionService bluetoothConnectionService, ISettingsService settingsService, DeviceFactory transmitterFactory, IDialogService dialogService, IProjectService projectService, INewPermissionsService permissionsService) :
+        public BluetoothConnectViewModel(INavigationService navigationService, IBluetoothConnectionService bluetoothConnectionService, ISettingsService settingsService, DeviceFactory deviceViewModelFactory, IDialogService dialogService, IProjectService projectService, INewPermissionsService permissionsService) :
             base(navigationService, settingsService, dialogService)
         {
             m_TaskTimer = new TaskTimer();
 
             m_BluetoothConnectionService = bluetoothConnectionService;
             m_ProjectService = projectService;
-            m_DeviceViewModelFactory = transmitterFactory;
+            m_DeviceViewModelFactory = deviceViewModelFactory;
             m_PermissionsService = permissionsService;
 
             ConnectCommand = new DelegateCommand<BluetoothDeviceViewModel>(ConnectNewDevice, CanConnectDevice);

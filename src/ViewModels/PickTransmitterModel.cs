@@ -12,7 +12,7 @@ namespace MineTra.ViewModels
     /// </summary>
     public class PickTransmitterModel : BaseViewModel, IDialogAware
     {
-        private string m_SelectedSensorTypeName;
+        private string m_SelectedTransmitterName;
         public PickTransmitterModel()
         {
             Transmitters = new ObservableCollection<PickTransmitterItem>();
@@ -58,11 +58,11 @@ namespace MineTra.ViewModels
         {
             get
             {
-                return m_SelectedSensorTypeName;
+                return m_SelectedTransmitterName;
             }
             set
             {
-                SetProperty(ref m_SelectedSensorTypeName, value);
+                SetProperty(ref m_SelectedTransmitterName, value);
             }
         }
 

@@ -15,7 +15,7 @@ namespace MineTra.ViewModels
             IsDirty = false;
         }
 
-        public ProjectViewModel(IDeviceViewModel transmitterViewModel, string projectName) : this(transmitterViewModel)
+        public ProjectViewModel(IDeviceViewModel deviceViewModel, string projectName) : this(deviceViewModel)
         {
             Name = projectName;
         }
