@@ -26,10 +26,10 @@ namespace MineTra.ViewModels
         public SelectSensorTypeViewModel()
         {
             // The command can't execute while OnDialogOpened is still filling in the values.
-            SelectSensorTypeCommand = new DelegateCommand(() => SelectSensorType(), () => !Initilizing);
+            SelectSensorTypeCommand = new DelegateCommand(() => SelectSensorType(), () => !Initializing);
         }
 
-        private bool Initilizing;
+        private bool Initializing;
 
         #region Commands
 
@@ -98,11 +98,11 @@ namespace MineTra.ViewModels
         /// </summary>
         public void OnDialogOpened(IDialogParameters parameters)
         {
-            Initilizing = true;
+            Initializing = true;
             SensorTypes = parameters.GetValue<SensorType[]>("SensorTypes");
             SelectedSensorTypeName = parameters.GetValue<string>("SelectedSensorName");
             SensorWires = parameters.GetValue<int>("SensorWires");
-            Initilizing = false;
+            Initializing = false;
         }
 
         #endregion
