@@ -832,7 +832,7 @@ namespace MineTra.ViewModels
             get
             {
                 // The device stores the date as yyyyMMdd. Any other text yields an empty string.
-                if (!DateTime.TryParseExact(m_Transmitter.ConfigurationDate, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out DateTime configurationDate))
+                if (!DateTime.TryParseExact(m_Transmitter.ConfigurationDate, Transmitter.DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out DateTime configurationDate))
                     return string.Empty;
 
                 return configurationDate.ToLocalTime().ToString("d");
