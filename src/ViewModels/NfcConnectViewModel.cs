@@ -117,7 +117,7 @@ namespace MineTra.ViewModels
                 // CanScan reads IsConnecting, so the Scan command's enabled state is raised again
                 // only when the value really changes.
                 if (!SetProperty(ref m_IsConnecting, value)) return;
-                ((DelegateCommand)ScanCommand).RaiseCanExecuteChanged();
+                ScanCommand.RaiseCanExecuteChanged();
             }
         }
 
@@ -127,7 +127,7 @@ namespace MineTra.ViewModels
         protected override void OnIsWorkInProgressChanged()
         {
             base.OnIsWorkInProgressChanged();
-            ((DelegateCommand)ScanCommand).RaiseCanExecuteChanged();
+            ScanCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
