@@ -118,22 +118,22 @@ namespace MineTra.ViewModels
         {
             ObservableCollection<GroupedList> list = new ObservableCollection<GroupedList>();
             GroupedList other = null;
-            var result = SensorTypes.GroupBy(item => item.Group).OrderBy(g => g.Key).Select(g => new { GroupName = g.Key, Items = g.Select(item => item.Name).Distinct() });
-            foreach (var group in result)
+            var groups = SensorTypes.GroupBy(item => item.Group).OrderBy(g => g.Key).Select(g => new { GroupName = g.Key, Items = g.Select(item => item.Name).Distinct() });
+            foreach (var group in groups)
             {
-                GroupedList glist = new GroupedList();
-                glist.Name = group.GroupName;
+                GroupedList groupedList = new GroupedList();
+                groupedList.Name = group.GroupName;
                 foreach (string item in group.Items)
                 {
-                    glist.Add(item);
+                    groupedList.Add(item);
                 }
-                if (glist.Name == "Other")
+                if (groupedList.Name == "Other")
                 {
-                    other = glist;
+                    other = groupedList;
                 }
                 else
                 {
-                    list.Add(glist);
+                    list.Add(groupedList);
                 }
             }
             if (other != null)

@@ -189,14 +189,14 @@ namespace MineTra.ViewModels.Dialogs
         /// <summary>
         /// Generate dialog parameter
         /// </summary>
-        public static IDialogParameters GenerateParameter(string title, string Value, int maxLength, 
+        public static IDialogParameters GenerateParameter(string title, string value, int maxLength, 
                                                                 bool hasSpace = true, bool hasMinus = true)
         {
             // Parameters
             var parameters = new DialogParameters
             {
                 { "title", title },
-                { "value", Value },
+                { "value", value },
                 { "maxlength", maxLength },
                 { "hasspace", hasSpace },
                 { "hasminus", hasMinus },
