@@ -42,7 +42,7 @@ namespace MineTra.ViewModels
         private readonly TimeSpan ReadTimeout = TimeSpan.FromSeconds(20);
         private const int PlotMaxCount = 1000;
 
-        private TransmitterViewModel m_TransmitterViewModel => (TransmitterViewModel)m_DeviceViewModel;
+        private TransmitterViewModel TransmitterViewModel => (TransmitterViewModel)m_DeviceViewModel;
         private List<double> plotValuesX = new List<double>();
         private List<double> plotValuesY = new List<double>();
 
@@ -125,7 +125,7 @@ namespace MineTra.ViewModels
             // The y span is held to at least 10% of the transmitter range, so that a flat signal
             // is not drawn across the whole height. For example, a range of -50..150 gives a
             // minimum span of 20, centred on the data midpoint.
-            double minPlotSpan = (m_TransmitterViewModel.Transmitter.RangeUpper - m_TransmitterViewModel.Transmitter.RangeLower) * 0.1;
+            double minPlotSpan = (TransmitterViewModel.Transmitter.RangeUpper - TransmitterViewModel.Transmitter.RangeLower) * 0.1;
             if (plot.axes.y.span < minPlotSpan)
             {
                 // This centres the forced span on the data, including the dummy point when the
@@ -182,7 +182,7 @@ namespace MineTra.ViewModels
                 {
                     // Statistics are kept in the device's display unit, but the log value is kept
                     // unconverted.
-                    var converted = m_TransmitterViewModel.SensorType.ConvertToUnit(m_CurrentLogValue.LogValue, m_TransmitterViewModel.Device.Unit);
+                    var converted = TransmitterViewModel.SensorType.ConvertToUnit(m_CurrentLogValue.LogValue, TransmitterViewModel.Device.Unit);
                     m_PrimaryValueStats.AddSample(converted);
                     // Loop statistics skip samples without a current, so their count can be lower
                     // than the primary count.
@@ -229,7 +229,7 @@ namespace MineTra.ViewModels
 
         private string FormatData(double data)
         {
-            return m_TransmitterViewModel.SensorType.ConvertToUnit(data, m_TransmitterViewModel.Transmitter.Unit).ToString($"F{DataPrecision}");
+            return TransmitterViewModel.SensorType.ConvertToUnit(data, TransmitterViewModel.Transmitter.Unit).ToString($"F{DataPrecision}");
         }
 
         Figure figure;
@@ -257,7 +257,7 @@ namespace MineTra.ViewModels
 
         private bool m_IsFullscreen;
 
-        private string UnitDisplayName => m_TransmitterViewModel.SensorType.UnitDisplayName(m_TransmitterViewModel.Transmitter.Unit);
+        private string UnitDisplayName => TransmitterViewModel.SensorType.UnitDisplayName(TransmitterViewModel.Transmitter.Unit);
 
         public MonitoringViewModel(
             INavigationService navigationService,
@@ -433,11 +433,11 @@ namespace MineTra.ViewModels
                 // The simulated fault shows near both ends of the sine: a current below 6 or above
                 // 18 reports "SENSOR OPEN".
                 DeviceStatus = current < 6 || current > 18 ? "SENSOR OPEN" : "OK";
-                var converted = m_TransmitterViewModel.SensorType.ConvertToUnit(temperature, m_TransmitterViewModel.Transmitter.Unit);
+                var converted = TransmitterViewModel.SensorType.ConvertToUnit(temperature, TransmitterViewModel.Transmitter.Unit);
                 AddPointToSeries(converted);
                 UpdateFigure();
                 CurrentLogValue = new LogValueViewModel(DateTime.Now, temperature, current);
-                AddPointToMemoryLog(converted, m_TransmitterViewModel.Transmitter.Unit, current, DeviceStatus);
+                AddPointToMemoryLog(converted, TransmitterViewModel.Transmitter.Unit, current, DeviceStatus);
                 
             }
             else
@@ -625,20 +625,20 @@ namespace MineTra.ViewModels
                     // its lower limit, in place of whatever value the device reported.
                     if(monitoringData.Status.ToLower().Contains("open"))
                     {
-                        data = m_TransmitterViewModel.SensorType.UpperLimit;
+                        data = TransmitterViewModel.SensorType.UpperLimit;
                     }
                     else if(monitoringData.Status.ToLower().Contains("short"))
                     {
-                        data = m_TransmitterViewModel.SensorType.LowerLimit;
+                        data = TransmitterViewModel.SensorType.LowerLimit;
                     }
 
-                    var converted = m_TransmitterViewModel.SensorType.ConvertToUnit(data, m_TransmitterViewModel.Transmitter.Unit);
+                    var converted = TransmitterViewModel.SensorType.ConvertToUnit(data, TransmitterViewModel.Transmitter.Unit);
                     AddPointToSeries(converted);
                     UpdateFigure();
                     // The log value is kept in the sensor's own unit; the plot and memory log get
                     // the converted value.
                     CurrentLogValue = new LogValueViewModel(DateTime.Now, data, current);
-                    AddPointToMemoryLog(converted, m_TransmitterViewModel.Transmitter.Unit, current, DeviceStatus);
+                    AddPointToMemoryLog(converted, TransmitterViewModel.Transmitter.Unit, current, DeviceStatus);
                 }
                 finally
                 {
