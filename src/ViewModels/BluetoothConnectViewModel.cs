@@ -42,14 +42,14 @@ namespace MineTra.ViewModels
         /// </summary>
         TaskTimer m_TaskTimer;
 
-        public BluetoothConnectViewModel(INavigationService navigationService, IBluetoothConnectionService bluetoothConnectionService, ISettingsService settingsService, DeviceFactory transmitterFactory, IDialogService dialogService, IProjectService projectService, INewPermissionsService permissionsService) :
+        public BluetoothConnectViewModel(INavigationService navigationService, IBluetoothConnectionService bluetoothConnectionService, ISettingsService settingsService, DeviceFactory deviceViewModelFactory, IDialogService dialogService, IProjectService projectService, INewPermissionsService permissionsService) :
             base(navigationService, settingsService, dialogService)
         {
             m_TaskTimer = new TaskTimer();
 
             m_BluetoothConnectionService = bluetoothConnectionService;
             m_ProjectService = projectService;
-            m_DeviceViewModelFactory = transmitterFactory;
+            m_DeviceViewModelFactory = deviceViewModelFactory;
             m_PermissionsService = permissionsService;
 
             ConnectCommand = new DelegateCommand<BluetoothDeviceViewModel>(ConnectNewDevice, CanConnectDevice);
@@ -571,7 +571,7 @@ namespace MineTra.ViewModels
                 };
 
                 // The absolute route resets the navigation stack to the configuration view.
-                var navResult = await m_NavigationService.NavigateAsync("/NavigationPage/MainView/" + deviceViewModel.ConfigurationViewUri, navParams);
+                await m_NavigationService.NavigateAsync("/NavigationPage/MainView/" + deviceViewModel.ConfigurationViewUri, navParams);
             }
             else if (ConnectDeviceAction == ConnectDeviceAction.Monitoring)
             {
@@ -585,7 +585,7 @@ namespace MineTra.ViewModels
                 // Force device to use the saved Temp unit while monitoring
                 deviceViewModel.Device.Unit = SettingsService.CurrentTemperatureUnit.Unit;
 
-                var navResult = await m_NavigationService.NavigateAsync("/NavigationPage/MainView/" + deviceViewModel.MonitorViewUri, navParams);
+                await m_NavigationService.NavigateAsync("/NavigationPage/MainView/" + deviceViewModel.MonitorViewUri, navParams);
             }
 
             return BluetoothConnectViewModelResult.Success;

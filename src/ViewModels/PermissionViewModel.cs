@@ -104,7 +104,7 @@ namespace MineTra.ViewModels
                     await DialogService.AlertAsync("Bluetooth modem will not work without correct permissions.", "Permission", null);
             }
             // The result is not used; the call runs for its side effects only.
-            bool stateResult = await BluetoothConnectionService.CheckBluetoothAdapter();
+            await BluetoothConnectionService.CheckBluetoothAdapter();
 
         }
 
@@ -148,8 +148,7 @@ namespace MineTra.ViewModels
             {
                 // If location services are off, no request is made, because it could not succeed;
                 // the user is sent to settings instead.
-                bool rtvalue = PermissionsService.IsLocationEnabled();
-                if (rtvalue)
+                if (PermissionsService.IsLocationEnabled())
                 {
                     PermissionStatus result = await PermissionsService.RequestLocationPermissionAsync();
                     switch (result)

@@ -26,10 +26,10 @@ namespace MineTra.ViewModels
         public SelectSensorTypeViewModel()
         {
             // The command can't execute while OnDialogOpened is still filling in the values.
-            SelectSensorTypeCommand = new DelegateCommand(() => SelectSensorType(), () => !Initilizing);
+            SelectSensorTypeCommand = new DelegateCommand(() => SelectSensorType(), () => !Initializing);
         }
 
-        private bool Initilizing;
+        private bool Initializing;
 
         #region Commands
 
@@ -98,11 +98,11 @@ namespace MineTra.ViewModels
         /// </summary>
         public void OnDialogOpened(IDialogParameters parameters)
         {
-            Initilizing = true;
+            Initializing = true;
             SensorTypes = parameters.GetValue<SensorType[]>("SensorTypes");
             SelectedSensorTypeName = parameters.GetValue<string>("SelectedSensorName");
             SensorWires = parameters.GetValue<int>("SensorWires");
-            Initilizing = false;
+            Initializing = false;
         }
 
         #endregion
@@ -118,22 +118,22 @@ namespace MineTra.ViewModels
         {
             ObservableCollection<GroupedList> list = new ObservableCollection<GroupedList>();
             GroupedList other = null;
-            var result = SensorTypes.GroupBy(item => item.Group).OrderBy(g => g.Key).Select(g => new { GroupName = g.Key, Items = g.Select(item => item.Name).Distinct() });
-            foreach (var group in result)
+            var groups = SensorTypes.GroupBy(item => item.Group).OrderBy(g => g.Key).Select(g => new { GroupName = g.Key, Items = g.Select(item => item.Name).Distinct() });
+            foreach (var group in groups)
             {
-                GroupedList glist = new GroupedList();
-                glist.Name = group.GroupName;
+                GroupedList groupedList = new GroupedList();
+                groupedList.Name = group.GroupName;
                 foreach (string item in group.Items)
                 {
-                    glist.Add(item);
+                    groupedList.Add(item);
                 }
-                if (glist.Name == "Other")
+                if (groupedList.Name == "Other")
                 {
-                    other = glist;
+                    other = groupedList;
                 }
                 else
                 {
-                    list.Add(glist);
+                    list.Add(groupedList);
                 }
             }
             if (other != null)
