@@ -62,7 +62,6 @@ namespace MineTra.Transmitters
                 byte[] rsp = await device.ReadCmdoutAsync();
                 ResponseCode status = (ResponseCode)rsp[0];
                 byte respCmd = rsp[1];
-                byte unused = rsp[2];
                 if (status != ResponseCode.Success || respCmd != 0) // check if result not empty
                 {
                     if (respCmd == commandId) { return status; }
@@ -98,8 +97,7 @@ namespace MineTra.Transmitters
             await RunCommandAsync(device, Command.ApiVersion);
 
             byte[] result = await ReadResultAsync(device, 8);
-            string ApiVersion = Encoding.GetEncoding("ISO-8859-1").GetString(result, 0, result.Length).TrimEnd('\0');
-            return ApiVersion;
+            return Encoding.GetEncoding("ISO-8859-1").GetString(result, 0, result.Length).TrimEnd('\0');
         }
 
         private async Task<(string, string, ushort)> ReadProjectId(TagLPC8N04 device)

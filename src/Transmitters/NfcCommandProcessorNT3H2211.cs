@@ -246,7 +246,7 @@ namespace MineTra.Transmitters
                 // Sub-command 1 starts the simulation and 0 stops it.
                 var command = (byte)1;
                 var bytes = new byte[] { command, lo, hi };
-                var x = await RunCommandAsync(device, SimulateCommand, bytes, 500);
+                await RunCommandAsync(device, SimulateCommand, bytes, 500);
             }
             else
                 throw new NotImplementedException("Simulation not supported in offline mode");
@@ -258,7 +258,7 @@ namespace MineTra.Transmitters
             {
                 var command = (byte)0;
                 var bytes = new byte[] { command };
-                var x = await RunCommandAsync(device, SimulateCommand, bytes, 500);
+                await RunCommandAsync(device, SimulateCommand, bytes, 500);
             }
             else
                 throw new NotImplementedException("Simulation not supported in offline mode");
@@ -340,7 +340,7 @@ namespace MineTra.Transmitters
 
             // Same padding rule as ChangePasswordAsync: at most 8 ASCII bytes, zero-filled.
             var bytes = BufferUtil.Pad(Encoding.ASCII.GetBytes(password), PasswordLength, 0);
-            var result = await RunCommandAsync(device, UnLockDeviceCommand, bytes, 500);
+            await RunCommandAsync(device, UnLockDeviceCommand, bytes, 500);
         }
 
 
@@ -388,8 +388,7 @@ namespace MineTra.Transmitters
                     var response = await RunCommandAsync(dev, ManufactureIdCommand, null, 500);
                     // Any failure of the online query falls through silently to reading the
                     // configuration directly.
-                    var manufactureId = Encoding.ASCII.GetString(response.Data, 0, 6).TrimEnd('\0');
-                    return manufactureId;
+                    return Encoding.ASCII.GetString(response.Data, 0, 6).TrimEnd('\0');
                 }
                 catch (Exception)
                 {
@@ -432,9 +431,8 @@ namespace MineTra.Transmitters
     
             await Task.Delay(500);
     
-            var lq = await dev.SelectSectorAsync(1);
-            var data = await dev.ReadPagesFastAsync(0, 127);    // read Write command section
-            var readPwConfiguration = data;
+            await dev.SelectSectorAsync(1);
+            var readPwConfiguration = await dev.ReadPagesFastAsync(0, 127);    // read Write command section
     
             // Reading back and comparing is the only confirmation of an offline write, since no
             // command response exists.
@@ -660,7 +658,7 @@ namespace MineTra.Transmitters
         {
             try
             {
-                var result = await RunCommandAsync(device, ReadConfigurationCommand, null, 500);
+                await RunCommandAsync(device, ReadConfigurationCommand, null, 500);
                 await device.SelectSectorAsync(1);
                 var configBytes = await device.ReadPagesFastAsync(128, 255);
                 return new NfcTransmitterConfiguration(configBytes);

@@ -218,8 +218,7 @@ namespace MineTra.Transmitters
                     filterLevelIndex = Math.Max(Array.IndexOf(FilterLevels, FilterLevel), 0);
                 m_SensorType = value;
 
-                var sensors = SensorTypes;
-                var sensor = sensors.FirstOrDefault(sensorType => sensorType.Type == m_SensorType);
+                var sensor = SensorTypes.FirstOrDefault(sensorType => sensorType.Type == m_SensorType);
 
                 if (sensor != null)
                 {
