@@ -80,7 +80,7 @@ namespace MineTra.Transmitters
             // API 1.0 devices send the measurement as a fixed-point integer scaled by 1000; later
             // versions send it as a single-precision float in hex.
             if (apiVersion == "1.0")
-                monitoringData.Data = (double)HexConverter.Convert(sections[4], 1000);
+                monitoringData.Data = HexConverter.Convert(sections[4], 1000);
             else
                 monitoringData.Data = (double)HexConverter.ConvertSingle(sections[4]);
 
@@ -95,7 +95,7 @@ namespace MineTra.Transmitters
                 byte vno = (byte)HexConverter.Convert(sections[i], 1);
                 if (vno == DynamicVariableLoopCurrent)
                 {
-                    monitoringData.Current = (double)HexConverter.Convert(sections[i + 2], 1000);
+                    monitoringData.Current = HexConverter.Convert(sections[i + 2], 1000);
                     return;
                 }
             }
@@ -115,8 +115,8 @@ namespace MineTra.Transmitters
 
             // Loop voltage arrives as thousandths and device temperature unscaled; fields past the
             // first two are ignored.
-            deviceStatus.LoopVoltage = (double)HexConverter.Convert(sections[0], 1000);
-            deviceStatus.DeviceTemperature = (double)HexConverter.Convert(sections[1], 1);
+            deviceStatus.LoopVoltage = HexConverter.Convert(sections[0], 1000);
+            deviceStatus.DeviceTemperature = HexConverter.Convert(sections[1], 1);
 
             return deviceStatus;
         }

@@ -231,7 +231,7 @@ namespace MineTra.Transmitters
             // keep their device values before the full block is written back.
             await UnlockAsync(device, password);
             //Update in memory.
-            var res = await ReadConfigurationAsync(device as TagLPC8N04, password);
+            var res = await ReadConfigurationAsync(device, password);
             configuration.UpdateFromTransmitter(res.Configuration);
             // Update on device.
             var data = configuration.ToArray(false);

@@ -323,7 +323,7 @@ namespace MineTra.Transmitters
                     // Loop voltage arrives in millivolts; for example 24000 becomes 24.0 V.
                     // Temperature is taken as a whole number.
                     data.LoopVoltage = reader.ReadUint16() / 1000.0;
-                    data.DeviceTemperature = (double)reader.ReadUint16();
+                    data.DeviceTemperature = reader.ReadUint16();
                     data.HourCount = reader.ReadUint32();
                 }
             }
@@ -418,7 +418,7 @@ namespace MineTra.Transmitters
         {
             var dev = device as TagNT3H2211;
 
-            await UpdateConfigOfflineForWriteAsync(device as TagNT3H2211, configuration, password);
+            await UpdateConfigOfflineForWriteAsync(dev, configuration, password);
 
             if (configuration.IsWriteDisabled)
                 throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, CommandSectionSize, null));
@@ -446,7 +446,7 @@ namespace MineTra.Transmitters
         {
             var dev = device as TagNT3H2211;
             await dev.SelectSectorAsync(1);
-            var readSectionConfig = await GetReadSectionConfigurationAsync(device as TagNT3H2211);
+            var readSectionConfig = await GetReadSectionConfigurationAsync(dev);
 
             // try the default password if the current password is wrong
             if (!IsValidPassword(readSectionConfig, password))

@@ -59,10 +59,10 @@ namespace MineTra.Transmitters
             var dev = device as TagNTP5332;
 
             NfcConfiguration pwConfiguration = null;
-            var configuration = await GetReadSectionConfigurationAsync(device as TagNTP5332);   // read section config always readable
+            var configuration = await GetReadSectionConfigurationAsync(dev);   // read section config always readable
             try
             {
-                pwConfiguration = await GetWriteSectionConfigurationAsync(device as TagNTP5332, configuration.Factory);     // write section config is pw protected
+                pwConfiguration = await GetWriteSectionConfigurationAsync(dev, configuration.Factory);     // write section config is pw protected
             }
             catch (InvalidOperationException)
             { }

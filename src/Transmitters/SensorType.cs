@@ -44,7 +44,7 @@ namespace MineTra.Transmitters
 
             // Every cold junction type in the enum is offered by default; the property has an
             // internal setter so it can be narrowed within this assembly.
-            ColdJunctionTemperatureTypes = ((ColdJunctionTemperatureType[])Enum.GetValues(typeof(ColdJunctionTemperatureType))).OfType<ColdJunctionTemperatureType>().ToArray();
+            ColdJunctionTemperatureTypes = Enum.GetValues(typeof(ColdJunctionTemperatureType)).OfType<ColdJunctionTemperatureType>().ToArray();
         }
 
         /// <summary>

@@ -31,13 +31,13 @@ namespace MineTra.Transmitters
         {
             SensorTypes = new[]
             {
-                new SensorType("RTD", "Pt 100 (a=0.003850)", (byte)12, 2, 12, 102, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdTwoAndThreeWireFilterLevels, m_APQ130RtdTwoAndThreeWireDefaultFilterLevelIndex) { IsWireResistanceConfigurable = true, NormalWiringPicture = "CR130_RTD_2W" },
-                new SensorType("RTD", "Pt 100 (a=0.003850)", (byte)13, 3, 12, 102, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdTwoAndThreeWireFilterLevels, m_APQ130RtdTwoAndThreeWireDefaultFilterLevelIndex) { NormalWiringPicture = "CR330_RTD_3W" },
-                new SensorType("RTD", "Pt 100 (a=0.003850)", (byte)14, 4, 12, 102, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdFourWireFilterLevels, m_APQ130RtdFourWireDefaultFilterLevelIndex) { NormalWiringPicture = "CR330_RTD_4W" },
+                new SensorType("RTD", "Pt 100 (a=0.003850)", 12, 2, 12, 102, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdTwoAndThreeWireFilterLevels, m_APQ130RtdTwoAndThreeWireDefaultFilterLevelIndex) { IsWireResistanceConfigurable = true, NormalWiringPicture = "CR130_RTD_2W" },
+                new SensorType("RTD", "Pt 100 (a=0.003850)", 13, 3, 12, 102, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdTwoAndThreeWireFilterLevels, m_APQ130RtdTwoAndThreeWireDefaultFilterLevelIndex) { NormalWiringPicture = "CR330_RTD_3W" },
+                new SensorType("RTD", "Pt 100 (a=0.003850)", 14, 4, 12, 102, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdFourWireFilterLevels, m_APQ130RtdFourWireDefaultFilterLevelIndex) { NormalWiringPicture = "CR330_RTD_4W" },
 
-                new SensorType("RTD", "Pt 1000 (a=0.003850)", (byte)62, 2, 240, 240, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdTwoAndThreeWireFilterLevels, m_APQ130RtdTwoAndThreeWireDefaultFilterLevelIndex) { IsWireResistanceConfigurable = true, NormalWiringPicture = "CR130_RTD_2W" },
-                new SensorType("RTD", "Pt 1000 (a=0.003850)", (byte)63, 3, 240, 240, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdTwoAndThreeWireFilterLevels, m_APQ130RtdTwoAndThreeWireDefaultFilterLevelIndex) { NormalWiringPicture = "CR330_RTD_3W" },
-                new SensorType("RTD", "Pt 1000 (a=0.003850)", (byte)64, 4, 240, 240, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdFourWireFilterLevels, m_APQ130RtdFourWireDefaultFilterLevelIndex) { NormalWiringPicture = "CR330_RTD_4W" }
+                new SensorType("RTD", "Pt 1000 (a=0.003850)", 62, 2, 240, 240, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdTwoAndThreeWireFilterLevels, m_APQ130RtdTwoAndThreeWireDefaultFilterLevelIndex) { IsWireResistanceConfigurable = true, NormalWiringPicture = "CR130_RTD_2W" },
+                new SensorType("RTD", "Pt 1000 (a=0.003850)", 63, 3, 240, 240, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdTwoAndThreeWireFilterLevels, m_APQ130RtdTwoAndThreeWireDefaultFilterLevelIndex) { NormalWiringPicture = "CR330_RTD_3W" },
+                new SensorType("RTD", "Pt 1000 (a=0.003850)", 64, 4, 240, 240, SensorUnit.Kelvin, 1123.15, 73.15, 20.0, m_APQ130RtdFourWireFilterLevels, m_APQ130RtdFourWireDefaultFilterLevelIndex) { NormalWiringPicture = "CR330_RTD_4W" }
             };
             // The setter copies the sensor's filter list, but it keeps index 0 because no list
             // existed before. The next two lines therefore apply the sensor's own default level
