@@ -126,7 +126,7 @@ namespace MineTra.Transmitters
                     var deviceConfig = await ReadConfigurationOnlineAsync(dev, password);
                     configuration.UpdateFromTransmitter(deviceConfig);
                     if (configuration.IsWriteDisabled)
-                        throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, CommandSectionSize, null));
+                        throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, WriteConfigurationCommand, null));
                     await WriteConfigurationOnlineAsync(dev, configuration);
                 }
                 catch (NfcException ex)
@@ -421,7 +421,7 @@ namespace MineTra.Transmitters
             await UpdateConfigOfflineForWriteAsync(dev, configuration, password);
 
             if (configuration.IsWriteDisabled)
-                throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, CommandSectionSize, null));
+                throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, WriteConfigurationCommand, null));
 
             await dev.SelectSectorAsync(1);
             var buffer = configuration.ToArray();
@@ -537,7 +537,7 @@ namespace MineTra.Transmitters
                 // With both passwords pending, the caller must supply the pending new password or
                 // the write is refused.
                 if (GetActualPassword(password) != pwConfig.Header.NewPassword)
-                    throw new NfcException(new NfcResponse(ResponseCode.InvalidPassword, CommandSectionSize, null));
+                    throw new NfcException(new NfcResponse(ResponseCode.InvalidPassword, WriteConfigurationCommand, null));
 
                 configuration.UpdateFromTransmitter(pwConfig);
                 configuration.SetWriteCommand(pwConfig.Header.OldPassword, pwConfig.Header.NewPassword); // if range 2/3, keep the two passwords (otherwise could lose new password)
@@ -600,7 +600,7 @@ namespace MineTra.Transmitters
         private static void ValidatePassword(NfcTransmitterConfiguration configuration, string password)
         {
             if (!IsValidPassword(configuration, password))
-                throw new NfcException(new NfcResponse(ResponseCode.InvalidPassword, CommandSectionSize, null));
+                throw new NfcException(new NfcResponse(ResponseCode.InvalidPassword, WriteConfigurationCommand, null));
         }
 
         private static async Task<bool> GetIsOnlineAsync(INfcDevice device)
@@ -712,7 +712,7 @@ namespace MineTra.Transmitters
                 {
                     var header = new ConfigurationHeader(reader);
                     // Header command 64 marks a normal pending write.
-                    return header.Command == CommandSectionSize || header.Command == ResetToDefaultCommand;
+                    return header.Command == WriteConfigurationCommand || header.Command == ResetToDefaultCommand;
                 }
                 catch
                 {

@@ -107,7 +107,7 @@ namespace MineTra.Transmitters
             // Write-protect comes from the read section, unlike the NT3H2211 processor, which
             // checks the merged configuration.
             if (readSectionConfig.IsWriteDisabled)
-                throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, 0x40, null));
+                throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, WriteConfigurationCommand, null));
 
             var data = configuration.ToArray();
             await dev.WritePagesAsync(256, data);   // only write command section

@@ -114,13 +114,13 @@ namespace MineTra.Transmitters
             get => m_Tag;
             // Cut to 8 characters, the same as MaxTagLength. A longer input is stored shortened
             // without any error.
-            set => SetProperty(ref m_Tag, StringUtils.Truncate(value, 8));
+            set => SetProperty(ref m_Tag, StringUtils.Truncate(value, MaxTagLength));
         }
 
         public string UserSign
         {
             get => m_UserSign;
-            set => SetProperty(ref m_UserSign, StringUtils.Truncate(value, 8));
+            set => SetProperty(ref m_UserSign, StringUtils.Truncate(value, MaxUserSignLength));
         }
 
         public string Message

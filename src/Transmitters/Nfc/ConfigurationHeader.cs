@@ -160,7 +160,7 @@ namespace MineTra.Transmitters.Nfc
         /// </summary>
         internal void SetWriteCommand(String password, String newPassword)
         {
-            if (password.Length > 8 || newPassword?.Length > 8)
+            if (password.Length > PasswordLength || newPassword?.Length > PasswordLength)
                 throw new InvalidOperationException("Passwords can only be 8 characters");
 
             Command = WriteCommand;
@@ -208,12 +208,12 @@ namespace MineTra.Transmitters.Nfc
         /// </summary>
         public void SetResetToDefaultCommand(String password)
         {
-            if (password.Length > 8)
+            if (password.Length > PasswordLength)
                 throw new InvalidOperationException("Passwords can only be 8 characters");
 
             Command = ResetToDefaultCommand;
             byte[] passwordBytes = Encoding.ASCII.GetBytes(password);
-            Array.Resize(ref passwordBytes, 8);
+            Array.Resize(ref passwordBytes, PasswordLength);
             CommandArgument = passwordBytes;
         }
 
