@@ -13,7 +13,7 @@ namespace MineTra.Transmitters
         /// <summary>
         /// The device's manufacture (project) id.
         /// </summary>
-        Task<string> getProjectIdAsync(INfcDevice device);
+        Task<string> GetProjectIdAsync(INfcDevice device);
 
         /// <summary>
         /// Reads the device's configuration.

@@ -43,7 +43,7 @@ namespace MineTra.Transmitters
 
         readonly int ResponseTimeout = 1000;
 
-        public async Task<string> getProjectIdAsync(INfcDevice device)
+        public async Task<string> GetProjectIdAsync(INfcDevice device)
         {
             var (manufactureID, deviceID, firmwareVersion) = await ReadProjectId(device as TagLPC8N04);
             return manufactureID;

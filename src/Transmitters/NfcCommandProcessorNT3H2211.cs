@@ -69,7 +69,7 @@ namespace MineTra.Transmitters
             return GetIsOnlineAsync(device);
         }
 
-        public async Task<string> getProjectIdAsync(INfcDevice device)
+        public async Task<string> GetProjectIdAsync(INfcDevice device)
         {
 
             // A device of any other type becomes null here and fails on the first call.

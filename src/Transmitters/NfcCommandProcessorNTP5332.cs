@@ -23,7 +23,7 @@ namespace MineTra.Transmitters
 
         #endregion
 
-        public Task<string> getProjectIdAsync(INfcDevice device)
+        public Task<string> GetProjectIdAsync(INfcDevice device)
         {
             var sm = new NfcNxpSignature((device as TagNTP5332).Signature);
             return Task.FromResult(sm.ProjectId);

@@ -166,7 +166,7 @@ namespace MineTra.ViewModels
                             State = NfcConnectViewModelState.Processing;
                             var commandProcessor = await NfcCommandProcessorFactory.CreateAsync(device);
 
-                            var manufactureID = await commandProcessor.getProjectIdAsync(device);
+                            var manufactureID = await commandProcessor.GetProjectIdAsync(device);
 
                             // When companion device is used for downlink create new device associated with it and update settings from actual parent
                             if (DeviceViewModel.Device.Metadata.IsCompanionByManufactureId(manufactureID))
