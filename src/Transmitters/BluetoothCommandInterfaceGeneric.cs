@@ -92,8 +92,8 @@ namespace MineTra.Transmitters
             // field unused here, then value. Only complete groups are read.
             for (int i = 8; i + 2 < sections.Length; i+=3)
             {
-                byte vno = (byte)HexConverter.Convert(sections[i], 1);
-                if (vno == DynamicVariableLoopCurrent)
+                byte variableNumber = (byte)HexConverter.Convert(sections[i], 1);
+                if (variableNumber == DynamicVariableLoopCurrent)
                 {
                     monitoringData.Current = HexConverter.Convert(sections[i + 2], 1000);
                     return;

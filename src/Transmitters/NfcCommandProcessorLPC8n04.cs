@@ -177,20 +177,20 @@ namespace MineTra.Transmitters
         public async Task<NfcReadConfigurationResult> ReadConfigurationAsync(INfcDevice device, string password)
         {
             // Block 0 is the only block requested; the result is 129 pages starting at page 4.
-            byte testBlock = 0x00;
-            await RunCommandAsync(device as TagLPC8N04, Command.ConfigRead, new byte[] { testBlock });
+            byte block = 0x00;
+            await RunCommandAsync(device as TagLPC8N04, Command.ConfigRead, new byte[] { block });
 
             byte[] config;
             //Read Config
             config = await ReadResultAsync(device as TagLPC8N04, 128);
 
-            var cnf = new NfcTransmitterConfiguration(config);
+            var configuration = new NfcTransmitterConfiguration(config);
 
             var (manufactureID, deviceID, firmwareVersion) = await ReadProjectId(device as TagLPC8N04);
             // The firmware version from the manufacturer id reply, as its four hex digits.
-            cnf.Factory.FirmwareVersion = firmwareVersion.ToString("X4");
+            configuration.Factory.FirmwareVersion = firmwareVersion.ToString("X4");
 
-            return new NfcReadConfigurationResult(cnf, true);
+            return new NfcReadConfigurationResult(configuration, true);
         }
 
         public async Task ResetToDefaultAsync(INfcDevice device, string password)

@@ -80,9 +80,9 @@ namespace MineTra.Transmitters
             // is 128..255.
             var buff = await dev.ReadPagesFastAsync(128, 143);
             var reader = new ByteReader(buff);
-            var deviceConfig = new ConfigurationHeader(reader);
+            var header = new ConfigurationHeader(reader);
             
-            return deviceConfig.ManufactureId.Trim();
+            return header.ManufactureId.Trim();
         }
 
 
@@ -637,15 +637,15 @@ namespace MineTra.Transmitters
 
             using (var reader = new ByteReader(data))
             {
-                var str = reader.ReadASCIIString(data.Length);
-                var arrayStr = str.Split('.');
+                var version = reader.ReadASCIIString(data.Length);
+                var parts = version.Split('.');
     
-                if (arrayStr.Length < 3)
+                if (parts.Length < 3)
                     return "1.0";
     
                 try
                 {
-                    return $"{int.Parse(arrayStr[0])}.{int.Parse(arrayStr[1])}";
+                    return $"{int.Parse(parts[0])}.{int.Parse(parts[1])}";
                 }
                 catch
                 {

@@ -25,8 +25,8 @@ namespace MineTra.Transmitters
 
         public Task<string> GetProjectIdAsync(INfcDevice device)
         {
-            var sm = new NfcNxpSignature((device as TagNTP5332).Signature);
-            return Task.FromResult(sm.ProjectId);
+            var signature = new NfcNxpSignature((device as TagNTP5332).Signature);
+            return Task.FromResult(signature.ProjectId);
         }
 
         public Task ChangePasswordAsync(INfcDevice device, string password, string newPassword)

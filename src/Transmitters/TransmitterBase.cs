@@ -650,7 +650,7 @@ namespace MineTra.Transmitters
 
             HartLongTag = fields[57];
             var hartReserved = fields[58];
-            var hardwarePreamble = (byte)HexConverter.Convert(fields[59], 1000);
+            var hartPreamble = (byte)HexConverter.Convert(fields[59], 1000);
 
             // Zero on the wire means fixed-current mode, which is the inverse of how
             // GetBluetoothConfiguration encodes it, where fixed mode sends 0 and normal mode sends

@@ -21,10 +21,10 @@ namespace MineTra.Transmitters.Nfc
             var configCounter = reader.ReadUint32();
             // Size sits right after the counter here, as a 16-bit value, followed by a four-byte
             // field.
-            var size2 = reader.ReadUint16();//Yes its 16 not 32
-            var xin2 = reader.ReadUint32();
+            var size = reader.ReadUint16();//Yes its 16 not 32
+            var blank = reader.ReadUint32();
 
-            if (size2 != Size)
+            if (size != Size)
                 throw new InvalidOperationException("Unexpected size of factory configuration");
 
             //Production records

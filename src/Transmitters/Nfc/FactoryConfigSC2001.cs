@@ -25,12 +25,12 @@ namespace MineTra.Transmitters.Nfc
             int beginPosition = reader.Position;
 
             var configCounter = reader.ReadUint32();
-            var size2 = reader.ReadUint16();
+            var size = reader.ReadUint16();
 
-            if (size2 != Size)
+            if (size != Size)
                 throw new InvalidOperationException("Unexpected size of factory configuration");
 
-            var xin2 = reader.ReadUint32();
+            var blank = reader.ReadUint32();
 
             //Production records
             var initalYear = reader.ReadByte();
@@ -51,7 +51,7 @@ namespace MineTra.Transmitters.Nfc
 
             // Skips whatever the declared size leaves unread, minus four bytes for the CRC, e.g.
             // 188 - 77 - 4 = 107 bytes.
-            int additionalBytesToRead = size2 - (reader.Position - beginPosition) - 4;
+            int additionalBytesToRead = size - (reader.Position - beginPosition) - 4;
             reader.ReadBytes(additionalBytesToRead);
 
             bool crcOk = reader.EndCrcSection();

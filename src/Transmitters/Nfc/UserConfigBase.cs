@@ -44,12 +44,12 @@ namespace MineTra.Transmitters.Nfc
 
             this.ConfigCounter = reader.ReadUint32();
             
-            int user_structure_size = reader.ReadUint16();
+            int size = reader.ReadUint16();
             // The size check guards against reading a different layout with this field order.
-            if (user_structure_size != Size)
+            if (size != Size)
                 throw new InvalidOperationException("Unexpected size of user configuration");
             
-            var ins1 = reader.ReadBytes(8);
+            var reserved = reader.ReadBytes(8);
             this.Tag = reader.ReadPackedASCIIString(8);
             this.Message = reader.ReadPackedASCIIString(32);
             this.Descriptor = reader.ReadPackedASCIIString(16);
@@ -57,10 +57,10 @@ namespace MineTra.Transmitters.Nfc
 
             // Year is stored as an offset from 1900, e.g. byte 124 becomes "20240315" with month 3
             // and day 15.
-            int YearC19 = reader.ReadByte();
+            int yearSince1900 = reader.ReadByte();
             var month = reader.ReadByte();
             var day = reader.ReadByte();
-            this.ConfigurationDate = string.Format("{0:0000}{1:00}{2:00}", (YearC19 + 1900), month, day);
+            this.ConfigurationDate = string.Format("{0:0000}{1:00}{2:00}", (yearSince1900 + 1900), month, day);
 
             this.Unit = (TemperatureUnit)reader.ReadByte();
             m_LedMode = reader.ReadByte();
@@ -239,13 +239,13 @@ namespace MineTra.Transmitters.Nfc
 
             // ConfigurationDate must be "yyyyMMdd"; it is split into two-character parts, e.g.
             // "20240315" gives "20","24","03","15".
-            string[] str = SplitParts(ConfigurationDate, 2);
+            string[] dateParts = SplitParts(ConfigurationDate, 2);
             // The two year parts are rejoined and 1900 subtracted, e.g. 2024 becomes 124; years
             // outside 1900..2155 do not fit a byte.
-            byte yearFake = (byte)(int.Parse(str[0] + str[1]) - 1900);
-            byte month = byte.Parse(str[2]);
-            byte day = byte.Parse(str[3]);
-            writer.WriteByte(yearFake);
+            byte yearSince1900 = (byte)(int.Parse(dateParts[0] + dateParts[1]) - 1900);
+            byte month = byte.Parse(dateParts[2]);
+            byte day = byte.Parse(dateParts[3]);
+            writer.WriteByte(yearSince1900);
             writer.WriteByte(month);
             writer.WriteByte(day);
 
