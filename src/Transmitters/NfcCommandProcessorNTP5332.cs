@@ -36,13 +36,13 @@ namespace MineTra.Transmitters
 
         public async Task<DeviceStatusData> GetDeviceStatusAsync(INfcDevice device, string password)
         {
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
             return null;
         }
 
         public async Task<MonitoringData> GetMonitoringDataAsync(INfcDevice device, string password)
         {
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
             return null;
         }
 
@@ -124,19 +124,17 @@ namespace MineTra.Transmitters
 
         public async Task ResetToDefaultAsync(INfcDevice device, string password)
         {
-            var dev = device as TagNTP5332;
-
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
         }
 
         public async Task StartSimulationAsync(INfcDevice device, double current)
         {
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
         }
 
         public async Task StopSimulationAsync(INfcDevice device)
         {
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
         }
         #endregion
 
