@@ -82,7 +82,7 @@ namespace MineTra.Transmitters
             if (apiVersion == "1.0")
                 monitoringData.Data = HexConverter.Convert(sections[4], 1000);
             else
-                monitoringData.Data = (double)HexConverter.ConvertSingle(sections[4]);
+                monitoringData.Data = HexConverter.ConvertSingle(sections[4]);
 
             // Current is cleared first, so it stays 0 when no dynamic variable block contains the
             // loop current.

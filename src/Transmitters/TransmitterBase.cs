@@ -433,7 +433,7 @@ namespace MineTra.Transmitters
             var reserved8 = HexConverter.Convert(0, "X2", 1);
             var reserved9 = HexConverter.Convert(0, "X2", 1000);
             var reserved10 = HexConverter.Convert(0, "X4", 1000);
-            var hartFinalAssemblyNumber = HexConverter.Convert((uint)HartFinalAssemblyNumber, "X8");
+            var hartFinalAssemblyNumber = HexConverter.Convert(HartFinalAssemblyNumber, "X8");
             var hartLongTag = HartLongTag;
             var hartReserved = "19000101";
             var hartPreamble = HexConverter.Convert(32);
