@@ -721,9 +721,9 @@ namespace MineTra.Transmitters
             }
         }
 
-        private void GetMonitoringDataFromLog(MonitoringData monitoringData, string apiVersion, byte[] deviceStatusData)
+        private void GetMonitoringDataFromLog(MonitoringData monitoringData, string apiVersion, byte[] logData)
         {
-            using (var reader = new ByteReader(deviceStatusData))
+            using (var reader = new ByteReader(logData))
             {
                 // Fixed log prefix of 22 bytes, read only to advance the reader.
                 var deviceId1 = reader.ReadUint32();
