@@ -80,9 +80,9 @@ namespace MineTra.Transmitters
             // API 1.0 devices send the measurement as a fixed-point integer scaled by 1000; later
             // versions send it as a single-precision float in hex.
             if (apiVersion == "1.0")
-                monitoringData.Data = (double)HexConverter.Convert(sections[4], 1000);
+                monitoringData.Data = HexConverter.Convert(sections[4], 1000);
             else
-                monitoringData.Data = (double)HexConverter.ConvertSingle(sections[4]);
+                monitoringData.Data = HexConverter.ConvertSingle(sections[4]);
 
             // Current is cleared first, so it stays 0 when no dynamic variable block contains the
             // loop current.
@@ -92,10 +92,10 @@ namespace MineTra.Transmitters
             // field unused here, then value. Only complete groups are read.
             for (int i = 8; i + 2 < sections.Length; i+=3)
             {
-                byte vno = (byte)HexConverter.Convert(sections[i], 1);
-                if (vno == DynamicVariableLoopCurrent)
+                byte variableNumber = (byte)HexConverter.Convert(sections[i], 1);
+                if (variableNumber == DynamicVariableLoopCurrent)
                 {
-                    monitoringData.Current = (double)HexConverter.Convert(sections[i + 2], 1000);
+                    monitoringData.Current = HexConverter.Convert(sections[i + 2], 1000);
                     return;
                 }
             }
@@ -115,8 +115,8 @@ namespace MineTra.Transmitters
 
             // Loop voltage arrives as thousandths and device temperature unscaled; fields past the
             // first two are ignored.
-            deviceStatus.LoopVoltage = (double)HexConverter.Convert(sections[0], 1000);
-            deviceStatus.DeviceTemperature = (double)HexConverter.Convert(sections[1], 1);
+            deviceStatus.LoopVoltage = HexConverter.Convert(sections[0], 1000);
+            deviceStatus.DeviceTemperature = HexConverter.Convert(sections[1], 1);
 
             return deviceStatus;
         }

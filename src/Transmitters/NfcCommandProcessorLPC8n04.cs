@@ -44,7 +44,7 @@ namespace MineTra.Transmitters
 
         readonly int ResponseTimeout = 1000;
 
-        public async Task<string> getProjectIdAsync(INfcDevice device)
+        public async Task<string> GetProjectIdAsync(INfcDevice device)
         {
             var (manufactureID, deviceID, firmwareVersion) = await ReadProjectId(device as TagLPC8N04);
             return manufactureID;
@@ -63,7 +63,6 @@ namespace MineTra.Transmitters
                 byte[] rsp = await device.ReadCmdoutAsync();
                 ResponseCode status = (ResponseCode)rsp[0];
                 byte respCmd = rsp[1];
-                byte unused = rsp[2];
                 if (status != ResponseCode.Success || respCmd != 0) // check if result not empty
                 {
                     if (respCmd == commandId) { return status; }
@@ -99,8 +98,7 @@ namespace MineTra.Transmitters
             await RunCommandAsync(device, Command.ApiVersion);
 
             byte[] result = await ReadResultAsync(device, 8);
-            string ApiVersion = Encoding.GetEncoding("ISO-8859-1").GetString(result, 0, result.Length).TrimEnd('\0');
-            return ApiVersion;
+            return Encoding.GetEncoding("ISO-8859-1").GetString(result, 0, result.Length).TrimEnd('\0');
         }
 
         private async Task<(string, string, ushort)> ReadProjectId(TagLPC8N04 device)
@@ -180,20 +178,20 @@ namespace MineTra.Transmitters
         public async Task<NfcReadConfigurationResult> ReadConfigurationAsync(INfcDevice device, string password)
         {
             // Block 0 is the only block requested; the result is 129 pages starting at page 4.
-            byte testBlock = 0x00;
-            await RunCommandAsync(device as TagLPC8N04, Command.ConfigRead, new byte[] { testBlock });
+            byte block = 0x00;
+            await RunCommandAsync(device as TagLPC8N04, Command.ConfigRead, new byte[] { block });
 
             byte[] config;
             //Read Config
             config = await ReadResultAsync(device as TagLPC8N04, 128);
 
-            var cnf = new NfcTransmitterConfiguration(config);
+            var configuration = new NfcTransmitterConfiguration(config);
 
             var (manufactureID, deviceID, firmwareVersion) = await ReadProjectId(device as TagLPC8N04);
             // The firmware version from the manufacturer id reply, as its four hex digits.
-            cnf.Factory.FirmwareVersion = firmwareVersion.ToString("X4");
+            configuration.Factory.FirmwareVersion = firmwareVersion.ToString("X4");
 
-            return new NfcReadConfigurationResult(cnf, true);
+            return new NfcReadConfigurationResult(configuration, true);
         }
 
         public async Task ResetToDefaultAsync(INfcDevice device, string password)
@@ -234,7 +232,7 @@ namespace MineTra.Transmitters
             // keep their device values before the full block is written back.
             await UnlockAsync(device, password);
             //Update in memory.
-            var res = await ReadConfigurationAsync(device as TagLPC8N04, password);
+            var res = await ReadConfigurationAsync(device, password);
             configuration.UpdateFromTransmitter(res.Configuration);
             // Update on device.
             var data = configuration.ToArray(false);

@@ -70,7 +70,7 @@ namespace MineTra.Transmitters
             return GetIsOnlineAsync(device);
         }
 
-        public async Task<string> getProjectIdAsync(INfcDevice device)
+        public async Task<string> GetProjectIdAsync(INfcDevice device)
         {
 
             // A device of any other type becomes null here and fails on the first call.
@@ -81,9 +81,9 @@ namespace MineTra.Transmitters
             // is 128..255.
             var buff = await dev.ReadPagesFastAsync(128, 143);
             var reader = new ByteReader(buff);
-            var deviceConfig = new ConfigurationHeader(reader);
+            var header = new ConfigurationHeader(reader);
             
-            return deviceConfig.ManufactureId.Trim();
+            return header.ManufactureId.Trim();
         }
 
 
@@ -127,7 +127,7 @@ namespace MineTra.Transmitters
                     var deviceConfig = await ReadConfigurationOnlineAsync(dev, password);
                     configuration.UpdateFromTransmitter(deviceConfig);
                     if (configuration.IsWriteDisabled)
-                        throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, CommandSectionSize, null));
+                        throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, WriteConfigurationCommand, null));
                     await WriteConfigurationOnlineAsync(dev, configuration);
                 }
                 catch (NfcException ex)
@@ -247,7 +247,7 @@ namespace MineTra.Transmitters
                 // Sub-command 1 starts the simulation and 0 stops it.
                 var command = (byte)1;
                 var bytes = new byte[] { command, lo, hi };
-                var x = await RunCommandAsync(device, SimulateCommand, bytes, 500);
+                await RunCommandAsync(device, SimulateCommand, bytes, 500);
             }
             else
                 throw new NotImplementedException("Simulation not supported in offline mode");
@@ -259,7 +259,7 @@ namespace MineTra.Transmitters
             {
                 var command = (byte)0;
                 var bytes = new byte[] { command };
-                var x = await RunCommandAsync(device, SimulateCommand, bytes, 500);
+                await RunCommandAsync(device, SimulateCommand, bytes, 500);
             }
             else
                 throw new NotImplementedException("Simulation not supported in offline mode");
@@ -324,7 +324,7 @@ namespace MineTra.Transmitters
                     // Loop voltage arrives in millivolts; for example 24000 becomes 24.0 V.
                     // Temperature is taken as a whole number.
                     data.LoopVoltage = reader.ReadUint16() / 1000.0;
-                    data.DeviceTemperature = (double)reader.ReadUint16();
+                    data.DeviceTemperature = reader.ReadUint16();
                     data.HourCount = reader.ReadUint32();
                 }
             }
@@ -341,7 +341,7 @@ namespace MineTra.Transmitters
 
             // Same padding rule as ChangePasswordAsync: at most 8 ASCII bytes, zero-filled.
             var bytes = BufferUtil.Pad(Encoding.ASCII.GetBytes(password), PasswordLength, 0);
-            var result = await RunCommandAsync(device, UnLockDeviceCommand, bytes, 500);
+            await RunCommandAsync(device, UnLockDeviceCommand, bytes, 500);
         }
 
 
@@ -389,8 +389,7 @@ namespace MineTra.Transmitters
                     var response = await RunCommandAsync(dev, ManufactureIdCommand, null, 500);
                     // Any failure of the online query falls through silently to reading the
                     // configuration directly.
-                    var manufactureId = Encoding.ASCII.GetString(response.Data, 0, 6).TrimEnd('\0');
-                    return manufactureId;
+                    return Encoding.ASCII.GetString(response.Data, 0, 6).TrimEnd('\0');
                 }
                 catch (Exception)
                 {
@@ -420,10 +419,10 @@ namespace MineTra.Transmitters
         {
             var dev = device as TagNT3H2211;
 
-            await UpdateConfigOfflineForWriteAsync(device as TagNT3H2211, configuration, password);
+            await UpdateConfigOfflineForWriteAsync(dev, configuration, password);
 
             if (configuration.IsWriteDisabled)
-                throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, CommandSectionSize, null));
+                throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, WriteConfigurationCommand, null));
 
             await dev.SelectSectorAsync(1);
             var buffer = configuration.ToArray();
@@ -433,9 +432,8 @@ namespace MineTra.Transmitters
     
             await Task.Delay(500);
     
-            var lq = await dev.SelectSectorAsync(1);
-            var data = await dev.ReadPagesFastAsync(0, 127);    // read Write command section
-            var readPwConfiguration = data;
+            await dev.SelectSectorAsync(1);
+            var readPwConfiguration = await dev.ReadPagesFastAsync(0, 127);    // read Write command section
     
             // Reading back and comparing is the only confirmation of an offline write, since no
             // command response exists.
@@ -449,7 +447,7 @@ namespace MineTra.Transmitters
         {
             var dev = device as TagNT3H2211;
             await dev.SelectSectorAsync(1);
-            var readSectionConfig = await GetReadSectionConfigurationAsync(device as TagNT3H2211);
+            var readSectionConfig = await GetReadSectionConfigurationAsync(dev);
 
             // try the default password if the current password is wrong
             if (!IsValidPassword(readSectionConfig, password))
@@ -540,7 +538,7 @@ namespace MineTra.Transmitters
                 // With both passwords pending, the caller must supply the pending new password or
                 // the write is refused.
                 if (GetActualPassword(password) != pwConfig.Header.NewPassword)
-                    throw new NfcException(new NfcResponse(ResponseCode.InvalidPassword, CommandSectionSize, null));
+                    throw new NfcException(new NfcResponse(ResponseCode.InvalidPassword, WriteConfigurationCommand, null));
 
                 configuration.UpdateFromTransmitter(pwConfig);
                 configuration.SetWriteCommand(pwConfig.Header.OldPassword, pwConfig.Header.NewPassword); // if range 2/3, keep the two passwords (otherwise could lose new password)
@@ -603,7 +601,7 @@ namespace MineTra.Transmitters
         private static void ValidatePassword(NfcTransmitterConfiguration configuration, string password)
         {
             if (!IsValidPassword(configuration, password))
-                throw new NfcException(new NfcResponse(ResponseCode.InvalidPassword, CommandSectionSize, null));
+                throw new NfcException(new NfcResponse(ResponseCode.InvalidPassword, WriteConfigurationCommand, null));
         }
 
         private static async Task<bool> GetIsOnlineAsync(INfcDevice device)
@@ -640,15 +638,15 @@ namespace MineTra.Transmitters
 
             using (var reader = new ByteReader(data))
             {
-                var str = reader.ReadASCIIString(data.Length);
-                var arrayStr = str.Split('.');
+                var version = reader.ReadASCIIString(data.Length);
+                var parts = version.Split('.');
     
-                if (arrayStr.Length < 3)
+                if (parts.Length < 3)
                     return "1.0";
     
                 try
                 {
-                    return $"{int.Parse(arrayStr[0])}.{int.Parse(arrayStr[1])}";
+                    return $"{int.Parse(parts[0])}.{int.Parse(parts[1])}";
                 }
                 catch
                 {
@@ -661,7 +659,7 @@ namespace MineTra.Transmitters
         {
             try
             {
-                var result = await RunCommandAsync(device, ReadConfigurationCommand, null, 500);
+                await RunCommandAsync(device, ReadConfigurationCommand, null, 500);
                 await device.SelectSectorAsync(1);
                 var configBytes = await device.ReadPagesFastAsync(128, 255);
                 return new NfcTransmitterConfiguration(configBytes);
@@ -715,7 +713,7 @@ namespace MineTra.Transmitters
                 {
                     var header = new ConfigurationHeader(reader);
                     // Header command 64 marks a normal pending write.
-                    return header.Command == CommandSectionSize || header.Command == ResetToDefaultCommand;
+                    return header.Command == WriteConfigurationCommand || header.Command == ResetToDefaultCommand;
                 }
                 catch
                 {
@@ -724,9 +722,9 @@ namespace MineTra.Transmitters
             }
         }
 
-        private void GetMonitoringDataFromLog(MonitoringData monitoringData, string apiVersion, byte[] deviceStatusData)
+        private void GetMonitoringDataFromLog(MonitoringData monitoringData, string apiVersion, byte[] logData)
         {
-            using (var reader = new ByteReader(deviceStatusData))
+            using (var reader = new ByteReader(logData))
             {
                 // Fixed log prefix of 22 bytes, read only to advance the reader.
                 var deviceId1 = reader.ReadUint32();

@@ -23,10 +23,10 @@ namespace MineTra.Transmitters
 
         #endregion
 
-        public Task<string> getProjectIdAsync(INfcDevice device)
+        public Task<string> GetProjectIdAsync(INfcDevice device)
         {
-            var sm = new NfcNxpSignature((device as TagNTP5332).Signature);
-            return Task.FromResult(sm.ProjectId);
+            var signature = new NfcNxpSignature((device as TagNTP5332).Signature);
+            return Task.FromResult(signature.ProjectId);
         }
 
         public Task ChangePasswordAsync(INfcDevice device, string password, string newPassword)
@@ -36,13 +36,13 @@ namespace MineTra.Transmitters
 
         public async Task<DeviceStatusData> GetDeviceStatusAsync(INfcDevice device, string password)
         {
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
             return null;
         }
 
         public async Task<MonitoringData> GetMonitoringDataAsync(INfcDevice device, string password)
         {
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
             return null;
         }
 
@@ -59,10 +59,10 @@ namespace MineTra.Transmitters
             var dev = device as TagNTP5332;
 
             NfcConfiguration pwConfiguration = null;
-            var configuration = await GetReadSectionConfigurationAsync(device as TagNTP5332);   // read section config always readable
+            var configuration = await GetReadSectionConfigurationAsync(dev);   // read section config always readable
             try
             {
-                pwConfiguration = await GetWriteSectionConfigurationAsync(device as TagNTP5332, configuration.Factory);     // write section config is pw protected
+                pwConfiguration = await GetWriteSectionConfigurationAsync(dev, configuration.Factory);     // write section config is pw protected
             }
             catch (InvalidOperationException)
             { }
@@ -107,7 +107,7 @@ namespace MineTra.Transmitters
             // Write-protect comes from the read section, unlike the NT3H2211 processor, which
             // checks the merged configuration.
             if (readSectionConfig.IsWriteDisabled)
-                throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, 0x40, null));
+                throw new NfcException(new NfcResponse(ResponseCode.WriteProtected, WriteConfigurationCommand, null));
 
             var data = configuration.ToArray();
             await dev.WritePagesAsync(256, data);   // only write command section
@@ -124,19 +124,17 @@ namespace MineTra.Transmitters
 
         public async Task ResetToDefaultAsync(INfcDevice device, string password)
         {
-            var dev = device as TagNTP5332;
-
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
         }
 
         public async Task StartSimulationAsync(INfcDevice device, double current)
         {
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
         }
 
         public async Task StopSimulationAsync(INfcDevice device)
         {
-            await System.Threading.Tasks.Task.Delay(10);
+            await Task.Delay(10);
         }
         #endregion
 

@@ -114,13 +114,13 @@ namespace MineTra.Transmitters
             get => m_Tag;
             // Cut to 8 characters, the same as MaxTagLength. A longer input is stored shortened
             // without any error.
-            set => SetProperty(ref m_Tag, StringUtils.Truncate(value, 8));
+            set => SetProperty(ref m_Tag, StringUtils.Truncate(value, MaxTagLength));
         }
 
         public string UserSign
         {
             get => m_UserSign;
-            set => SetProperty(ref m_UserSign, StringUtils.Truncate(value, 8));
+            set => SetProperty(ref m_UserSign, StringUtils.Truncate(value, MaxUserSignLength));
         }
 
         public string Message
@@ -218,8 +218,7 @@ namespace MineTra.Transmitters
                     filterLevelIndex = Math.Max(Array.IndexOf(FilterLevels, FilterLevel), 0);
                 m_SensorType = value;
 
-                var sensors = SensorTypes;
-                var sensor = sensors.FirstOrDefault(sensorType => sensorType.Type == m_SensorType);
+                var sensor = SensorTypes.FirstOrDefault(sensorType => sensorType.Type == m_SensorType);
 
                 if (sensor != null)
                 {

@@ -433,7 +433,7 @@ namespace MineTra.Transmitters
             var reserved8 = HexConverter.Convert(0, "X2", 1);
             var reserved9 = HexConverter.Convert(0, "X2", 1000);
             var reserved10 = HexConverter.Convert(0, "X4", 1000);
-            var hartFinalAssemblyNumber = HexConverter.Convert((uint)HartFinalAssemblyNumber, "X8");
+            var hartFinalAssemblyNumber = HexConverter.Convert(HartFinalAssemblyNumber, "X8");
             var hartLongTag = HartLongTag;
             var hartReserved = "19000101";
             var hartPreamble = HexConverter.Convert(32);
@@ -650,7 +650,7 @@ namespace MineTra.Transmitters
 
             HartLongTag = fields[57];
             var hartReserved = fields[58];
-            var hardwarePreamble = (byte)HexConverter.Convert(fields[59], 1000);
+            var hartPreamble = (byte)HexConverter.Convert(fields[59], 1000);
 
             // Zero on the wire means fixed-current mode, which is the inverse of how
             // GetBluetoothConfiguration encodes it, where fixed mode sends 0 and normal mode sends
