@@ -179,7 +179,7 @@ namespace MineTra.Data
         {
             // Old and new password are joined with char 30, the ASCII record separator, the same
             // delimiter used in the simulation payloads.
-            string data = $"{GetActualPassword(password)}{(char)30}{GetActualPassword(newPassword)}";
+            string data = $"{GetActualPassword(password)}{BluetoothCommandInterface.Rx}{GetActualPassword(newPassword)}";
             
             var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.ChangePasswordCommand, data: data, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
@@ -194,7 +194,7 @@ namespace MineTra.Data
             // HexConverter applies it.
             var current = HexConverter.Convert(currentInUA, "X4", 1000.0);
             // Payload is flag "01" (start), a separator, then the current value.
-            string data = $"01{(char) 30}{current}";
+            string data = $"01{BluetoothCommandInterface.Rx}{current}";
             var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.SimulationCommand, data: data, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
@@ -205,7 +205,7 @@ namespace MineTra.Data
         public async Task<ResponseCode?> StopSimulationAsync()
         {
             // Flag "00" stops simulation; the current field is sent as zero.
-            string data = $"00{(char)30}0000";
+            string data = $"00{BluetoothCommandInterface.Rx}0000";
             var response = await (m_CommandProtocol?.SendCommandAsync(CommandInterface.SimulationCommand, data: data, retries: 2) ?? Task.FromResult<BluetoothResponse>(null));
             return BluetoothResponse.MapResponseCode(response?.ResponseCode);
         }
